@@ -1,0 +1,7 @@
+/// <summary>
+/// A card position paired with its info.
+/// </summary>
+public struct CardDetailHintData {
+    public int Pos;
+    public CardInfo info;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Gift box tabs.
+/// </summary>
+public enum GiftBoxTabKind : int {
+    LoginReward = 0,
+    LevelReward = 1,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Kinds of guide click.
+/// </summary>
+public enum GuideClickKind : int {
+    Treasure = 0,
+    NpcEvent = 1,
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// A scripted story effect, played on the GameObject the view passes in.
+/// </summary>
+public interface IStoryEvent
+{
+    void Play(UnityEngine.GameObject g);
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Values are implicit, so reordering the members changes what is sent.
+/// </summary>
+public enum LoginType
+{
+    Fast,
+    Facebook,
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Member order sets the values.
+/// </summary>
+public enum NewbieTeachingDialogue
+{
+	Top = 0,
+    Center,
+	Bottom,
+	Celing,
+}

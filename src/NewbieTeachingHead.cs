@@ -1,0 +1,8 @@
+/// <summary>
+/// Member order sets the values.
+/// </summary>
+public enum NewbieTeachingHead
+{
+	Head01 = 0,
+	Head02,
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using P31RestKit;
+
+/// <summary>
+/// Empty component with no fields or behaviour of its own.
+/// </summary>
+public class PlayerDetail : MonoBehaviour
+{
+}

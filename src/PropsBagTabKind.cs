@@ -1,0 +1,9 @@
+/// <summary>
+/// Member order sets the values.
+/// </summary>
+public enum PropsBagTabKind
+{
+    Prop = 0,
+    Material,
+    Sell,
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Member order sets the values.
+/// </summary>
+public enum PvpViewKind
+{
+    Rank,
+    Report,
+}

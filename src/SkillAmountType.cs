@@ -1,0 +1,8 @@
+/// <summary>
+/// Zero is a single target.
+/// </summary>
+public enum SkillAmountType
+{
+    SAT_TARGET_TO_ONE = 0,
+    SAT_TARGET_TO_ALL = 1
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Zero targets allies.
+/// </summary>
+public enum SkillTargetType
+{
+    STT_TO_PARTNER = 0,
+    STT_TO_ENEMY = 1
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Member order sets the values.
+/// </summary>
+public enum TreasureKind
+{
+    Regular = 0,
+    Rare,
+    NpcGet,
+}
