@@ -2,11 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using Spine;
 using System.Linq;
-using IClient;
-using ResourceTable;
 
 /// <summary>
 /// Screen for the paged events carousel: an upper icon strip and a lower page strip whose children

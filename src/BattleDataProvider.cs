@@ -2,12 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CallbackGroup = AssetLoader.CallbackGroup;
-using Option = BattlePlayCommonDefine.Option;
-using NormalOption = BattlePlayCommonDefine.NormalOption;
-using GuildJoinAppCertyOption = BattlePlayCommonDefine.GuildJoinAppCertyOption;
-using LobbySendMailOption = BattlePlayCommonDefine.LobbySendMailOption;
-using GuildCreationOption =  BattlePlayCommonDefine.GuildCreationOption;
 using UseItemData = BattlePlayCommonDefine.UseItemData;
 
 /// <summary>

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using CallbackGroup = AssetLoader.CallbackGroup;
-using Option = BattlePlayCommonDefine.Option;
-using NormalOption = BattlePlayCommonDefine.NormalOption;
 
 /// <summary>
 /// Final battle state: it stops battle input and shows the PvP result, the trial result or the

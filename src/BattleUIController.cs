@@ -1197,7 +1197,7 @@ public class BattleUIController : MonoBehaviour {
 
             string sWarn = string.Empty;
             // select Target.
-			if (skillData.Target == eActionTargetType.AT_PARTNER)
+			if (skillData.Target == SkillTargetType.STT_TO_PARTNER)
 			{
                 myBattleController.m_currentCmdData.eTargetType = eActionTargetType.AT_PARTNER;
                 sWarn = GlobalString.Msg_SureToUseSKillToAllPartners;
@@ -1390,7 +1390,7 @@ public class BattleUIController : MonoBehaviour {
 
         string sWarn = string.Empty;
         // select Target.
-        if (skillData.Target == eActionTargetType.AT_PARTNER)
+        if (skillData.Target == SkillTargetType.STT_TO_PARTNER)
         {
             myBattleController.m_currentCmdData.eTargetType = eActionTargetType.AT_PARTNER;
             sWarn = GlobalString.Msg_SureToUseSKillToAllPartners;

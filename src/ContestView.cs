@@ -121,7 +121,7 @@ public class ContestView : MonoBehaviour
             int openTrialLv = DataStore.GetConstantTabData(41);
             if (player.Level >= openTrialLv)
             {
-                var go = TrialMainView.Create();
+                TrialMainView.Create();
             }
             else
             {

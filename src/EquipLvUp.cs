@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using GameCommon;
 
 /// <summary>
 /// Level-up screen. The presenter holds the logic and this view raises events to it. One static

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using P31RestKit;
-using sdata;
 /// <summary>
 /// Refine screen view: a single prefab instance made on demand under "UI Root". It raises events
 /// that the presenter subscribes to.

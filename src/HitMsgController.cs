@@ -1,4 +1,4 @@
-using System;using System.Collections.Generic;using System.Linq;using System.Threading;using UnityEngine;using gs;using gs.core;using gs.battleplay;using gs.mapplay;using SimpleJson;using DraviLin;using velberia.smart;using System.Collections;using System.Threading.Tasks;using Holoville.HOTween;using Holoville.HOTween.Core;
+using System;using System.Collections.Generic;using System.Linq;using System.Threading;using UnityEngine;using System.Collections;using System.Threading.Tasks;using Holoville.HOTween;using Holoville.HOTween.Core;
 
 public class HitMsgController : MonoBehaviour {
 

@@ -1,4 +1,3 @@
-using FarmReward.Json;
 
 /// <summary>
 /// 無限航路、順位報酬を計算したデータクラス

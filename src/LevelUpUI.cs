@@ -3,7 +3,6 @@
 using UnityEngine;
 using System;
 
-using App = MainBootstrap;
 
 /// <summary>
 /// Popup that shows the level change; it destroys itself on OK or on the auto-end timer, calling

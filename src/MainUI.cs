@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using P31RestKit;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 

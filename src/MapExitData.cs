@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using App = MainBootstrap;
 
 [System.Serializable]
 public class MapExitData : MonoBehaviour {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using eProtocol;
 /// <summary>
 /// Material picker used as a single shared instance under "UI Root". It is built on first use and
 /// afterwards reused by toggling it active.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using IClient;
 
 /// <summary>
 /// Fills the month card reminder popup with text and remaining days for the given card kind, and

@@ -514,7 +514,7 @@ public class PlayDataMgr
             roleData.m_CardInfo.ID = enemyData.dataFromServer.enemyID;
             roleData.Name = CardDataController.GetCardNameReplace(roleData.m_CardInfo.ID, roleData.m_CardInfo.data.Name, playerName);
             // Enemy level comes from the stage data, so SetEnterStageData must run before this.
-            roleData.m_CardInfo.Lv = (uint)enterStageData.StageLV;
+            roleData.m_CardInfo.Lv = (int)enterStageData.StageLV;
             roleData.m_CardInfo.CheckLearnSkill();
             roleData.roleSkillDatas = new SkillTableData[roleData.m_CardInfo.LearnedSkillCount];
             for (int j = 0; j < roleData.m_CardInfo.LearnedSkillCount; j++)

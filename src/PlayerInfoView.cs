@@ -4,7 +4,6 @@ using System;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 
-using P31RestKit;
 
 public class PlayerInfoView : MonoBehaviour
 {

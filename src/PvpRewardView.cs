@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using P31RestKit;
 
 /// <summary>
 /// Reward popup with score, prestige and rank tabs. Each tab view is created on its first selection

@@ -1,8 +1,6 @@
-using P31RestKit;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using FacebookMiniJSON;
 
 /// <summary>
 /// Main PVP panel. It switches between the rank tab and the report tab, shows how many daily

@@ -5,6 +5,7 @@
 public enum Result
 {
 	OK = 0,  //成功
+	SUCCESS = OK, SUCCEED = OK, Success = OK, SUCCEEDED = OK, ERR_SUCCEED = OK, ApiNone = OK,
 	ERR_UNKNOWN = ~0, //unknown error
 	ERR_NOT_FOUND = -2, //連線異常
     ERR_TIMEOUT = -3,

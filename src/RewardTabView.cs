@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using P31RestKit;
 
 /// <summary>
 /// One reward tab. RewardKind, set on the prefab, picks both the repository and the data type.

@@ -3,8 +3,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Data;
-using SkillTable;
 using BattlePlayCommonDefine;
 
 /// <summary>
@@ -911,7 +909,7 @@ public class RoleAIManager{
 
             // 填充inputData
 
-            if(currentSkillData != null && currentSkillData.Target == eActionTargetType.AT_PARTNER){
+            if(currentSkillData != null && currentSkillData.Target == SkillTargetType.STT_TO_PARTNER){
                 inputData.eTargetType = eActionTargetType.AT_PARTNER;
             }
             else{

@@ -1,5 +1,4 @@
 using UnityEngine;
-using XmlToClass;
 
 public class SettingView : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using eProtocol;
 /// <summary>
 /// Reads and writes the crew layout in the player data.
 /// </summary>

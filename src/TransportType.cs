@@ -8,4 +8,5 @@ public enum TransportType
     End,
     Transport,
     TransToMap,
+    TransNone = None,
 }

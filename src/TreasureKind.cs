@@ -6,4 +6,5 @@ public enum TreasureKind
     Regular = 0,
     Rare,
     NpcGet,
+    Normal = Regular,
 }

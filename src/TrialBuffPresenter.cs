@@ -1,5 +1,4 @@
 using UnityEngine;
-using P31RestKit;
 
 /// <summary>
 /// Checks crystal locally before sending a buy request; the server has the final say.

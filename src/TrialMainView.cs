@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using P31RestKit;
 
 //无限关
 public class TrialMainView : MonoBehaviour

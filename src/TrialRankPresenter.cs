@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using P31RestKit;
 
 /// <summary>
 /// Links the ranking view to the repository and tracks the current tier and the today/yesterday

@@ -90,6 +90,20 @@ namespace BattlePlayCommonDefine
         ET_CHG_MR = 60,
         ET_CHG_MP_RATE = 61,
         ET_CHG_MP = 62,
+        ET_RECOVER_BY_MAX_HP_PERC = 63, ET_RESURRECT, ET_CHAOS_POISON, ET_HEAL, ET_CURE_POISON, ET_CURE_PALSY,
+        ET_CURE_SLEEP, ET_CURE_CHAOS, ET_CURE_SILENCE, ET_CURE_SLOW, ET_CURE_WEAK, ET_CURE_ALL,
+        ET_MAX_HP_DAMAGE, ET_CHG_MOVE_SPEED_RATE, ET_HOLD, ET_CHG_MOVE_SPEED_RATE_TO_CONTROL_BY_DIFF, ET_CHG_MOVE_SPEED_RATE_TO_ENEMY_BY_DIFF, ET_REMOVE_BLIND,
+        ET_REMOVE_ALL_BAD_EFFECT, ET_REMOVE_HOLD, ET_REMOVE_STUN, e_Type_Sleep, e_Type_Sick, e_Type_Fine,
+        e_Type_Stun, e_Type_CantBeHit, e_Type_CantLowerHP, e_Type_CantLowerMP, e_Type_Burn, e_Type_TauntHurt,
+        e_Type_Thorn, e_Type_Counter, e_Type_PairAtk_ShunQin, e_Type_PairAtk_CheZai, e_Type_PairAtk_JianMo, e_Type_Back_PairAtk_ShunQin,
+        e_Type_Back_PairAtk_CheZai, e_Type_Back_PairAtk_JianMo, e_Type_PairAtk_HaiNan, e_Type_Back_PairAtk_HaiNan, e_Type_PairAtk_DiJu, e_Type_Back_PairAtk_DiJu,
+        e_Type_PairAtk_HePei, e_Type_Back_PairAtk_HePei, e_Type_PairAtk_BuDuiXiLie, e_Type_Back_PairAtk_BuDuiXiLie, e_Type_PairAtk_XinChao, e_Type_Back_PairAtk_XinChao,
+        e_Type_PairAtk_XiuXian, e_Type_Back_PairAtk_XiuXian, e_Type_PairAtk_DuiXiTong, e_Type_Back_PairAtk_DuiXiTong, e_Type_PairAtk_DanZiRen, e_Type_Back_PairAtk_DanZiRen,
+        e_Type_Vanish, e_Type_CutOff, e_Type_UnSteal, e_Type_BearMark, e_Type_SubValueChg_HP, e_Type_SubValueChg_MP,
+        e_Type_SubValueChg_Attack, e_Type_SubValueChg_Defence, e_Type_SubValueChg_MagicDefence, e_Type_SubValueChg_Math, e_Type_SubValueChg_Enchant, e_Type_SubValueChg_Action,
+        e_Type_SubValueChg_Pierce, e_Type_AddValueChg_HP, e_Type_AddValueChg_MP, e_Type_AddValueChg_Attack, e_Type_AddValueChg_Defence, e_Type_AddValueChg_MagicDefence,
+        e_Type_AddValueChg_Math, e_Type_AddValueChg_Enchant, e_Type_AddValueChg_Action, e_Type_AddValueChg_Pierce, e_Type_ForceBack, e_Type_NoBack,
+        e_Type_NoBack_Kantuck, e_Type_Inactive, e_Type_InactiveSkill, e_Type_Assist, e_Type_Back_Assist, e_Type_FloorTaidu,
     }
 
 	// 跟Item表EffectType同義

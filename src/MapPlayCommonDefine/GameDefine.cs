@@ -3,11 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using SimpleJson;
-using gs.core;
-using velberia.net;
-using velberia.net.rest;
-using LitJson;
 using MapPlayCommonDefine;
 
 public class IllustrationsTabData
@@ -52,6 +47,7 @@ public class ItemData
 	public int[] FragmentStageNo;
     public string ResourceText;
 	public int Rare;
+	public const byte CATEGORY_USE = 0, CATEGORY_BOX = 2, CATEGORY_FRAGMENT = 4, CATEGORY_MISC = 5, CATEGORY_ENEGY = 6, CATEGORY_ACTIVE_BALL = 7;
 }
 
 class NullItemData : ItemData
