@@ -38,8 +38,8 @@ public class ActivitiesRepository : IActivitiesRepository {
 		return RemindManager.instance.GetMonthCardReminderDays(monthCardData);
 	}
 	
-	public byte GetMonthCardState(MonthCardData monthCardData){
-		return RemindManager.instance.GetMonthCardState(monthCardData);
+	public eMonthCardState GetMonthCardState(MonthCardData monthCardData){
+		return (eMonthCardState)RemindManager.instance.GetMonthCardState(monthCardData);
 	} 
 
 	public int GetAccumulationDaysNum(int eventId) {

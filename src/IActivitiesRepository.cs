@@ -7,7 +7,7 @@
 public interface IActivitiesRepository {
     System.Collections.Generic.List<SaleEventTabData> GetActivitiesKindList();
     int GetMonthCardReminderDays(MonthCardData monthCardData);
-    byte GetMonthCardState(MonthCardData monthCardData);
+    eMonthCardState GetMonthCardState(MonthCardData monthCardData);
     int GetAccumulationDaysNum(int eventId);
     bool CheckAccumulationDayEnough(int eventId, int days);
     bool CheckAccumulationDaysReward(int eventId, int days);

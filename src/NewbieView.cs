@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Holoville.HOTween;
 using Holoville.HOTween.Plugins;
-using Holoville.HOTween.Plugins.Core;
 
 public class NewbieView : MonoBehaviour, INewbieView
 {

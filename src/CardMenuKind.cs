@@ -1,0 +1,4 @@
+public enum CardMenuKind
+{
+	Staff = 9,
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// EquipmentData.Kind of the items that are not levelled up: Fashion (refine only) and SpItem (no effect).
+/// </summary>
+public enum EquipmentKind
+{
+	Fashion = 1,
+	SpItem = 4,
+}

@@ -1,0 +1,5 @@
+public class ExploreExpCoin
+{
+	public int Exp;
+	public int Coin;
+}

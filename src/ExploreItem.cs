@@ -1,0 +1,5 @@
+public class ExploreItem
+{
+	public int item;
+	public int amount;
+}

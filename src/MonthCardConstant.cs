@@ -1,0 +1,5 @@
+public enum MonthCardConstant
+{
+	MONTH_CARD_DISABLE_DAYS = 3,
+	MONTH_CARD_DURATION = 30,
+}

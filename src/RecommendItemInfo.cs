@@ -1,0 +1,7 @@
+public class RecommendItemInfo
+{
+	public int Item;
+	public int Currency;
+	public int Price;
+	public long EndTime;
+}

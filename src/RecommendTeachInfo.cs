@@ -1,0 +1,6 @@
+public class RecommendTeachInfo
+{
+	public int Exp;
+	public int ItemAmountNeeded;
+	public long FinishTime;
+}

@@ -1,0 +1,6 @@
+public class RecoverTimeInfo
+{
+	public RecoverInfo AP;
+	public RecoverInfo EP;
+	public RecoverInfo PVP;
+}

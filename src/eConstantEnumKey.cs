@@ -1,0 +1,4 @@
+public enum eConstantEnumKey
+{
+	PLAYER_MAX_LEVEL = 3,
+}

@@ -1,0 +1,60 @@
+// Stand-in for UnityEngine.Application, AsyncOperation, Screen, SystemInfo, Handheld and GUILayout (Unity engine): level loading
+// at the end of the frame, the data folder, screen size and device id as plain state; movies and GUI draw nothing.
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace UnityEngine {
+	public static class Application {
+		public static bool isEditor { get { return false; } }
+		public static string persistentDataPath { get; private set; }
+		public static string loadedLevelName { get; internal set; }
+		internal static void Reset(string dataPath) {
+			var local = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+			persistentDataPath = dataPath ?? Path.Combine(local == "" ? Path.GetTempPath() : local, "GamePlayer");
+			loadedLevelName = null;
+		}
+		public static void LoadLevel(string name) { Engine.level = name; }
+		public static AsyncOperation LoadLevelAsync(string name) {
+			Engine.level = name;
+			return Engine.levelOp = new AsyncOperation();
+		}
+	}
+
+	public class AsyncOperation : YieldInstruction {
+		public bool isDone { get; internal set; }
+		public float progress { get { return isDone ? 1 : 0; } }
+	}
+
+	public static class Screen {
+		public static int width = 1280, height = 720;
+	}
+
+	public static class SystemInfo {
+		public static string deviceUniqueIdentifier { get; private set; }
+		public static string deviceModel { get { return Environment.MachineName; } }
+		public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
+		internal static void Reset(string id) {
+			var hash = SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName));
+			deviceUniqueIdentifier = id ?? Convert.ToHexString(hash).ToLowerInvariant();
+		}
+	}
+
+	public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+	public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
+
+	public static class Handheld {
+		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) {
+			Debug.Log("PlayFullScreenMovie " + path);
+			return true;
+		}
+	}
+
+	public sealed class GUILayoutOption {}
+
+	public static class GUILayout {
+		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+	}
+}
