@@ -63,8 +63,7 @@ public class CardDataController
 		switch (fragment.FragmentKind)
 		{
 			case 0:
-				CardData card = DataStore.GetCardData(fragment.CombinationID);
-				return card == null ? (byte)0 : card.Rank;
+				return DataStore.GetCardData(fragment.CombinationID).Rank;
 			case 3:
 				return 0;
 			default:
@@ -76,8 +75,7 @@ public class CardDataController
 	{
 		EquipmentData equip = DataStore.GetEquipmentData(id);
 		if (equip != null) return equip.BaseRank;
-		ItemData item = DataStore.GetItemData(id);
-		return item == null ? (byte)0 : (byte)item.Rare;
+		return (byte)DataStore.GetItemData(id).Rare;
 	}
 
 	/// <summary>
@@ -292,8 +290,7 @@ public class CardDataController
 	/// </summary>
 	public static void ShowItemHint(int id, int lv, int rankValue, Action exitAct = null, bool isInBattle = false)
 	{
-		ItemData data = DataStore.GetItemData(id);
-		if (data == null || data.IsNull)
+		if (DataStore.GetItemData(id).IsNull)
 		{
 			ShowCardHint(id, (byte)rankValue, lv, exitAct);
 			return;

@@ -4,6 +4,7 @@ using UnityEngine;
 /// Holds the objects the newbie guide points at, by slot index.
 /// </summary>
 public class NewbieObject : MonoBehaviour {
+	public enum UIChildObjKind { Btn0, Btn1, Btn2, Btn3 }
 
 	public GameObject[] NewbieObjects;
 

@@ -82,7 +82,7 @@ public class SkillUIController : MonoBehaviour {
             if (data.roleSkillDatas[i] == null) {
                 continue;
             }
-            if (data.roleSkillDatas[i].SkillType == SkillTableType.active && data.roleSkillDatas[i].Target == skillTargetType.mySelf) {
+            if (data.roleSkillDatas[i].SkillType == SkillTableType.active && data.roleSkillDatas[i].Target == SkillTargetType.STT_TO_PARTNER) {
                 AddSkillItem(data.roleSkillDatas[i], data.MP, i);
             }
         }

@@ -17,6 +17,7 @@ namespace UnityEngine {
 		public Color[] colors;
 		public int subMeshCount { get { return triangles.Count; } set { while (triangles.Count < value) triangles.Add(new int[0]); triangles.RemoveRange(value, triangles.Count - value); } }
 		public void SetTriangles(int[] triangles, int submesh) { this.triangles[submesh] = triangles; }
+		public void Clear() { vertices = null; uv = null; colors = null; triangles.Clear(); }
 		public void RecalculateBounds() {}
 		public void RecalculateNormals() {}
 	}

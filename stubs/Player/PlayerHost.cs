@@ -1,0 +1,124 @@
+// Stand-in for the Unity player (the host program): boots the engine stand-in, points the login server setting of
+// the first scene at the given server, loads that scene and runs frames; clicks, typing and dumps of the screen.
+using System;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+namespace StandIn {
+	public class PlayerHost {
+		public const string FirstScene = "Logo";
+
+		// Boots a fresh engine; server overrides the login server address that the first scene's layout gives.
+		public static PlayerHost Start(string server = null, string dataDir = null) {
+			EngineHost.Boot(null, dataDir, "standin-device");
+			if (server != null) {
+				var scene = Resources.Load<GameObject>("Scenes/" + FirstScene);
+				foreach (var app in scene.GetComponentsInChildren<MainBootstrap>(true)) app.loginServer = server;
+			}
+			EngineHost.LoadScene(FirstScene);
+			return new PlayerHost();
+		}
+
+		public void Frames(int n) { EngineHost.RunFrames(n); }
+
+		public bool Until(Func<bool> condition, int maxFrames = 900) { return EngineHost.RunUntil(condition, maxFrames); }
+
+		// The active object at that path of the scene ("UI Root/MainUI/Top/Back"), or null.
+		public GameObject Find(string path) {
+			var parts = path.Trim('/').Split('/');
+			var root = EngineHost.SceneRoots.FirstOrDefault(o => o.name == parts[0] && o.activeInHierarchy);
+			if (root == null) return null;
+			var t = parts.Length == 1 ? root.transform : root.transform.Find(string.Join("/", parts.Skip(1)));
+			return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
+		}
+
+		public T Get<T>(string path) where T : Component {
+			var go = Find(path);
+			return go == null ? null : go.GetComponent<T>();
+		}
+
+		// A touch as NGUI's camera delivers it: only on an active object whose collider and button are enabled.
+		public string Click(string path) {
+			var go = Find(path);
+			if (go == null) return "no active object at " + path;
+			var collider = go.GetComponent<Collider>();
+			var button = go.GetComponent<UIButton>();
+			if ((collider != null && !collider.enabled) || (button != null && !button.isEnabled)) return path + " is disabled";
+			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			return null;
+		}
+
+		public string Input(string path, string text) {
+			var input = Get<UIInput>(path);
+			if (input == null) return "no input at " + path;
+			input.value = text;
+			input.Submit();
+			return null;
+		}
+
+		// The active objects under path (the whole scene when null) with the state of their widgets.
+		public string Dump(string path = null) {
+			var sb = new StringBuilder();
+			if (path == null) foreach (var root in EngineHost.SceneRoots) Dump(root.transform, root.name, sb);
+			else {
+				var go = Find(path);
+				if (go == null) return "no active object at " + path;
+				Dump(go.transform, path.Trim('/'), sb);
+			}
+			return sb.ToString();
+		}
+
+		void Dump(Transform t, string path, StringBuilder sb) {
+			if (!t.gameObject.activeInHierarchy) return;
+			sb.Append(path);
+			foreach (var c in t.gameObject.GetComponents<Component>()) {
+				var label = c as UILabel;
+				if (label != null && label.enabled) sb.Append(" label=\"").Append(label.text).Append('"');
+				var sprite = c as UISprite;
+				if (sprite != null && sprite.enabled) sb.Append(" sprite=").Append(sprite.spriteName);
+				var texture = c as UITexture;
+				if (texture != null && texture.enabled && texture.mainTexture != null) sb.Append(" texture=").Append(texture.mainTexture.name);
+				var toggle = c as UIToggle;
+				if (toggle != null) sb.Append(" toggle=").Append(toggle.value);
+				var input = c as UIInput;
+				if (input != null) sb.Append(" input=\"").Append(input.value).Append('"');
+				var slider = c as UIProgressBar;
+				if (slider != null) sb.Append(" value=").Append(slider.value);
+				var button = c as UIButton;
+				if (button != null && !button.isEnabled) sb.Append(" disabled");
+			}
+			sb.Append('\n');
+			for (int i = 0; i < t.childCount; i++) {
+				var child = t.GetChild(i);
+				Dump(child, path + "/" + child.name, sb);
+			}
+		}
+
+		// One typed command: frames N, click PATH, input PATH TEXT, dump [PATH]. Returns the answer.
+		public string Execute(string line) {
+			var words = line.Trim().Split(' ', 2);
+			var arg = words.Length > 1 ? words[1].Trim() : null;
+			switch (words[0]) {
+			case "frames":
+				int n;
+				if (!int.TryParse(arg, out n)) return "usage: frames N";
+				Frames(n);
+				return "ok";
+			case "click":
+				if (arg == null) return "usage: click PATH";
+				var error = Click(arg);
+				Frames(1);
+				return error ?? "ok";
+			case "input":
+				var sep = arg == null ? -1 : arg.LastIndexOf(' ');
+				if (sep < 0) return "usage: input PATH TEXT";
+				return Input(arg.Substring(0, sep), arg.Substring(sep + 1)) ?? "ok";
+			case "dump":
+				return Dump(arg).TrimEnd('\n');
+			default:
+				return "commands: frames N, click PATH, input PATH TEXT, dump [PATH], quit";
+			}
+		}
+	}
+}
