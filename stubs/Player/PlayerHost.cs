@@ -76,7 +76,9 @@ namespace StandIn {
 				var label = c as UILabel;
 				if (label != null && label.enabled) sb.Append(" label=\"").Append(label.text).Append('"');
 				var sprite = c as UISprite;
-				if (sprite != null && sprite.enabled) sb.Append(" sprite=").Append(sprite.spriteName);
+				if (sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName)) sb.Append(" sprite=").Append(sprite.spriteName);
+				var sprite2D = c as UI2DSprite;
+				if (sprite2D != null && sprite2D.enabled && sprite2D.sprite2D != null) sb.Append(" sprite=").Append(sprite2D.sprite2D.name);
 				var texture = c as UITexture;
 				if (texture != null && texture.enabled && texture.mainTexture != null) sb.Append(" texture=").Append(texture.mainTexture.name);
 				var toggle = c as UIToggle;

@@ -13,6 +13,11 @@ public class StartTests {
 			Assert.Equal("120", play.Text(Play.Main + "/Header/StoreCoin"));
 			Assert.Equal("15000", play.Text(Play.Main + "/Header/GameCoin"));
 			Assert.Equal("300", play.Text(Play.Main + "/Header/PirateCoin"));
+			Assert.Equal("Hero_M_2", play.Player.Get<UI2DSprite>(Play.Home + "/Roles/1").sprite2D.name);
+			Assert.NotEmpty(play.Text(Play.Home + "/Talk/Text"));
+			Assert.NotNull(play.Player.Find(Play.Home + "/Ships/1"));
+			play.ClosePopups();
+			Assert.Null(play.Player.Find(Play.MsgBox));
 			Assert.Empty(EngineHost.Errors);
 		}
 	}
@@ -23,8 +28,7 @@ public class StartTests {
 			play.FastLogin();
 			play.Until(() => play.Text(Play.MsgBox + "/Msg")?.StartsWith("http error") == true);
 			play.Click(Play.MsgBox + "/Buttons/Ok");
-			Assert.Equal(StaticString.LoginFailed, play.Text(Play.MsgBox + "/Msg"));
-			play.Click(Play.MsgBox + "/Buttons/Ok");
+			Assert.Null(play.Player.Find(Play.MsgBox));
 			Assert.NotNull(play.Player.Find(Play.Login + "/LoginMethods/Fast"));
 			Assert.Null(play.Player.Find(Play.Login + "/ServerView"));
 		}
