@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Binds the fast-login account to the player's Facebook account, so it can be signed in from another
-/// device; a bound account keeps the bind button disabled.
+/// Binds the fast-login account to the Facebook account the player signs in with (each bind asks), so it can be
+/// signed in from another device; a bound account keeps the bind button disabled.
 /// </summary>
 public class AccountBindingView : MonoBehaviour
 {
@@ -40,15 +40,13 @@ public class AccountBindingView : MonoBehaviour
 				else
 					SimpleMsgBox.ShowMsg(StaticString.LoginFailed);
 			});
-		else if (!FB.IsLoggedIn)
+		else
 			FB.Login(string.Empty, result => {
 				if (string.IsNullOrEmpty(result.Error))
 					Bind(FB.UserId);
 				else
 					SimpleMsgBox.ShowMsg(StaticString.LoginFailed);
 			});
-		else
-			Bind(FB.UserId);
 	}
 
 	void Bind(string id)

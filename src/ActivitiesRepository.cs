@@ -137,9 +137,21 @@ public class ActivitiesRepository : IActivitiesRepository {
 	}
 
 	/// <summary>
-	/// Has an empty body: neither the server nor act is called.
+	/// Buys the card's store product through the app store; the server verifies the receipt.
 	/// </summary>
 	public void Send_BuyMonthCard(eMonthCardKind kind, Action act) {
+		Iap.verifier = ServerProxy.verifyPurchase;
+		Iap.purchaseProduct(kind == eMonthCardKind.MC_SMALL ? GlobalConst.smallMonthCard : GlobalConst.largeMonthCard, result => {
+			if (result == PurchaseResult.Success) {
+				DataStore.player.notifyChanged();
+				if (act != null) {
+					act();
+				}
+			}
+			else {
+				SimpleMsgBox.ShowMsg(result == PurchaseResult.Cancelled ? GlobalString.PurchaseCancelled : GlobalString.PurchaseFailed);
+			}
+		});
 	}
 	
 	public void Send_GetMonthCardGift(eMonthCardKind kind, Action act) {

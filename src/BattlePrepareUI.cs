@@ -196,7 +196,7 @@ public class BattlePrepareUI : MonoBehaviour {
 		PlayDataMgr.Instance.LoadPlayerRoleDatas();
 		playerRoleDatas = PlayDataMgr.Instance.GetPlayerRoleDatas();
 		PlayDataMgr.Instance.LoadPlayerItems ();
-		characterUIController.LoadRoleDatas(playerRoleDatas);
+		characterUIController.LoadRoleDatas(playerRoleDatas, CharacterItemObjController.eHPBarStyle.DO_NOT_SHOW);
 
 		// LeaderPic and MercenaryPic are passed by value and never assigned, so every call adds a
 		// new picture.
@@ -209,7 +209,7 @@ public class BattlePrepareUI : MonoBehaviour {
 		RoleData mData = PlayDataMgr.Instance.GetMercenaryRoleData();
 		if(mData != null)
 		{
-			characterUIController.AddCharacter(mData);
+			characterUIController.AddCharacter(mData, CharacterItemObjController.eHPBarStyle.DO_NOT_SHOW);
 			SetRolePic(MercenaryPosObj, MercenaryPic, mData);
 			
 			sData	= DataStore.GetSkillTableData(mData.m_CardInfo.data.LeaderSkill);
@@ -247,6 +247,6 @@ public class BattlePrepareUI : MonoBehaviour {
 		}
 		
 		CharacterItemObjController controller = Obj.GetComponent<CharacterItemObjController>();
-		controller.SetData(data);
+		controller.SetData(data, CharacterItemObjController.eHPBarStyle.DO_NOT_SHOW);
 	}
 }

@@ -42,7 +42,7 @@ public class CardDetailHint : MonoBehaviour, ICardDetailHint
 	public UILabel[] FriendLbls;
 	public UILabel IntroLbl;
 	public UILabel[] PropertyLbls;
-	public GameObject[] SoundBtns;
+	public SoundInfoChild[] SoundChilds;
 
 	public event Action OnSkill;
 	public event Action OnFriend;
@@ -112,7 +112,9 @@ public class CardDetailHint : MonoBehaviour, ICardDetailHint
 	void Awake()
 	{
 		rightDownPosition = RightGroup.transform.localPosition;
-		CardCenter.onFinished = DoDrag;
+		// The first centring is the scroll view's own, on the first card, as the pictures show: swallowed, as in
+		// CardDetail, so that only centring on a card reports it.
+		CardCenter.onFinished = () => CardCenter.onFinished = DoDrag;
 	}
 
 	void Start()
@@ -129,14 +131,11 @@ public class CardDetailHint : MonoBehaviour, ICardDetailHint
 			int idx = i;
 			UIEventListener.Get(SkillIcons[i].gameObject).onClick = obj => SetSkillInfo(idx);
 		}
-		for (int i = 0; i < SoundBtns.Length; i++)
-		{
-			int idx = i;
-			UIEventListener.Get(SoundBtns[i]).onClick = obj => {
+		foreach (SoundInfoChild child in SoundChilds)
+			child.BtnAct = idx => {
 				if (OnPlaySound != null)
 					OnPlaySound(mCard, idx);
 			};
-		}
 		view = new View(gameObject, string.Empty, null, presenter.preload());
 		view.OnBack += () => {
 			view.Close();
@@ -268,8 +267,8 @@ public class CardDetailHint : MonoBehaviour, ICardDetailHint
 	public void SetSoundInfoChild(CardInfo info)
 	{
 		mCard = info;
-		if (SoundBtns.Length > 0)
-			SoundBtns[SoundBtns.Length - 1].SetActive(!DataStore.player.CheckIsLead(info.ID));
+		if (SoundChilds.Length > 0)
+			SoundChilds[SoundChilds.Length - 1].gameObject.SetActive(!DataStore.player.CheckIsLead(info.ID));
 	}
 
 	public void SetSkillInfo(int idx = 0)

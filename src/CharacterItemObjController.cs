@@ -73,7 +73,7 @@ public class CharacterItemObjController : MonoBehaviour {
 	/// <summary>
 	/// data.m_CardInfo must be set, since the card data is taken from it.
 	/// </summary>
-	public void SetData (RoleData data, eHPBarStyle showStyle = eHPBarStyle.DO_NOT_SHOW)
+	public void SetData (RoleData data, eHPBarStyle showStyle)
 	{
 		myRoleData = data;
 

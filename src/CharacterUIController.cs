@@ -36,7 +36,7 @@ public class CharacterUIController : MonoBehaviour {
     /// Replaces the whole list; null entries are skipped, so the list can be shorter than
     /// roleDatas.
     /// </summary>
-    public void LoadRoleDatas(RoleData[] roleDatas, CharacterItemObjController.eHPBarStyle showStyle = CharacterItemObjController.eHPBarStyle.DO_NOT_SHOW)
+    public void LoadRoleDatas(RoleData[] roleDatas, CharacterItemObjController.eHPBarStyle showStyle)
     {
         ClearAllCharacterItems();
         for (int i = 0; i < roleDatas.Length; ++i) {
@@ -101,7 +101,7 @@ public class CharacterUIController : MonoBehaviour {
         characterItemController.Add(controller);
     }
 
-    public  void AddCharacter(RoleData data, CharacterItemObjController.eHPBarStyle showStyle = CharacterItemObjController.eHPBarStyle.DO_NOT_SHOW)
+    public  void AddCharacter(RoleData data, CharacterItemObjController.eHPBarStyle showStyle)
     {
         if (characterItemPrefab == null) {
             characterItemPrefab = Resources.Load<GameObject>("UI/Common/CharacterItemObj");

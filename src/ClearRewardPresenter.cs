@@ -31,11 +31,11 @@ public class ClearRewardPresenter {
 
     void GetReward()
     {
-        // This opens the mailbox and does not call the repository's reward request.
-        ServerProxy.mailbox((result, mail) => 
+        // The claimed reward arrives as mail, so the mailbox opens once the claim succeeds.
+        repository.GetReward(stageTagID, () => ServerProxy.mailbox((result, mail) => 
         {
             MailBoxView.CreateMailBox(mail);
-        });
+        }));
     }
 
     /// <summary>

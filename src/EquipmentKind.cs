@@ -3,6 +3,6 @@
 /// </summary>
 public enum EquipmentKind
 {
-	Fashion = 1,
+	Fashion = 3,
 	SpItem = 4,
 }

@@ -41,19 +41,25 @@ public class GooglePlayIap : Iap.Impl
 			productListReceivedEvent(new List<IapTransaction>(unfinished), products);
 	}
 
+	/// <summary>
+	/// The service answers on a later frame, when its purchase screen closes.
+	/// </summary>
 	public void purchaseProduct(string productId)
 	{
-		if (nextReceipt == null)
-		{
-			if (purchaseCancelledEvent != null)
-				purchaseCancelledEvent("purchase of " + productId + " cancelled");
-			return;
-		}
-		IapTransaction transaction = new IapTransaction { id = "order" + (++orders), verificationData = nextReceipt };
+		Dictionary<string, string> receipt = nextReceipt;
 		nextReceipt = null;
-		unfinished.Add(transaction);
-		if (purchaseAwaitingVerificationEvent != null)
-			purchaseAwaitingVerificationEvent(transaction);
+		App.runAtNextFrame(() => {
+			if (receipt == null)
+			{
+				if (purchaseCancelledEvent != null)
+					purchaseCancelledEvent("purchase of " + productId + " cancelled");
+				return;
+			}
+			IapTransaction transaction = new IapTransaction { id = "order" + (++orders), verificationData = receipt };
+			unfinished.Add(transaction);
+			if (purchaseAwaitingVerificationEvent != null)
+				purchaseAwaitingVerificationEvent(transaction);
+		});
 	}
 
 	public void finishPurchase(IapTransaction transaction)

@@ -46,7 +46,7 @@ public class InheritView : MonoBehaviour
         UIEventListener.Get(InheritBtn).onClick = OnInheritBtnClick;
 
         UIEventListener.Get(InputCloseBtn).onClick = OnInputCloseBtnClick;
-        UIEventListener.Get(InputOkBtn).onClick = OnAccountOkBtnClick;
+        UIEventListener.Get(InputOkBtn).onClick = OnInputOkBtnClick;
         EventDelegate.Add(InheritCode.onSubmit, OnCodeSubmit);
         InheritCodePlaceHolder = InheritCode.gameObject.AddComponent<UIInputPlaceHolder>();
         InheritCodePlaceHolder.placeHolder = string.Format(StaticString.InheritCodeRule, InheritCodeCnt);

@@ -184,7 +184,7 @@ public class RecoverDialogView : MonoBehaviour, IRecoerDialogView
 					QuestStageData stage = DataStore.GetQuestStageData(stageID);
 					return stage != null ? stage.DailyCount : 0;
 			}
-			return 1;
+			return DataStore.GetConstantTabData(30);
 		}
 
 		public string GetRecoverValueStr()
@@ -221,7 +221,7 @@ public class RecoverDialogView : MonoBehaviour, IRecoerDialogView
 
 		public string GetNoCoinMsg()
 		{
-			return GlobalString.Text_NoMoney;
+			return GlobalString.Text_JumpToSavePoint;
 		}
 
 		public string GetNoChargeCountMsg()

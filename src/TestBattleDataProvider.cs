@@ -46,7 +46,7 @@ public class TestBattleDataProvider : TestBattleDataProviderBehaviour
 
     public override void LoadData(BattleController controller, BattleUIController uiController, PlayAssetPlatte platte, System.Action onCompleted)
     {
-
+        Init(controller, uiController, onCompleted);
     }
 	/// <summary>
 	/// Item arrays must be parallel: itemNums, itemLVs and itemRankValues need at least as many

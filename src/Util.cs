@@ -24,6 +24,10 @@ public static class Util
 		public IMemberOperator(FieldInfo f) { field = f; type = f.FieldType; }
 		public IMemberOperator(PropertyInfo p) { property = p; type = p.PropertyType; }
 
+		public object get(object target) {
+			return field != null ? field.GetValue(target) : property.CanRead ? property.GetValue(target, null) : null;
+		}
+
 		public void set(object target, object value) {
 			if (field != null) field.SetValue(target, value);
 			else property.SetValue(target, value, null);
@@ -145,7 +149,9 @@ public static class Util
 			IMemberOperator op;
 			if (!members.TryGetValue(kv.Key, out op)) continue;
 			try {
-				op.set(obj, convert(kv.Value, op.type, operators));
+				// A nested object is filled in place, so copies sharing it (ItemInfo.clone's SubData) see the update.
+				object cur = kv.Value is Dictionary<string, object> ? op.get(obj) : null;
+				op.set(obj, cur != null && !(cur is IDictionary) ? fill(cur, (Dictionary<string, object>)kv.Value, operators) : convert(kv.Value, op.type, operators));
 			} catch (Exception e) {
 				LogWarning("{0}.{1}: {2}", obj.GetType().Name, kv.Key, e.Message);
 			}

@@ -1,8 +1,8 @@
 /// <summary>
-/// Equipment slots of a card: the main slot, then the sub slots from Sub1 (EquipmentData.Kind of sub items).
+/// Equipment slots of a card (0..5): up to Main the slots of kinds 0..2, from Sub1 the sub slots (EquipmentData.Kind 3 items).
 /// </summary>
 public enum eEquipPart
 {
-	Main = 0,
-	Sub1 = 1,
+	Main = 2,
+	Sub1 = 3,
 }

@@ -8,7 +8,7 @@ namespace BattlePlayCommonDefine
     public class UseItemData
     {
         public ItemInfoTabData itemInfoTabData;
-        public bool checkEquip;
+        public bool checkEquip = true;
         public event Action<int> OnCanUseNumChanged;
 
         private int _canUseNum;

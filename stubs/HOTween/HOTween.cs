@@ -28,7 +28,7 @@ namespace Holoville.HOTween {
 		}
 
 		public static void Kill(Tweener tween) {
-			tween.Kill();
+			if (tween != null) tween.Kill();
 		}
 
 		// The manager is made on first use and survives scene loads; a new one (after the engine was reset) starts empty.

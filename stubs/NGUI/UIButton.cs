@@ -47,6 +47,14 @@ public class UIEventListener : MonoBehaviour {
 		if (onClick != null) onClick(gameObject);
 	}
 
+	void OnPress(bool isPressed) {
+		if (onPress != null) onPress(gameObject, isPressed);
+	}
+
+	void OnDrag(Vector2 delta) {
+		if (onDrag != null) onDrag(gameObject, delta);
+	}
+
 	public static UIEventListener Get(GameObject go) {
 		UIEventListener listener = go.GetComponent<UIEventListener>();
 		return listener != null ? listener : go.AddComponent<UIEventListener>();

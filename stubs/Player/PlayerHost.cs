@@ -49,6 +49,16 @@ namespace StandIn {
 			return null;
 		}
 
+		// A drag as NGUI's camera delivers it: a press on the object, one move by (dx, dy), the release.
+		public string Drag(string path, float dx, float dy) {
+			var go = Find(path);
+			if (go == null) return "no active object at " + path;
+			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnDrag", new Vector2(dx, dy), SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			return null;
+		}
+
 		public string Input(string path, string text) {
 			var input = Get<UIInput>(path);
 			if (input == null) return "no input at " + path;
@@ -97,7 +107,7 @@ namespace StandIn {
 			}
 		}
 
-		// One typed command: frames N, click PATH, input PATH TEXT, dump [PATH]. Returns the answer.
+		// One typed command: frames N, click PATH, drag PATH DX DY, input PATH TEXT, dump [PATH]. Returns the answer.
 		public string Execute(string line) {
 			var words = line.Trim().Split(' ', 2);
 			var arg = words.Length > 1 ? words[1].Trim() : null;
@@ -112,6 +122,13 @@ namespace StandIn {
 				var error = Click(arg);
 				Frames(1);
 				return error ?? "ok";
+			case "drag":
+				var parts = arg == null ? new string[0] : arg.Split(' ');
+				float dx, dy;
+				if (parts.Length < 3 || !float.TryParse(parts[parts.Length - 2], out dx) || !float.TryParse(parts[parts.Length - 1], out dy)) return "usage: drag PATH DX DY";
+				error = Drag(string.Join(" ", parts, 0, parts.Length - 2), dx, dy);
+				Frames(1);
+				return error ?? "ok";
 			case "input":
 				var sep = arg == null ? -1 : arg.LastIndexOf(' ');
 				if (sep < 0) return "usage: input PATH TEXT";
@@ -119,7 +136,7 @@ namespace StandIn {
 			case "dump":
 				return Dump(arg).TrimEnd('\n');
 			default:
-				return "commands: frames N, click PATH, input PATH TEXT, dump [PATH], quit";
+				return "commands: frames N, click PATH, drag PATH DX DY, input PATH TEXT, dump [PATH], quit";
 			}
 		}
 	}

@@ -68,6 +68,12 @@ public sealed class Play : IDisposable {
 		Until(() => Player.Find("UI Root/AnnouncementView(Clone)") == null);
 	}
 
+	/// <summary>The title bar's back button, once it has slid in.</summary>
+	public void Back() {
+		Until(() => Player.Get<BoxCollider>(Main + "/BackTitle/Back").enabled);
+		Click(Main + "/BackTitle/Back");
+	}
+
 	public void Dispose() {
 		Server.Stop();
 		Directory.Delete(data, true);

@@ -1,4 +1,4 @@
-// Stand-in for the game server's friend endpoints (/friend/friendPage).
+// Stand-in for the game server's friend endpoints (/friend/friendPage, /friend/replyInvitation).
 using System.Linq;
 using System.Text.Json.Nodes;
 using static StandIn.Reply;
@@ -8,6 +8,39 @@ namespace StandIn {
 class FriendArea : IArea {
 	public void Register(GameServer s) {
 		s.On("/friend/friendPage", FriendPage);
+		s.On("/friend/replyInvitation", ReplyInvitation);
+	}
+
+	const int FriendLimit = 20;
+
+	/// <summary>
+	/// Accepting makes both friends unless a list is full (reason 2: the player's, 1: the host's; the invitation stays);
+	/// refusing drops the invitation. An invitation not held is reason 3 (canceled).
+	/// </summary>
+	static JsonObject ReplyInvitation(Call c) {
+		var host = c.Str("host");
+		bool accept = c.Body["accept"] is JsonValue v && v.TryGetValue(out bool b) ? b : throw new BadRequest("accept");
+		var invitations = c.Account["invitations"].AsArray();
+		var invitation = invitations.FirstOrDefault(id => (string)id == host);
+		var from = c.Server.FindAccount(host);
+		if (invitation == null || from == null)
+			return Reason(3);
+		if (accept) {
+			if (c.Account["friends"].AsArray().Count >= FriendLimit)
+				return Reason(2);
+			if (from["friends"].AsArray().Count >= FriendLimit)
+				return Reason(1);
+			c.Account["friends"].AsArray().Add(host);
+			from["friends"].AsArray().Add(c.Player["accountID"].DeepClone());
+		}
+		invitations.Remove(invitation);
+		return Ok();
+	}
+
+	static JsonObject Reason(int reason) {
+		var r = Error(Res.ERR_INCORRECT_DATA);
+		r["reason"] = reason;
+		return r;
 	}
 
 	/// <summary>kind 1 (FRIEND_INVITED): the accounts in "invitations"; kind 2 (FRIEND_ACCEPTED): those in "friends".</summary>
