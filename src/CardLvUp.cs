@@ -425,7 +425,7 @@ public class CardLvUp : MonoBehaviour {
         foreach (var kv in DataStore.player.Cards)
         {
             CardInfo info = kv.Value.clone();
-            if (DataStore.player.IsTeamMember(info.Serial) == true)
+            if (DataStore.player.IsTeamMember(info.Serial) == true || info.Serial == mSerial)
             {
                 continue;
             }

@@ -4,8 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// The ships shown one at a time over a background: the player's own or all of them. The arrows change
-/// the ship (onChangeShipCallBack), a click on the ship opens it (onShipClickedCallBack); a shown ship's
-/// model is loaded by its ShipProxy.
+/// the ship, a click on the ship opens it (onShipClickedCallBack); a shown ship's model is loaded by its
+/// ShipProxy. onChangeShipCallBack hears of the shown ship on the next Update, once it has come to rest, so a
+/// list loaded before the owner's Start still reaches it.
 /// </summary>
 public class ShipRoot : MonoBehaviour
 {
@@ -19,6 +20,7 @@ public class ShipRoot : MonoBehaviour
 	List<ShipData> datas = new List<ShipData>();
 	List<GameObject> ships = new List<GameObject>();
 	int current;
+	bool changed;
 
 	void Awake()
 	{
@@ -81,6 +83,14 @@ public class ShipRoot : MonoBehaviour
 		current = (index % datas.Count + datas.Count) % datas.Count;
 		for (int i = 0; i < ships.Count; i++)
 			ships[i].SetActive(i == current);
+		changed = true;
+	}
+
+	void Update()
+	{
+		if (!changed)
+			return;
+		changed = false;
 		Util.trigger(onChangeShipCallBack, datas[current]);
 	}
 

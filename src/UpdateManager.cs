@@ -13,6 +13,17 @@ public class UpdateManager : Singleton<UpdateManager>
 	public bool isUpdatePvpReportList = true;
 
 	List<MailInfo> mailList = new List<MailInfo>();
+	PlayerInfo player;
+
+	/// <summary>
+	/// The sales and reports live on DataStore.player, which each login replaces: a new player's are fetched anew.
+	/// </summary>
+	void CheckPlayer() {
+		if (player == DataStore.player)
+			return;
+		player = DataStore.player;
+		isUpdateRecommendSaleList = isUpdatePvpReportList = true;
+	}
 
 	public void UpdateMailInfo(Action<List<MailInfo>> callback) {
 		if (!isUpdateMailInfo) {
@@ -32,6 +43,7 @@ public class UpdateManager : Singleton<UpdateManager>
 	/// The reply lists the sales under "list", each in the shape of /recommendation/require ({Type, Data}).
 	/// </summary>
 	public void UpdateRecommendSale(Action callback) {
+		CheckPlayer();
 		if (!isUpdateRecommendSaleList) {
 			callback();
 			return;
@@ -49,6 +61,7 @@ public class UpdateManager : Singleton<UpdateManager>
 	}
 
 	public void UpdatePvpReportList(Action callback) {
+		CheckPlayer();
 		if (!isUpdatePvpReportList) {
 			callback();
 			return;

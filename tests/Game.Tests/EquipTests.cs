@@ -59,7 +59,7 @@ public class EquipTests {
 	}
 
 	[Fact]
-	public void RefinesWithAWhetstoneButNotWithoutMaterial() {
+	public void RefinesWithAWhetstoneNotWithoutMaterialAndAwakensACutlassAtItsCap() {
 		using (var play = Open("Equipment", Rows + "8/Btn2")) {
 			play.Click(Rows + "8/Btn2");
 			play.Until(() => play.Text(Refine + "LimitLv") == "1/1");
@@ -76,9 +76,22 @@ public class EquipTests {
 			Tap(play, Refine + "Refine/Button");
 			play.Until(() => play.Player.Get<UISprite>(Refine + "RankValues/1")?.spriteName == "icon_refine_on");
 			Assert.Equal("14900", play.Text(Play.Main + "/Header/GameCoin"));
+			play.Back();
+
+			Tap(play, Rows + "6/Btn2");
+			play.Until(() => play.Text(Refine + "RefineSp/Info") == "Refine limit reached. This equipment can now be awakened.");
+			play.Click(Refine + "RefineSp/Button");
+			play.Until(() => play.Text("UI Root/RefineSp(Clone)/Cost") == "1000");
+			Tap(play, "UI Root/RefineSp(Clone)/RefineSp");
+			Tap(play, "UI Root/EquipmentCommonAni(Clone)/Ok");
+			play.Until(() => play.Text(Play.Main + "/Header/GameCoin") == "13900");
+			Assert.Null(play.Player.Find("UI Root/RefineSp(Clone)"));
 			lock (play.Server.State) {
 				Assert.Equal(1, (int)Items(play)["7"]["SubData"]["RankValue"]);
 				Assert.Equal(2, (int)Items(play)["9"]["Num"]);
+				Assert.Equal("{\"Level\":12,\"RankValue\":0,\"Holder\":0}", Items(play)["6"]["SubData"].ToJsonString());
+				Assert.Equal(10101002, (int)Items(play)["6"]["ID"]);
+				Assert.Equal(5, (int)Items(play)["2"]["Num"]);
 			}
 			Assert.Empty(EngineHost.Errors);
 		}

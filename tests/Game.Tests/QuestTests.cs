@@ -120,6 +120,9 @@ public class QuestTests {
 			Assert.Equal("15100", play.Text(Play.Main + "/Header/GameCoin"));
 			Assert.Equal("58/64", play.Text(Play.Main + "/Header/SP/Label"));
 			Assert.Equal(1, (int)Server(play, "accounts/0/quests/1001001/Times"));
+			Tap(play, Sweep + "/Sweep");
+			play.Until(() => play.Text(Play.Main + "/Header/GameCoin") == "15200");
+			Assert.Equal(2, (int)Server(play, "accounts/0/quests/1001001/Times"));
 			Assert.Empty(EngineHost.Errors);
 		}
 	}

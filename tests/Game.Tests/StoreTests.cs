@@ -12,28 +12,28 @@ public class StoreTests {
 	const string Store = "UI Root/StoreView(Clone)", Result = "UI Root/GachaResultPanel(Clone)", Toast = "UI Root/CentralMsg(Clone)/Msg/Label";
 	const string Shelf = Store + "/Store/Scroll/Grid/", Packs = Store + "/Charge/Scroll/Grid/";
 
-	static Play OpenStore(Action<JsonObject> seed = null) {
-		var play = new Play();
-		if (seed != null)
-			lock (play.Server.State) seed(play.Server.State);
+	static void OpenStore(Play play) {
 		play.LoginToMain();
 		play.ClosePopups();
 		play.Click(Play.Main + "/Tabs/Store");
 		play.Until(Store + "/Egg/Machine");
-		return play;
 	}
 
 	static JsonNode Player(Play play) {
 		return play.Server.FindAccount("10000001")["player"];
 	}
 
+	static int Number(JsonNode n) {
+		return int.Parse(n.ToJsonString());
+	}
+
 	static int Value(Play play, string key) {
-		lock (play.Server.State) return int.Parse(Player(play)[key].ToJsonString());
+		lock (play.Server.State) return Number(Player(play)[key]);
 	}
 
 	static int Items(Play play, int id) {
 		lock (play.Server.State)
-			return play.Server.FindAccount("10000001")["items"].AsObject().Where(i => (int)i.Value["ID"] == id).Sum(i => (int)i.Value["Num"]);
+			return play.Server.FindAccount("10000001")["items"].AsObject().Where(i => Number(i.Value["ID"]) == id).Sum(i => Number(i.Value["Num"]));
 	}
 
 	static bool Playing(Play play, string state) {
@@ -41,9 +41,9 @@ public class StoreTests {
 		return animator != null && animator.GetCurrentAnimatorStateInfo(0).IsName(state);
 	}
 
-	static void Answer(Play play, string message, string button = "Ok") {
+	static void Answer(Play play, string message) {
 		play.Until(() => play.Text(Play.MsgBox + "/Msg") == message);
-		play.Click(Play.MsgBox + "/Buttons/" + button);
+		play.Click(Play.MsgBox + "/Buttons/Ok");
 	}
 
 	// A receipt as the billing service signs it, with the server's key unless another is given.
@@ -56,7 +56,8 @@ public class StoreTests {
 
 	[Fact]
 	public void GachaDrawsACardAndShowsIt() {
-		using (var play = OpenStore()) {
+		using (var play = new Play()) {
+			OpenStore(play);
 			Assert.NotNull(play.Player.Find(Store + "/Tabs/Egg/Num"));
 			play.Click(Store + "/Egg/Machine");
 			Assert.Equal("120", play.Text(Store + "/Egg/Sub/Own"));
@@ -83,14 +84,16 @@ public class StoreTests {
 			Assert.Equal(20, Value(play, "StoreCoin"));
 			Assert.Equal(4, Value(play, "DrawTimes"));
 			lock (play.Server.State)
-				Assert.Equal(1023014, (int)play.Server.FindAccount("10000001")["cards"].AsObject().Last().Value["ID"]);
+				Assert.Equal(1023014, Number(play.Server.FindAccount("10000001")["cards"].AsObject().Last().Value["ID"]));
 			Assert.Empty(EngineHost.Errors);
 		}
 	}
 
 	[Fact]
 	public void GachaRefusesAFullCardBag() {
-		using (var play = OpenStore(s => s["server_config"]["maxCardNum"] = 1)) {
+		using (var play = new Play()) {
+			lock (play.Server.State) play.Server.State["server_config"]["maxCardNum"] = 1;
+			OpenStore(play);
 			play.Click(Store + "/Egg/Machine");
 			play.Click(Store + "/Egg/Sub/Draw1");
 			Assert.Equal("Your character bag is full.", play.Text(Toast));
@@ -104,7 +107,8 @@ public class StoreTests {
 
 	[Fact]
 	public void ShopSellsTheShelf() {
-		using (var play = OpenStore()) {
+		using (var play = new Play()) {
+			OpenStore(play);
 			int rum = Items(play, 10301007), tickets = Items(play, 10503001);
 			play.Click(Store + "/Tabs/Store");
 			Assert.Equal(6, play.Player.Get<UIGrid>(Shelf).transform.childCount);
@@ -130,7 +134,8 @@ public class StoreTests {
 
 	[Fact]
 	public void ShopSendsEachShortCoinToItsSource() {
-		using (var play = OpenStore()) {
+		using (var play = new Play()) {
+			OpenStore(play);
 			play.Click(Store + "/Tabs/Store");
 			play.Click(Shelf + "3/Buy");
 			play.Until(() => play.Text(Play.Main + "/Header/PirateCoin") == "100");
@@ -152,7 +157,8 @@ public class StoreTests {
 
 	[Fact]
 	public void ChargeCreditsAPaidTopUp() {
-		using (var play = OpenStore()) {
+		using (var play = new Play()) {
+			OpenStore(play);
 			int rum = Items(play, 10301007);
 			play.Click(Store + "/Tabs/Charge");
 			play.Until(Packs + "02");
@@ -183,7 +189,9 @@ public class StoreTests {
 
 	[Fact]
 	public void ChargeCreditsNoForgedOrRepeatedReceipt() {
-		using (var play = OpenStore(s => s["paidOrders"].AsArray().Add("GPA.0001"))) {
+		using (var play = new Play()) {
+			lock (play.Server.State) play.Server.State["paidOrders"].AsArray().Add("GPA.0001");
+			OpenStore(play);
 			play.Click(Store + "/Tabs/Charge");
 			play.Until(Packs + "02");
 			GooglePlayIap.paid(Receipt(play, "GPA.1002", "gem_700", "guessed-key"));

@@ -4,6 +4,7 @@
 // EquipmentData); the account's "items" are keyed by serial, each with SubData {Level, RankValue, Holder}.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.Json.Nodes;
 using static StandIn.Reply;
@@ -11,7 +12,7 @@ using static StandIn.Reply;
 namespace StandIn {
 
 class ItemArea : IArea {
-	/// <summary>Uses a day of each recovery prop kind.</summary>
+	/// <summary>Daily uses of each kind of recovery prop.</summary>
 	const int DailyUses = 3;
 	/// <summary>ItemInfoTabData.Function of the recovery props: the RecoverTimes entry and the player key raised.</summary>
 	static readonly Dictionary<int, (string kind, string key)> Recovery = new Dictionary<int, (string, string)> {
@@ -31,7 +32,7 @@ class ItemArea : IArea {
 	}
 
 	public static long L(JsonNode n) {
-		return n == null ? 0 : (long)double.Parse(n.ToJsonString());
+		return n == null ? 0 : (long)double.Parse(n.ToJsonString(), CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>The account's item of the serial in the request key, or null.</summary>

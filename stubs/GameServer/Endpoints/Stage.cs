@@ -1,6 +1,6 @@
 // Stand-in for the game server's stage play endpoints: the items found and used on the map (/mapPlay/updateItems), the
 // stage's end (/mapPlay/exitStage), giving it up (/battlePlay/giveUp), reviving the party for gems (/battlePlay/rebornAll),
-// the invitation to the ally hired for it (/friend/inviteFriend) and the sale offered after it (/recommendation/require).
+// and the invitation to the ally hired for it (/friend/inviteFriend).
 // They act on the stage the account entered ("playing", see Quest.cs).
 using System;
 using System.Collections.Generic;
@@ -20,7 +20,6 @@ class StageArea : IArea {
 		s.On("/battlePlay/giveUp", GiveUp);
 		s.On("/battlePlay/rebornAll", RebornAll);
 		s.On("/friend/inviteFriend", InviteFriend);
-		s.On("/recommendation/require", c => Ok());
 	}
 
 	static JsonNode Stage(Call c) {

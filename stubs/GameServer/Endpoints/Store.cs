@@ -44,7 +44,12 @@ class StoreArea : IArea {
 		for (int i = 0; i < amount; i++, times++) {
 			var rng = new Random(int.Parse((string)p["accountID"]) * 31 + times);
 			double roll = rng.NextDouble();
-			var set = sets.First(s => s == sets.Last() || (roll -= (double)(times < 9 ? s["FirstTenPercent"] : s["Percent"][times % 10])) < 0);
+			var set = sets.Last();
+			foreach (var s in sets)
+				if ((roll -= (double)(times < 9 ? s["FirstTenPercent"] : s["Percent"][times % 10])) < 0) {
+					set = s;
+					break;
+				}
 			var pool = c.Server.State["gachaSets"][((int)set["GachaSetID"]).ToString()].AsArray();
 			ids.Add((int)pool[rng.Next(pool.Count)]);
 		}

@@ -3,10 +3,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class J12Scratch {
+public class J13Scratch {
 	[Fact]
 	public void Explore() {
-		var cmds = File.ReadAllLines("/tmp/h12/cmds.txt");
+		var cmds = File.ReadAllLines("/tmp/j13/cmds.txt");
 		var sb = new System.Text.StringBuilder();
 		var old = System.Console.Out;
 		var log = new StringWriter();
@@ -25,8 +25,8 @@ public class J12Scratch {
 			}
 		} finally {
 			System.Console.SetOut(old);
-			File.WriteAllText("/tmp/h12/out.txt", sb.ToString());
-			File.WriteAllText("/tmp/h12/log.txt", log.ToString());
+			File.WriteAllText("/tmp/j13/out.txt", sb.ToString());
+			File.WriteAllText("/tmp/j13/log.txt", log.ToString());
 		}
 	}
 }
