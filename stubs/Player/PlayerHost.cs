@@ -49,12 +49,14 @@ namespace StandIn {
 			return null;
 		}
 
-		// A drag as NGUI's camera delivers it: a press on the object, one move by (dx, dy), the release.
+		// A drag as NGUI's camera delivers it: a press on the object, the drag's start, one move by (dx, dy), its end, the release.
 		public string Drag(string path, float dx, float dy) {
 			var go = Find(path);
 			if (go == null) return "no active object at " + path;
 			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnDrag", new Vector2(dx, dy), SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnDragEnd", SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			return null;
 		}

@@ -3,21 +3,22 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class MapPlayTests {
-	readonly ITestOutputHelper output;
-	public MapPlayTests(ITestOutputHelper output) { this.output = output; }
+	const string Q = "UI Root/QuestPanel(Clone)", Prepare = "UI Root/BattlePrepareUI(Clone)", Touch = "UI Root/Touch", Talk = "UI Root/Talk";
+	const string Board = "UI Root/RankingBoard(Clone)/Board";
 
-	const string Q = "UI Root/QuestPanel(Clone)", Detail = "UI Root/QuestStageDetailPanel(Clone)", Prepare = "UI Root/BattlePrepareUI(Clone)";
-
+	/// <summary>Taps the object once it is there and has started (NGUI hooks up its listeners in Start).</summary>
 	static void Tap(Play play, string path) {
+		play.Until(path);
+		play.Player.Frames(1);
 		play.Until(() => play.Player.Click(path) == null);
 		play.Player.Frames(1);
 	}
 
-	/// <summary>Logs in and enters the story stage through the quest list and the battle preparation; returns on the map.</summary>
-	static Play EnterStage(int stage, Action<JsonObject> seed = null) {
+	/// <summary>Logs in (after seed changes the server's state) and enters the story stage through the quest list and the
+	/// battle preparation, hiring the ally of that row of the list when given; returns on the map.</summary>
+	static Play EnterStage(int stage, Action<JsonObject> seed = null, int ally = -1) {
 		var play = new Play();
 		if (seed != null)
 			lock (play.Server.State) seed(play.Server.State);
@@ -26,84 +27,139 @@ public class MapPlayTests {
 		play.Click(Play.Home + "/Quest");
 		Tap(play, Q + "/UIRoot/Tags/Scroll/Grid/StageTag1001");
 		Tap(play, Q + "/UIRoot/Stages/Scroll/Grid/Quest" + stage);
-		Tap(play, Detail + "/Go");
+		Tap(play, "UI Root/QuestStageDetailPanel(Clone)/Go");
+		if (ally >= 0) {
+			Tap(play, Prepare + "/Hire");
+			Tap(play, "UI Root/MercenaryUI(Clone)/Scroll/Grid/" + ally + "/Hire");
+		}
 		Tap(play, Prepare + "/Go");
-		play.Until("Field/Roles/Role0");
+		play.Until(() => play.Player.Find("Field/Roles/Role0") != null && play.Player.Find("LoadingTransition/Panel/Circle") == null);
 		return play;
 	}
 
-	void Fight(Play play) {
+	static void Walk(Play play, float dx, float dy) {
+		Assert.Null(play.Player.Drag(Touch, dx, dy));
+		play.Player.Frames(15);
+	}
+
+	static Vector2 At { get { return MapPlayCommonDefine.StaticDatas.playerPosition; } }
+
+	/// <summary>Fights the battle of the block on auto; true when it was won and the party is back on the map.</summary>
+	static bool Fight(Play play) {
 		play.Until(() => play.Player.Find("Battle/States/PlayerChoose") != null && play.Player.Get<UIButton>("UI Root/BattleUI/Commands/Attack").isEnabled);
 		play.Click("UI Root/BattleUI/Commands/AI");
-		Assert.True(play.Player.Until(() => play.Player.Find("Battle/States/End") != null, 6000));
-		var bc = UnityEngine.Object.FindObjectOfType<BattleController>();
-		output.WriteLine("hp=" + string.Join(",", bc.playerRoleDatas.Select(r => r == null ? "-" : r.HP.ToString())) + " / " + string.Join(",", bc.enemyRoleDatas.Select(r => r == null ? "-" : r.HP.ToString())));
-		Assert.True(play.Player.Until(() => { play.Player.Click("UI Root/BattleUI/Screen"); return play.Player.Find("Field/Roles/Role0") != null; }, 3000));
+		play.Player.Until(() => play.Player.Find("Battle/States/End") != null || play.Player.Find(Board) != null, 6000);
+		if (play.Player.Find(Board) != null)
+			return false;
+		play.Until(() => play.Player.Click("UI Root/BattleUI/Screen") != null && play.Player.Find("Field/Roles/Role0") != null);
 		play.Until(() => play.Player.Find("LoadingTransition/Panel/Circle") == null);
+		return true;
+	}
+
+	static JsonNode Server(Play play, string path) {
+		lock (play.Server.State)
+			return path.Split('/').Aggregate((JsonNode)play.Server.State, (n, k) => int.TryParse(k, out int i) && n is JsonArray a ? a[i] : n?[k])?.DeepClone();
 	}
 
 	[Fact]
-	public void Explore() {
-		using (var play = EnterStage(1001003)) {
-			play.Until(() => play.Player.Find("LoadingTransition/Panel/Circle") == null);
-			Action<string> log = m => output.WriteLine(m + ": pos=" + MapPlayCommonDefine.StaticDatas.playerPosition + " msg=" + play.Text("UI Root/MapPlayUI/Msg") + " talk=" + play.Text("UI Root/Talk/Label") + " talkActive=" + (play.Player.Find("UI Root/Talk") != null) + " errors=" + EngineHost.Errors.Count);
+	public void WalkingTheHarborMeetsItsPeopleChestsAndPiratesAndClearsTheStage() {
+		using (var play = EnterStage(1001003, s => {
+			s["accounts"][0]["cards"]["3"]["ExpValue"] = 1000;
+			s["accounts"][0]["quests"]["1001003"] = new JsonObject { ["ID"] = 1001003, ["rank"] = 0, ["state"] = 1, ["Times"] = 1 };
+		}, ally: 2)) {
 			Tap(play, "Field/Events/Npc1");
-			log("npc");
-			Tap(play, "UI Root/Talk");
-			log("talk1");
-			Tap(play, "UI Root/Talk");
-			log("talk2");
-			Tap(play, "UI Root/Talk");
-			log("talk3");
-			play.Player.Drag("UI Root/Touch", 0, -80); play.Player.Frames(20); log("down (wall)");
-			play.Player.Drag("UI Root/Touch", 80, 0); play.Player.Frames(20); log("right");
-			Tap(play, "Field/Events/Treasure1_0"); play.Player.Frames(5); log("chest");
-			play.Player.Drag("UI Root/Touch", 80, 0); play.Player.Frames(20); log("right");
-			Tap(play, "UI Root/Talk"); log("trigger talk");
-			play.Player.Frames(5); log("after");
-			play.Player.Drag("UI Root/Touch", 0, 80); play.Player.Frames(60); log("up");
-			Fight(play); log("back");
-			Tap(play, "Field/Events/Treasure2_1"); play.Player.Frames(60); log("rare chest");
-			output.WriteLine(play.Player.Dump("UI Root/OpenTreasurePanel(Clone)"));
+			Assert.Equal("Ahoy! Pirates took the lighthouse. Take this for the road.", play.Text(Talk + "/Label"));
+			Tap(play, Talk);
+			Assert.Equal("Got Kelp Tea x1", play.Text(Talk + "/Label"));
+			Tap(play, Talk);
+			Tap(play, Talk);
+			Assert.Null(play.Player.Find(Talk));
+			Assert.Null(play.Player.Find("Field/Events/Npc1"));
+			Walk(play, 0, -80);
+			Assert.Equal(new Vector2(0, 0), At);
+			Walk(play, 80, 0);
+			Tap(play, "Field/Events/Treasure1_0");
+			Assert.Equal("Got Sea Biscuit x1", play.Text(Talk + "/Label"));
+			Walk(play, 80, 0);
+			Assert.Equal("The harbor gate creaks open to the north.", play.Text(Talk + "/Label"));
+			Tap(play, Talk);
+			Walk(play, 0, 80);
+			Assert.True(Fight(play));
+			Assert.Equal("70", play.Text("UI Root/MapPlayUI/Money"));
+			Tap(play, "Field/Events/Treasure2_1");
+			play.Until(() => play.Text("UI Root/OpenTreasurePanel(Clone)/NameBg/Label") == "Kai's Bandana X 1");
 			Tap(play, "UI Root/OpenTreasurePanel(Clone)/Close");
-			play.Player.Drag("UI Root/Touch", 0, 80); play.Player.Frames(60); log("up boss");
-			Fight(play); log("back2");
-			play.Player.Drag("UI Root/Touch", 80, 0); play.Player.Frames(200); log("end"); Tap(play, "UI Root/RankingBoard(Clone)/Board/Ok"); play.Player.Frames(300); log("ok");
-			output.WriteLine(play.Player.Dump());
-			output.WriteLine(string.Join("\n", EngineHost.Errors));
+			Walk(play, 0, 80);
+			Assert.True(Fight(play));
+			Assert.Equal("1", play.Text("UI Root/MapPlayUI/Partner"));
+			Walk(play, 80, 0);
+			play.Until(() => play.Player.Find(Board + "/Ok") != null && play.Text(Board + "/Money") == "250");
+			Assert.Equal("UI_BASE_VICTORY", play.Player.Get<UISprite>(Board + "/Top").spriteName);
+			Assert.NotNull(play.Player.Find(Board + "/Partners/1"));
+			Tap(play, Board + "/Ok");
+			const string Cards = "UI Root/RankingBoard(Clone)/LevelUpCardListUI(Clone)";
+			play.Until(Cards + "/Scroll/Grid/LevelUpCardItem(Clone)");
+			Assert.Equal("6", play.Text(Cards + "/Scroll/Grid/LevelUpCardItem(Clone)/LV/Old"));
+			Assert.Equal("7", play.Text(Cards + "/Scroll/Grid/LevelUpCardItem(Clone)/LV/New"));
+			Tap(play, Cards + "/Ok");
+			Assert.Equal("Coral", play.Text("UI Root/RankingBoard(Clone)/FriendInviteUI(Clone)/Name"));
+			Tap(play, "UI Root/RankingBoard(Clone)/FriendInviteUI(Clone)/Invite");
+			play.Until(() => play.Text(Play.MsgBox + "/Msg") == "Invitation sent.");
+			Tap(play, Play.MsgBox + "/Buttons/Ok");
+			play.Until(Q);
+			Assert.Equal("15250", play.Text(Play.Main + "/Header/GameCoin"));
+			Assert.Equal(3, (int)Server(play, "accounts/0/quests/1001003/rank"));
+			Assert.Equal(2, (int)Server(play, "accounts/0/quests/1001003/state"));
+			Assert.Null(Server(play, "accounts/0/playing"));
+			Assert.Single(Server(play, "accounts/0/cards").AsObject(), c => (int)c.Value["ID"] == 1023014);
+			Assert.Equal(13, (int)Server(play, "accounts/0/items/22/Num"));
+			Assert.Equal(7, (int)Server(play, "accounts/0/cards/3/Lv"));
+			Assert.Contains("10000001", Server(play, "accounts/3/invitations").AsArray().Select(id => (string)id));
+			Assert.Empty(EngineHost.Errors);
 		}
 	}
 
 	[Fact]
-	public void Lose() {
-		using (var play = EnterStage(1001003, s => { s["accounts"][0]["player"]["Team"] = new JsonArray(1, 0, 0, 0, 0, 0); s["accounts"][0]["cards"]["1"]["Lv"] = 1; s["accounts"][0]["player"]["StoreCoin"] = 15; })) {
-			play.Until(() => play.Player.Find("LoadingTransition/Panel/Circle") == null);
-			play.Player.Drag("UI Root/Touch", 80, 0); play.Player.Frames(20);
-			play.Player.Drag("UI Root/Touch", 80, 0); play.Player.Frames(20);
-			Tap(play, "UI Root/Talk");
-			play.Player.Drag("UI Root/Touch", 0, 80); play.Player.Frames(60);
-			play.Until(() => play.Player.Find("Battle/States/PlayerChoose") != null && play.Player.Get<UIButton>("UI Root/BattleUI/Commands/Attack").isEnabled);
-			play.Click("UI Root/BattleUI/Commands/AI");
-			const string Board = "UI Root/RankingBoard(Clone)/Board";
-			Assert.True(play.Player.Until(() => play.Player.Get<UISprite>(Board + "/Top")?.spriteName == "UI_BASE_lose", 6000));
-			output.WriteLine(play.Player.Dump("UI Root/RankingBoard(Clone)"));
+	public void ALostBattleRevivesForGemsUntilTheyRunShortThenGivesUp() {
+		using (var play = EnterStage(1001003, s => {
+			s["accounts"][0]["player"]["Team"] = new JsonArray(1, 0, 0, 0, 0, 0);
+			s["accounts"][0]["cards"]["1"]["Lv"] = 1;
+			s["accounts"][0]["cards"]["1"].AsObject().Remove("Equipment");
+			s["accounts"][0]["player"]["StoreCoin"] = 15;
+		})) {
+			Walk(play, 80, 0);
+			Walk(play, 80, 0);
+			Tap(play, Talk);
+			Walk(play, 0, 80);
+			Assert.False(Fight(play));
+			play.Until(() => play.Text(Board + "/Reborn/Gems") == "10");
 			Tap(play, Board + "/Revive");
-			play.Player.Frames(30);
-			output.WriteLine(play.Player.Dump(Play.MsgBox));
+			play.Until(() => play.Text(Play.MsgBox + "/Msg") == "Spend 10 Gems to revive?");
+			Assert.Equal(5, (int)Server(play, "accounts/0/player/StoreCoin"));
 			Tap(play, Play.MsgBox + "/Buttons/Ok");
-			Assert.True(play.Player.Until(() => play.Player.Get<UISprite>(Board + "/Top")?.spriteName == "UI_BASE_lose", 6000));
-			output.WriteLine(play.Text("UI Root/RankingBoard(Clone)/Board/Reborn/Gems"));
+			Assert.True(play.Player.Until(() => play.Text(Board + "/Reborn/Gems") == "20", 6000));
 			Tap(play, Board + "/Revive");
-			play.Player.Frames(30);
-			output.WriteLine(play.Player.Dump(Play.MsgBox));
+			play.Until(() => play.Text(Play.MsgBox + "/Msg") == "Not enough money.");
 			Tap(play, Play.MsgBox + "/Buttons/Cancel");
 			Tap(play, Board + "/GiveUp");
-			play.Player.Frames(10);
-			output.WriteLine(play.Player.Dump(Play.MsgBox));
 			Tap(play, Play.MsgBox + "/Buttons/Ok");
-			play.Until("UI Root/QuestPanel(Clone)");
-			lock (play.Server.State) output.WriteLine(play.Server.State["accounts"][0]["player"].ToJsonString());
-			output.WriteLine(string.Join("\n", EngineHost.Errors));
+			play.Until(Q);
+			Assert.Equal(1L, (long)Server(play, "accounts/0/player/BuyRebornTimes"));
+			Assert.Null(Server(play, "accounts/0/playing"));
+			Assert.Empty(EngineHost.Errors);
+		}
+	}
+
+	[Fact]
+	public void TheMenuGivesUpTheStage() {
+		using (var play = EnterStage(1001001)) {
+			Tap(play, "UI Root/MapPlayUI/Menu/Button");
+			Assert.Equal("Pier Brawl", play.Text("UI Root/MapPlayUI/PlayMenuUI(Clone)/Stage"));
+			Tap(play, "UI Root/MapPlayUI/PlayMenuUI(Clone)/Exit");
+			Tap(play, Play.MsgBox + "/Buttons/Ok");
+			play.Until(Q);
+			Assert.Null(Server(play, "accounts/0/playing"));
+			Assert.Empty(EngineHost.Errors);
 		}
 	}
 }

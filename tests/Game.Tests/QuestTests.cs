@@ -144,6 +144,7 @@ public class QuestTests {
 			Tap(play, Detail + "/Go");
 			play.Until(() => play.Text(Play.MsgBox + "/Msg")?.StartsWith("Your bag is full") == true);
 			Assert.Null(play.Player.Find(Prepare));
+			Assert.Empty(EngineHost.Errors);
 		}
 	}
 
@@ -175,7 +176,7 @@ public class QuestTests {
 			Tap(play, Play.Main + "/BackTitle/Back");
 			Tap(play, Prepare + "/Go");
 			Assert.Empty(EngineHost.Errors);
-			play.Until(() => PlayDataMgr.Instance.getEnterStageData() != null);
+			play.Until(() => MapPlayCommonDefine.StaticDatas.mercenaryDatas.Count == 0);
 			Assert.Equal("{\"stage\":1001001,\"mercenary\":\"10000004\"}", Server(play, "accounts/0/playing").ToJsonString());
 			Assert.Equal(1, (int)Server(play, "accounts/0/quests/1001001/Times"));
 			Assert.Equal(1, (int)Server(play, "accounts/3/player/BeMercenaryCount"));

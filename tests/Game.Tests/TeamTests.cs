@@ -18,7 +18,7 @@ public class TeamTests {
 	}
 
 	static string Texture(Play play, string path) {
-		return play.Player.Get<UITexture>(path).mainTexture?.name;
+		return play.Player.Get<UITexture>(path)?.mainTexture?.name;
 	}
 
 	[Fact]
@@ -28,7 +28,7 @@ public class TeamTests {
 			Assert.Equal("[be5aff]Rowan +1[-]", play.Text(Info + "/Detail/Name"));
 			Assert.Equal("Captain", play.Text(Info + "/Detail/Leader"));
 			Assert.Null(play.Player.Find(Info + "/Friendship/Label"));
-			play.Click(Play.Main + "/BackTitle/Back");
+			play.Click(Info + "/Close");
 			play.Until(() => play.Player.Find(Info) == null && play.Player.Find(Menu + "/Team") != null);
 			Assert.Equal("Team", play.Text(Play.Main + "/BackTitle/Title"));
 			Assert.NotNull(play.Player.Find(Menu + "/Friend/Remind"));

@@ -4,6 +4,7 @@
 using System.Linq;
 using System.Text.Json.Nodes;
 using static StandIn.Reply;
+using static StandIn.Tables;
 
 namespace StandIn {
 
@@ -26,12 +27,12 @@ class ActivitiesArea : IArea {
 	/// <summary>An event of the function (and EventIdx, unless -1) runs now; EndTime 0 never ends.</summary>
 	static bool Open(Call c, int function, int eventIdx = -1) {
 		long now = GameServer.Now;
-		return c.Server.State["events"].AsArray().Any(e => (int)e["Function"] == function && (eventIdx == -1 || (int)e["EventIdx"] == eventIdx)
-			&& (long)e["StartTime"] <= now && ((long)e["EndTime"] == 0 || now < (long)e["EndTime"]));
+		return c.Server.State["events"].AsArray().Any(e => (int)Num(e["Function"]) == function && (eventIdx == -1 || (int)Num(e["EventIdx"]) == eventIdx)
+			&& Num(e["StartTime"]) <= now && (Num(e["EndTime"]) == 0 || now < Num(e["EndTime"])));
 	}
 
 	static JsonNode Row(Call c, string tab, int eventIdx, string key, int value) {
-		return c.Server.State["ActivityDataTabs"][tab]?[eventIdx.ToString()]?.AsArray().FirstOrDefault(r => (int)r[key] == value);
+		return c.Server.State["ActivityDataTabs"][tab]?[eventIdx.ToString()]?.AsArray().FirstOrDefault(r => (int)Num(r[key]) == value);
 	}
 
 	/// <summary>The player's entry for the event in a dictionary keyed by EventIdx.</summary>
@@ -56,7 +57,7 @@ class ActivitiesArea : IArea {
 		int eventIdx = c.Int("eventIdx"), value = c.Int(field);
 		var row = Row(c, tab, eventIdx, key, value);
 		var got = Get(c, gotKey, eventIdx) ?? new JsonArray();
-		if (!Open(c, function, eventIdx) || row == null || ((int?)Get(c, numKey, eventIdx) ?? 0) < value || got.AsArray().Any(v => (int)v == value))
+		if (!Open(c, function, eventIdx) || row == null || Num(Get(c, numKey, eventIdx)) < value || got.AsArray().Any(v => Num(v) == value))
 			return Error(Res.ERR_INCORRECT_DATA);
 		Set(c, gotKey, eventIdx, got).AsArray().Add(value);
 		return Granted(c, row["Reward"], gotKey);
@@ -67,9 +68,9 @@ class ActivitiesArea : IArea {
 		int kind = c.Int("kind");
 		if (kind != 1 && kind != 2)
 			return Error(Res.ERR_INVALID_REQUEST);
-		long expire = (long?)c.Player[kind == 1 ? "SmallMonthCardInfo" : "HugeMonthCardInfo"]?["expireTime"] ?? 0;
+		long expire = Num(c.Player[kind == 1 ? "SmallMonthCardInfo" : "HugeMonthCardInfo"]?["expireTime"]);
 		var taken = "MonthCardBonusTime" + kind;
-		int reason = expire == 0 ? 1 : expire < GameServer.Now ? 2 : Today(c, (long?)c.Account[taken] ?? 0) ? 3 : 0;
+		int reason = expire == 0 ? 1 : expire < GameServer.Now ? 2 : Today(c, Num(c.Account[taken])) ? 3 : 0;
 		if (reason != 0)
 			return Refused(reason);
 		c.Account[taken] = GameServer.Now;
@@ -80,17 +81,17 @@ class ActivitiesArea : IArea {
 	/// GameCoinExchangeTab.Values[level - 1]; at most constant 11 plus the VIP level's 11th function a day.</summary>
 	static JsonObject Exchange(Call c) {
 		var p = c.Player;
-		int done = Today(c, (long?)p["ActivityDailyChargeLastUpdateTime"] ?? 0) ? (int?)p["ActivityDailyChargeNum"] ?? 0 : 0;
-		var vip = Tables.Get("VIPTabData").AsArray().Where(v => (int)v["Cost"] <= ((int?)p["TotalCharge"] ?? 0)).OrderBy(v => (int)v["Level"]).LastOrDefault();
+		int done = Today(c, Num(p["ActivityDailyChargeLastUpdateTime"])) ? (int)Num(p["ActivityDailyChargeNum"]) : 0;
+		var vip = Tables.Get("VIPTabData").AsArray().Where(v => (int)Num(v["Cost"]) <= (int)Num(p["TotalCharge"])).OrderBy(v => (int)Num(v["Level"])).LastOrDefault();
 		var prices = Tables.Get("RecoverData").AsObject();
 		var price = prices[(done + 1).ToString()] ?? prices.Last().Value;
 		var gains = c.Server.State["ActivityDataTabs"]["GameCoinExchangeTab"]["Values"].AsArray();
-		int level = (int)p["Level"];
-		if (!Open(c, 3) || done >= Tables.Constant(11) + ((int?)vip?["SubData"][10] ?? 0) || level > gains.Count || !ItemGrant.Pay(c.Account, 1, (int)price["Exchange"]))
+		int level = (int)Num(p["Level"]);
+		if (!Open(c, 3) || done >= Tables.Constant(11) + (int)Num(vip?["SubData"][10]) || level > gains.Count || !ItemGrant.Pay(c.Account, 1, (int)Num(price["Exchange"])))
 			return Error(Res.ERR_INCORRECT_DATA);
 		p["ActivityDailyChargeNum"] = done + 1;
 		p["ActivityDailyChargeLastUpdateTime"] = GameServer.Now;
-		ItemGrant.Give(c.Account, new[] { (10011001, (int)gains[level - 1]) });
+		ItemGrant.Give(c.Account, new[] { (10011001, (int)Num(gains[level - 1])) });
 		return Ok(PlayerUpdate(c.Account, "StoreCoin", "GameCoin", "ActivityDailyChargeNum", "ActivityDailyChargeLastUpdateTime"));
 	}
 
@@ -101,9 +102,9 @@ class ActivitiesArea : IArea {
 		if (!Open(c, 4, eventIdx) || row == null)
 			return Error(Res.ERR_INCORRECT_DATA);
 		var info = Get(c, "LimitedSaleExchangeNum", eventIdx)?[num.ToString()];
-		int times = info == null || (int)row["Reset"] == 1 && !Today(c, (long)info["updateTime"]) ? 0 : (int)info["times"];
-		int coin = (int)row["CoinType"], price = (int)row["Price"];
-		if (times >= (int)row["Quota"] || !(coin <= 2 ? ItemGrant.Pay(c.Account, coin, price) : ItemGrant.Take(c.Account, coin, price)))
+		int times = info == null || (int)Num(row["Reset"]) == 1 && !Today(c, Num(info["updateTime"])) ? 0 : (int)Num(info["times"]);
+		int coin = (int)Num(row["CoinType"]), price = (int)Num(row["Price"]);
+		if (times >= (int)Num(row["Quota"]) || !(coin <= 2 ? ItemGrant.Pay(c.Account, coin, price) : ItemGrant.Take(c.Account, coin, price)))
 			return Error(Res.ERR_INCORRECT_DATA);
 		(Get(c, "LimitedSaleExchangeNum", eventIdx) ?? Set(c, "LimitedSaleExchangeNum", eventIdx, new JsonObject()))[num.ToString()] =
 			new JsonObject { ["times"] = times + 1, ["updateTime"] = GameServer.Now };
@@ -118,10 +119,10 @@ class ActivitiesArea : IArea {
 		int eventIdx = c.Int("eventIdx"), charge = c.Int("charge");
 		var row = Row(c, "ChargeAmountTab", eventIdx, "Charge", charge);
 		var info = Get(c, "ChargeAmount", eventIdx)?[charge.ToString()];
-		if (!Open(c, 6, eventIdx) || row == null || info == null || (int)info["remainTimes"] <= 0 || (int)info["gotTimes"] >= (int)row["Quota"])
+		if (!Open(c, 6, eventIdx) || row == null || info == null || (int)Num(info["remainTimes"]) <= 0 || (int)Num(info["gotTimes"]) >= (int)Num(row["Quota"]))
 			return Error(Res.ERR_INCORRECT_DATA);
-		info["remainTimes"] = (int)info["remainTimes"] - 1;
-		info["gotTimes"] = (int)info["gotTimes"] + 1;
+		info["remainTimes"] = (int)Num(info["remainTimes"]) - 1;
+		info["gotTimes"] = (int)Num(info["gotTimes"]) + 1;
 		return Granted(c, row["Reward"], "ChargeAmount");
 	}
 
@@ -131,7 +132,7 @@ class ActivitiesArea : IArea {
 		if (!Open(c, 8) || (bool?)c.Player["EnterInviteCode"] == true || inviter == null || inviter == c.Account)
 			return Error(Res.ERR_INCORRECT_DATA);
 		c.Player["EnterInviteCode"] = true;
-		inviter["player"]["InviteCodeNum"] = ((int?)inviter["player"]["InviteCodeNum"] ?? 0) + 1;
+		inviter["player"]["InviteCodeNum"] = (int)Num(inviter["player"]["InviteCodeNum"]) + 1;
 		return Ok(PlayerUpdate(c.Account, "EnterInviteCode"));
 	}
 
@@ -140,9 +141,9 @@ class ActivitiesArea : IArea {
 		int idx = c.Int("idx");
 		var row = c.Server.State["ActivityDataTabs"]["InviteDataTab"]?[idx.ToString()];
 		var got = (c.Player["inviteCodeReward"] ??= new JsonArray()).AsArray();
-		bool reached = row != null && ((int)row["Condition"] == 1 ? (bool?)c.Player["EnterInviteCode"] == true
-			: (int)row["Condition"] == 2 && ((int?)c.Player["InviteCodeNum"] ?? 0) >= (int)row["Value"]);
-		if (!Open(c, 8) || !reached || got.Any(v => (int)v == idx))
+		bool reached = row != null && ((int)Num(row["Condition"]) == 1 ? (bool?)c.Player["EnterInviteCode"] == true
+			: (int)Num(row["Condition"]) == 2 && (int)Num(c.Player["InviteCodeNum"]) >= (int)Num(row["Value"]));
+		if (!Open(c, 8) || !reached || got.Any(v => Num(v) == idx))
 			return Error(Res.ERR_INCORRECT_DATA);
 		got.Add(idx);
 		return Granted(c, new JsonArray(new JsonObject { ["ID"] = row["RewardItemID"].DeepClone(), ["Num"] = row["RewardItemAmount"].DeepClone() }), "inviteCodeReward");
@@ -150,10 +151,10 @@ class ActivitiesArea : IArea {
 
 	/// <summary>Once a server day, constant 49 stamina on top of the current (BonusAP).</summary>
 	static JsonObject EatChicken(Call c) {
-		if (!Open(c, 10) || Today(c, (long?)c.Player["LastGotChickenTime"] ?? 0))
+		if (!Open(c, 10) || Today(c, Num(c.Player["LastGotChickenTime"])))
 			return Error(Res.ERR_INCORRECT_DATA);
 		c.Player["LastGotChickenTime"] = GameServer.Now;
-		c.Player["BonusAP"] = ((int?)c.Player["BonusAP"] ?? 0) + Tables.Constant(49);
+		c.Player["BonusAP"] = (int)Num(c.Player["BonusAP"]) + Tables.Constant(49);
 		return Ok(PlayerUpdate(c.Account, "LastGotChickenTime", "BonusAP"));
 	}
 
@@ -163,7 +164,7 @@ class ActivitiesArea : IArea {
 		var gift = c.Server.State["giftCodes"]?.AsArray().FirstOrDefault(g => (string)g["Code"] == code);
 		var used = (c.Account["usedGiftCodes"] ??= new JsonArray()).AsArray();
 		long now = GameServer.Now;
-		int reason = gift == null ? -2 : now < (long)gift["StartTime"] ? -4 : now >= (long)gift["EndTime"] ? -3 : used.Any(u => (string)u == code) ? -1 : 0;
+		int reason = gift == null ? -2 : now < Num(gift["StartTime"]) ? -4 : now >= Num(gift["EndTime"]) ? -3 : used.Any(u => (string)u == code) ? -1 : 0;
 		if (!Open(c, 11))
 			reason = -4;
 		if (reason != 0)

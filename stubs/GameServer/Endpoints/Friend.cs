@@ -1,4 +1,4 @@
-// Stand-in for the game server's friend endpoints (/friend/friendPage, /friend/replyInvitation).
+// Stand-in for the game server's friend endpoints (/friend/friendPage, /friend/replyInvitation, /friend/removeFriend).
 using System.Linq;
 using System.Text.Json.Nodes;
 using static StandIn.Reply;
@@ -9,6 +9,21 @@ class FriendArea : IArea {
 	public void Register(GameServer s) {
 		s.On("/friend/friendPage", FriendPage);
 		s.On("/friend/replyInvitation", ReplyInvitation);
+		s.On("/friend/removeFriend", RemoveFriend);
+	}
+
+	/// <summary>Both accounts drop each other; an account not among the friends is an error.</summary>
+	static JsonObject RemoveFriend(Call c) {
+		var id = c.Str("friend");
+		var friends = c.Account["friends"].AsArray();
+		var friend = friends.FirstOrDefault(f => (string)f == id);
+		var other = c.Server.FindAccount(id);
+		if (friend == null || other == null)
+			return Error(Res.ERR_INCORRECT_DATA);
+		friends.Remove(friend);
+		var back = other["friends"].AsArray();
+		back.Remove(back.FirstOrDefault(f => (string)f == (string)c.Player["accountID"]));
+		return Ok();
 	}
 
 	const int FriendLimit = 20;

@@ -4,6 +4,7 @@ using System;
 using System.Linq;
 using System.Text.Json.Nodes;
 using static StandIn.Reply;
+using static StandIn.Tables;
 
 namespace StandIn {
 
@@ -16,23 +17,23 @@ class GiftBoxArea : IArea {
 	/// <summary>DailyReward {LastGain: day of the year in server time, Day: days claimed}; after the last row the rows start over.</summary>
 	static JsonObject Daily(Call c) {
 		var reward = c.Player["DailyReward"];
-		int today = DateTimeOffset.FromUnixTimeSeconds(GameServer.Now + (long)c.Server.State["time_offset"]).DayOfYear;
+		int today = DateTimeOffset.FromUnixTimeSeconds(GameServer.Now + Num(c.Server.State["time_offset"])).DayOfYear;
 		var rows = Tables.Get("DailyLoginRewardTabData").AsArray();
-		if ((int)reward["LastGain"] == today || rows.Count == 0)
+		if ((int)Num(reward["LastGain"]) == today || rows.Count == 0)
 			return Error(Res.ERR_INCORRECT_DATA);
-		int day = (int)reward["Day"] % rows.Count + 1;
+		int day = (int)Num(reward["Day"]) % rows.Count + 1;
 		reward["Day"] = day;
 		reward["LastGain"] = today;
-		var grants = ItemGrant.Give(c.Account, ItemGrant.Groups(rows.First(r => (int)r["Days"] == day)["Item"]));
+		var grants = ItemGrant.Give(c.Account, ItemGrant.Groups(rows.First(r => (int)Num(r["Days"]) == day)["Item"]));
 		return Ok(grants.Prepend(PlayerUpdate(c.Account, "DailyReward")).ToArray());
 	}
 
 	/// <summary>LevelReward lists the levels claimed; a level not reached, claimed or not in the table is an error.</summary>
 	static JsonObject Level(Call c) {
 		int level = c.Int("level");
-		var row = Tables.Get("LevelRewardTabData").AsArray().FirstOrDefault(r => (int)r["Level"] == level);
+		var row = Tables.Get("LevelRewardTabData").AsArray().FirstOrDefault(r => (int)Num(r["Level"]) == level);
 		var got = (c.Player["LevelReward"] ??= new JsonArray()).AsArray();
-		if (row == null || level > (int)c.Player["Level"] || got.Any(l => (int)l == level))
+		if (row == null || level > (int)Num(c.Player["Level"]) || got.Any(l => Num(l) == level))
 			return Error(Res.ERR_INCORRECT_DATA);
 		got.Add(level);
 		var grants = ItemGrant.Give(c.Account, ItemGrant.Groups(row["Item"]));

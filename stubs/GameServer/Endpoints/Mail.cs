@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using static StandIn.Reply;
+using static StandIn.Tables;
 
 namespace StandIn {
 
@@ -17,7 +18,7 @@ class MailArea : IArea {
 	/// <summary>The account's "mails" (MailInfo keys), newest first.</summary>
 	static JsonObject Mailbox(Call c) {
 		var r = Ok();
-		r["mail"] = new JsonArray(c.Account["mails"].AsArray().OrderByDescending(m => (long)m["SendTime"]).Select(m => m.DeepClone()).ToArray());
+		r["mail"] = new JsonArray(c.Account["mails"].AsArray().OrderByDescending(m => Num(m["SendTime"])).Select(m => m.DeepClone()).ToArray());
 		return r;
 	}
 
@@ -26,11 +27,11 @@ class MailArea : IArea {
 		var mails = c.Account["mails"].AsArray();
 		bool all = c.Body["mailID"] is JsonValue v && v.TryGetValue(out int id) && id == 0;
 		var claimed = all ? mails.ToList() : new List<JsonNode> { Find(c) };
-		if (claimed.Count == 0 || claimed[0] == null || !all && (int)claimed[0]["Content"] == 0)
+		if (claimed.Count == 0 || claimed[0] == null || !all && (int)Num(claimed[0]["Content"]) == 0)
 			return Error(Res.ERR_INCORRECT_DATA);
 		foreach (var m in claimed)
 			mails.Remove(m);
-		return Ok(ItemGrant.Give(c.Account, claimed.Where(m => (int)m["Content"] != 0).Select(m => ((int)m["Content"], (int)m["Num"]))));
+		return Ok(ItemGrant.Give(c.Account, claimed.Where(m => (int)Num(m["Content"]) != 0).Select(m => ((int)Num(m["Content"]), (int)Num(m["Num"])))));
 	}
 
 	static JsonObject Read(Call c) {

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using static StandIn.Reply;
+using static StandIn.Tables;
 
 namespace StandIn {
 
@@ -33,18 +34,20 @@ class QuestArea : IArea {
 	}
 
 	/// <summary>
-	/// Takes a try and the stage's SP; mercenaryAccount "0" hires nobody, another player's account counts a hire on it.
-	/// The enemies, boss, elites and map items come from the stage's row.
+	/// Takes a try (an explore stage has none, but its island must have been found in the last 12 hours) and the stage's
+	/// SP; mercenaryAccount "0" hires nobody, another player's account counts a hire on it. The enemies, boss, elites and
+	/// map items come from the stage's row.
 	/// </summary>
 	static JsonObject EnterStage(Call c) {
-		var stage = Tables.Row("QuestStageData", "ID", c.Int("stageId"));
+		var stage = Row("QuestStageData", "ID", c.Int("stageId"));
 		var hire = c.Str("mercenaryAccount");
 		var mercenary = hire == "0" ? null : c.Server.FindAccount(hire);
-		if (stage == null || hire != "0" && (mercenary == null || mercenary == c.Account) || Kind(stage) != "Explore" && TriesLeft(c, stage) <= 0
-				|| !SpendSP(c, (int)stage["Cost"]))
+		bool open = stage != null && (Kind(stage) != "Explore" ? TriesLeft(c, stage) > 0
+			: c.Player["Explore"]?["Stage"]?[stage["ID"].ToString()] is JsonNode found && Num(found) + 43200 >= GameServer.Now);
+		if (!open || hire != "0" && (mercenary == null || mercenary == c.Account) || !SpendSP(c, (int)stage["Cost"]))
 			return Error(Res.ERR_INCORRECT_DATA);
 		if (mercenary != null)
-			mercenary["player"]["BeMercenaryCount"] = ((int?)mercenary["player"]["BeMercenaryCount"] ?? 0) + 1;
+			mercenary["player"]["BeMercenaryCount"] = Num(mercenary["player"]["BeMercenaryCount"]) + 1;
 		c.Account["playing"] = new JsonObject { ["stage"] = (int)stage["ID"], ["mercenary"] = hire };
 		var r = Ok(PlayerUpdate(c.Account, "APRefillTime", "BonusAP"), Try(c, stage));
 		r["EnterStageData"] = new JsonObject {
@@ -61,7 +64,7 @@ class QuestArea : IArea {
 	/// <summary>An enemy gives the BaseMoney and BaseExp of its card.</summary>
 	static JsonArray Enemies(JsonNode list) {
 		return new JsonArray((list?.AsArray() ?? new JsonArray()).Select(e => {
-			var card = Tables.Row("CardData", "ID", (int)e["ID"]);
+			var card = Row("CardData", "ID", (int)e["ID"]);
 			return (JsonNode)new JsonObject { ["enemyID"] = (int)e["ID"], ["rewardID"] = (int?)e["RewardID"] ?? 0,
 				["giveMoney"] = (int?)card?["BaseMoney"] ?? 0, ["giveExp"] = (int?)card?["BaseExp"] ?? 0 };
 		}).ToArray());
@@ -80,16 +83,15 @@ class QuestArea : IArea {
 	/// and the SP, and gives the raid's exp and gold and one of each real reward.
 	/// </summary>
 	static JsonObject Sweep(Call c) {
-		var stage = Tables.Row("QuestStageData", "ID", c.Int("stageId"));
+		var stage = Row("QuestStageData", "ID", c.Int("stageId"));
 		var quest = stage == null ? null : c.Account["quests"][stage["ID"].ToString()];
-		int charge = (int?)c.Player["TotalCharge"] ?? 0;
-		var vip = Tables.Get("VIPTabData").AsArray().Where(v => (int)v["Cost"] <= charge).OrderBy(v => (int)v["Level"]).LastOrDefault();
-		if (quest == null || (int)quest["rank"] != 3 || vip == null || (int)vip["SubData"][3] <= 0 || Kind(stage) != "Story" && Kind(stage) != "Special"
+		var vip = Get("VIPTabData").AsArray().Where(v => (int)v["Cost"] <= Num(c.Player["TotalCharge"])).OrderBy(v => (int)v["Level"]).LastOrDefault();
+		if (quest == null || Num(quest["rank"]) != 3 || vip == null || (int)vip["SubData"][3] <= 0 || Kind(stage) != "Story" && Kind(stage) != "Special"
 				|| (int)stage["DailyCount"] > 0 && TriesLeft(c, stage) <= 0 || !SpendSP(c, (int)stage["Cost"]))
 			return Error(Res.ERR_INCORRECT_DATA);
 		int exp = (int)stage["RaidExp"], coins = (int)stage["RaidMoney"];
 		ExploreArea.AddExp(c, exp);
-		c.Player["GameCoin"] = (long)c.Player["GameCoin"] + coins;
+		c.Player["GameCoin"] = Num(c.Player["GameCoin"]) + coins;
 		var items = stage["RealRewards"].AsArray().Select(id => ((int)id, 1)).ToList();
 		var blocks = new List<JsonObject> { PlayerUpdate(c.Account, "APRefillTime", "BonusAP", "Exp", "Level", "GameCoin"), Try(c, stage) };
 		blocks.AddRange(ItemGrant.Give(c.Account, items));
@@ -109,12 +111,12 @@ class QuestArea : IArea {
 	/// </summary>
 	static JsonObject ClearPresents(Call c, string rewards, string got, int minRank) {
 		int idx = c.Int("stageTagIdx");
-		var tag = Tables.Row("QuestStageTag", "ID", idx);
-		var stages = Tables.Get("QuestStageData").AsArray().Where(s => (int)s["TagID"] == idx).ToList();
+		var tag = Row("QuestStageTag", "ID", idx);
+		var stages = Get("QuestStageData").AsArray().Where(s => (int)s["TagID"] == idx).ToList();
 		var gotList = c.Player[got] ??= new JsonArray();
-		if (tag == null || stages.Count == 0 || gotList.AsArray().Any(t => (int)t == idx) || stages.Any(s => {
+		if (tag == null || stages.Count == 0 || gotList.AsArray().Any(t => Num(t) == idx) || stages.Any(s => {
 				var q = c.Account["quests"][s["ID"].ToString()];
-				return q == null || (int)q["state"] != 2 || (int)q["rank"] < minRank;
+				return q == null || Num(q["state"]) != 2 || Num(q["rank"]) < minRank;
 			}))
 			return Error(Res.ERR_INCORRECT_DATA);
 		gotList.AsArray().Add(idx);
@@ -129,26 +131,26 @@ class QuestArea : IArea {
 	}
 
 	static string Kind(JsonNode stage) {
-		return (string)Tables.Row("QuestStageTag", "ID", (int)stage["TagID"])?["Kind"];
+		return (string)Row("QuestStageTag", "ID", (int)stage["TagID"])?["Kind"];
 	}
 
 	/// <summary>The stage's DailyCount less today's tries (those of an earlier day count no more).</summary>
 	static int TriesLeft(Call c, JsonNode stage) {
 		var q = c.Account["quests"][stage["ID"].ToString()];
-		bool today = q != null && Tables.Day(c.Server, (long?)q["RefreshTime"] ?? 0) == Tables.Day(c.Server, GameServer.Now);
-		return (int)stage["DailyCount"] - (today ? (int)q["Times"] : 0);
+		bool today = q != null && Day(c.Server, Num(q["RefreshTime"])) == Day(c.Server, GameServer.Now);
+		return (int)stage["DailyCount"] - (today ? (int)Num(q["Times"]) : 0);
 	}
 
 	/// <summary>One more try today: a stage not played before is added as played.</summary>
 	static JsonObject Try(Call c, JsonNode stage) {
 		var quests = c.Account["quests"].AsObject();
 		var key = stage["ID"].ToString();
-		bool today = quests[key] != null && Tables.Day(c.Server, (long?)quests[key]["RefreshTime"] ?? 0) == Tables.Day(c.Server, GameServer.Now);
+		bool today = quests[key] != null && Day(c.Server, Num(quests[key]["RefreshTime"])) == Day(c.Server, GameServer.Now);
 		if (quests[key] == null) {
 			quests[key] = new JsonObject { ["ID"] = (int)stage["ID"], ["rank"] = 0, ["state"] = 1, ["Times"] = 1, ["RefreshTime"] = GameServer.Now };
 			return Block(DataType.QUEST_LIST, DataMode.APPEND, new JsonArray(quests[key].DeepClone()));
 		}
-		quests[key]["Times"] = (today ? (int)quests[key]["Times"] : 0) + 1;
+		quests[key]["Times"] = (today ? Num(quests[key]["Times"]) : 0) + 1;
 		quests[key]["RefreshTime"] = GameServer.Now;
 		return Block(DataType.QUEST_LIST, DataMode.UPDATE, quests[key].DeepClone());
 	}
@@ -158,9 +160,9 @@ class QuestArea : IArea {
 		var p = c.Player;
 		if (ExploreArea.Points(c, "StaminaMax", "APRefillTime", "BonusAP", "ApRecoverTime") < cost)
 			return false;
-		int bonus = System.Math.Min((int?)p["BonusAP"] ?? 0, cost);
-		p["BonusAP"] = ((int?)p["BonusAP"] ?? 0) - bonus;
-		p["APRefillTime"] = System.Math.Max(GameServer.Now, (long)p["APRefillTime"]) + (long)(cost - bonus) * (long)c.Server.State["server_config"]["ApRecoverTime"];
+		long bonus = System.Math.Min(Num(p["BonusAP"]), cost);
+		p["BonusAP"] = Num(p["BonusAP"]) - bonus;
+		p["APRefillTime"] = System.Math.Max(GameServer.Now, Num(p["APRefillTime"])) + (cost - bonus) * Num(c.Server.State["server_config"]["ApRecoverTime"]);
 		return true;
 	}
 }
