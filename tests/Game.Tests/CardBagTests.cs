@@ -13,7 +13,7 @@ public class CardBagTests {
 			Assert.Equal("[ff0000]3/10[-]", play.Text(Rows + "23/Num"));
 			Assert.Equal(Rows + "23/Combine is disabled", play.Player.Click(Rows + "23/Combine"));
 			Assert.Equal("[00ff00]12/10[-]", play.Text(Rows + "22/Num"));
-			play.Click(Rows + "22/Combine");
+			Tap(play, Rows + "22/Combine");
 			play.Until(() => play.Text(Reward + "/List/Grid/0/Name") == "[3c96ff]Brawler Kai[-]");
 			play.Click(Reward + "/Close");
 			Assert.Equal("9/100", play.Text(Bag + "/Count"));
@@ -27,7 +27,7 @@ public class CardBagTests {
 			play.Until(() => play.Player.Find(Rows + "13") == null);
 			lock (play.Server.State) {
 				var cards = TeamTests.Cards(play);
-				Assert.Equal(15700, (long)play.Server.FindAccount("10000001")["player"]["GameCoin"]);
+				Assert.Equal("15700", play.Server.FindAccount("10000001")["player"]["GameCoin"].ToJsonString());
 				Assert.False(cards.ContainsKey("13") || cards.ContainsKey("14"));
 				Assert.Contains(cards, c => (int)c.Value["ID"] == 1023014);
 				Assert.Equal(2, (int)Items(play)["22"]["Num"]);

@@ -11,9 +11,9 @@ public class CardTests {
 		return play.Player.Get<UITexture>(path)?.mainTexture?.name;
 	}
 
-	static long Coins(Play play) {
+	static string Coins(Play play) {
 		lock (play.Server.State)
-			return (long)play.Server.FindAccount("10000001")["player"]["GameCoin"];
+			return play.Server.FindAccount("10000001")["player"]["GameCoin"].ToJsonString();
 	}
 
 	[Fact]
@@ -97,7 +97,7 @@ public class CardTests {
 			BagTests.Tap(play, "UI Root/CardRefineAniView(Clone)/Ok");
 			play.Until(() => play.Text(Refine + "/Normal/Cost") == "800" && Texture(play, Refine + "/Normal/Material") == "Bottle");
 			Assert.Equal("icon_refine_on", play.Player.Get<UISprite>(Refine + "/Ranks/1").spriteName);
-			Assert.Equal(14500, Coins(play));
+			Assert.Equal("14500", Coins(play));
 			lock (play.Server.State)
 				Assert.Equal((1, false), ((int)Cards(play)["3"]["RankValue"], Cards(play).ContainsKey("11")));
 			Assert.Empty(EngineHost.Errors);
@@ -127,7 +127,7 @@ public class CardTests {
 			Assert.Equal("[be5aff]Bosun Tobin[-]", play.Text("UI Root/CardRefineSpAniView(Clone)/Name"));
 			play.Click("UI Root/CardRefineSpAniView(Clone)/Ok");
 			play.Until(() => play.Text(BagTests.Rows + "4/Name") == "[be5aff]Bosun Tobin[-]");
-			Assert.Equal(9000, Coins(play));
+			Assert.Equal("9000", Coins(play));
 			lock (play.Server.State) {
 				Assert.Equal((1014001, 0), ((int)Cards(play)["4"]["ID"], (int)Cards(play)["4"]["RankValue"]));
 				Assert.Equal(5, (int)BagTests.Items(play)["2"]["Num"]);

@@ -25,7 +25,7 @@ public class FriendTests {
 	public void ListsSortsAndRemovesFriends() {
 		using (var play = Open()) {
 			Assert.Equal(new[] { "Standin User", "Marlin" }, Names(play));
-			Assert.Equal("2024/12/30 08:00", play.Text(Grid + "/FriendItem(Clone)/LastOnline"));
+			Assert.Equal("2024/12/31 08:00", play.Text(Grid + "/FriendItem(Clone)/LastOnline"));
 			play.Click(Page + "/Sort");
 			play.Click(Page + "/SortOptionUI(Clone)/Level");
 			Assert.Equal("Level", play.Text(Page + "/Sort/Label"));

@@ -12,9 +12,13 @@ public class J10Scratch {
 		using (var play = new Play()) {
 			play.LoginToMain();
 			play.ClosePopups();
-			StoreView.CreateChargePage(false, false);
-			play.Player.Frames(60);
-			output.WriteLine(play.Player.Dump("UI Root/StoreView(Clone)"));
+			play.Click(Play.Main + "/Tabs/Store");
+			play.Until("UI Root/StoreView(Clone)/Egg/Machine");
+			play.Click("UI Root/StoreView(Clone)/Tabs/Store");
+			play.Click("UI Root/StoreView(Clone)/Store/Scroll/Grid/2/Buy");
+			play.Click(Play.MsgBox + "/Buttons/Ok");
+			play.Player.Frames(3); output.WriteLine(play.Player.Dump("UI Root/ActivitiesView(Clone)")); play.Player.Frames(90);
+			output.WriteLine(play.Player.Dump("UI Root"));
 			output.WriteLine(string.Join("\n", EngineHost.Errors));
 		}
 	}

@@ -28,8 +28,7 @@ public class ShipTests {
 	[Fact]
 	public void RefitsBuysAndBoardsShipsFromTheTeamMenu() {
 		using (var play = BagTests.Open("Boat", Ships + "/Name")) {
-			play.Until(() => play.Text(Ships + "/Name") == "Sloop");
-			Assert.Equal("13", play.Text(Ships + "/Parts/Num"));
+			play.Until(() => play.Text(Ships + "/Name") == "Sloop" && play.Text(Ships + "/Parts/Num") == "13");
 			Assert.Equal("2", play.Text(Mine + "/Lv"));
 			Assert.Equal("Leave", play.Text(Mine + "/Board/Label"));
 			Assert.Equal(Mine + "/Board is disabled", play.Player.Click(Mine + "/Board"));
