@@ -23,7 +23,7 @@ public class CutinEffectBehavior : MonoBehaviour
 
 	public void ShowCutinEffect(bool isPlayer, Sprite roleSprite, SkillTableData skill, bool isTestScene)
 	{
-		gameObject.SetActive(true);System.Console.WriteLine("CUTIN " + skill.Name);
+		gameObject.SetActive(true);
 		if (rolePicture)
 		{
 			rolePicture.sprite = roleSprite;

@@ -46,8 +46,13 @@ public class MapPlayController : MonoBehaviour
 	bool acting, walking;
 	Vector2 drag;
 
+	/// <summary>
+	/// Without assets the stage is entered and its map starts afresh; a battle coming back hands its own.
+	/// </summary>
 	public static void enterMap(PlayAssetPlatte assets)
 	{
+		if (assets == null)
+			StaticDatas.Clear();
 		platte = assets ?? new PlayAssetPlatte();
 		App.changeScene(GlobalConst.SceneMapPlay, null, () => instance.startLoading());
 	}

@@ -119,10 +119,10 @@ public class QuestTests {
 			Assert.Equal("Tries left: 4", play.Text(Detail + "/Count"));
 			Assert.Equal("15100", play.Text(Play.Main + "/Header/GameCoin"));
 			Assert.Equal("58/64", play.Text(Play.Main + "/Header/SP/Label"));
-			Assert.Equal(1, (int)Server(play, "accounts/0/quests/1001001/Times"));
+			Assert.Equal("1", Server(play, "accounts/0/quests/1001001/Times").ToJsonString());
 			Tap(play, Sweep + "/Sweep");
 			play.Until(() => play.Text(Play.Main + "/Header/GameCoin") == "15200");
-			Assert.Equal(2, (int)Server(play, "accounts/0/quests/1001001/Times"));
+			Assert.Equal("2", Server(play, "accounts/0/quests/1001001/Times").ToJsonString());
 			Assert.Empty(EngineHost.Errors);
 		}
 	}
@@ -178,8 +178,8 @@ public class QuestTests {
 			Assert.Empty(EngineHost.Errors);
 			play.Until(() => MapPlayCommonDefine.StaticDatas.mercenaryDatas.Count == 0);
 			Assert.Equal("{\"stage\":1001001,\"mercenary\":\"10000004\"}", Server(play, "accounts/0/playing").ToJsonString());
-			Assert.Equal(1, (int)Server(play, "accounts/0/quests/1001001/Times"));
-			Assert.Equal(1, (int)Server(play, "accounts/3/player/BeMercenaryCount"));
+			Assert.Equal("1", Server(play, "accounts/0/quests/1001001/Times").ToJsonString());
+			Assert.Equal("1", Server(play, "accounts/3/player/BeMercenaryCount").ToJsonString());
 		}
 	}
 }

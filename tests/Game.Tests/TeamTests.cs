@@ -39,10 +39,17 @@ public class TeamTests {
 
 	[Fact]
 	public void ChangingASlotTakesTheCardPickedFromTheList() {
+		const string Source = "UI Root/SourceSubUI(Clone)/List/Grid/";
 		using (var play = Formation(1)) {
 			Assert.Equal("[3c96ff]Cutpurse Wren[-]", play.Text(Info + "/Detail/Name"));
 			Assert.Equal("[ffd700]Partners in Crime[-]", play.Text(Info + "/Friendships/1"));
 			Assert.Equal("120", play.Text(Info + "/Friendship/Label"));
+			BagTests.Tap(play, Info + "/Source");
+			play.Until(Source + "1/Go");
+			Assert.Equal("Harbor Waters Smugglers' Cove", play.Text(Source + "0/Name"));
+			Assert.Equal(Source + "1/Go is disabled", play.Player.Click(Source + "1/Go"));
+			play.Click("UI Root/SourceSubUI(Clone)/Close");
+			Assert.Null(play.Player.Find("UI Root/SourceSubUI(Clone)"));
 			play.Click(Info + "/Change");
 			play.Until(List + "13/Btn");
 			Assert.Equal(new[] { "1", "4", "2", "3", "14", "13" }, play.Player.Find(List).GetComponent<UIGrid>().GetChildList().Select(t => t.name));

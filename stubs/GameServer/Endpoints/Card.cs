@@ -56,7 +56,7 @@ class CardArea : IArea {
 	/// <summary>Removes the cards; what they wore goes back to the bag.</summary>
 	static JsonObject[] Remove(Call c, IEnumerable<JsonObject> cards) {
 		var worn = new List<JsonNode>();
-		foreach (var card in cards.ToList()) {
+		foreach (var card in cards) {
 			foreach (var e in card["Equipment"]?.AsArray() ?? new JsonArray()) {
 				var item = c.Account["items"][I(e).ToString()];
 				if (item == null) continue;
