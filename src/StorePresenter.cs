@@ -15,7 +15,7 @@ public class StorePresenter
     StoreTabKind CurTab;
     int mGacha1Cost;
     int mGacha2Cost;
-    List<PurchaseProductInfo> purchaseProducts;
+    List<PurchaseProductInfo> purchaseProducts = new List<PurchaseProductInfo>();
     PurchaseProductInfo largestPurchaseProduct;
 	
     public StorePresenter(IStoreView view)

@@ -149,6 +149,7 @@ public class GameServer {
 		else {
 			try {
 				reply = route.handler(call);
+				NewbieArea.Finished(path, call, reply);
 			} catch (BadRequest e) {
 				Console.Error.WriteLine("GameServer: " + path + " bad field " + e.Message);
 				reply = Error(Res.ERR_INVALID_REQUEST);

@@ -105,10 +105,20 @@ public class UIProgressBar : MonoBehaviour {
 
 public class UISlider : UIProgressBar {}
 
-// The host types by setting value, then calls Submit, as NGUI does on the Enter key.
+// The host types by setting value (a change raises onChange), then calls Submit, as NGUI does on the Enter key.
 public class UIInput : MonoBehaviour {
-	public string value = "", defaultText = "";
-	public List<EventDelegate> onSubmit = new List<EventDelegate>();
+	[SerializeField] string mValue = "";
+	public string defaultText = "";
+	public List<EventDelegate> onSubmit = new List<EventDelegate>(), onChange = new List<EventDelegate>();
+
+	public string value {
+		get { return mValue; }
+		set {
+			if (mValue == value) return;
+			mValue = value;
+			EventDelegate.Execute(onChange);
+		}
+	}
 
 	public void Submit() {
 		if (enabled && gameObject.activeInHierarchy) EventDelegate.Execute(onSubmit);

@@ -7,35 +7,51 @@ using Xunit.Abstractions;
 public class J19Scratch {
 	readonly ITestOutputHelper output;
 	public J19Scratch(ITestOutputHelper output) { this.output = output; }
-	static void Tap(Play play, string path) {
-		play.Until(path);
-		play.Player.Frames(1);
-		play.Until(() => play.Player.Click(path) == null);
-		play.Player.Frames(1);
+	void Show(Play play, string path = null) {
+		play.Player.Until(() => false, 60);
+		output.WriteLine("----\n" + play.Player.Dump(path));
+		output.WriteLine(string.Join("\n", EngineHost.Errors));
 	}
 
 	[Fact]
-	public void Story() {
+	public void NewAccount() {
 		using (var play = new Play()) {
-			lock (play.Server.State) play.Server.FindAccount("10000001")["quests"].AsObject().Remove("1001004");
-			play.LoginToMain();
-			play.ClosePopups();
-			const string Q = "UI Root/QuestPanel(Clone)";
-			play.Click(Play.Home + "/Quest");
-			Tap(play, Q + "/UIRoot/Tags/Scroll/Grid/StageTag1001");
-			Tap(play, Q + "/UIRoot/Stages/Scroll/Grid/Quest1001004");
-			Tap(play, "UI Root/QuestStageDetailPanel(Clone)/Go");
-			Tap(play, "UI Root/BattlePrepareUI(Clone)/Go");
-			const string S = "UI Root/StoryPanel(Clone)";
-			for (int i = 0; i < 7; i++) {
-				play.Player.Until(() => false, 60);
-				output.WriteLine(play.Player.Dump(S));
-				output.WriteLine("L=" + play.Player.Find(S + "/Left")?.transform.localPosition + " R=" + play.Player.Find(S + "/Right")?.transform.localPosition);
-				play.Player.Click(S);
-			}
+			lock (play.Server.State) play.Server.FindAccount("10000001")["token"] = "elsewhere";
+			play.FastLogin();
+			play.Until(Play.Login + "/ServerView/Now");
+			play.Click(Play.Login);
+			const string C = "UI Root/CreateRoleView(Clone)";
+			play.Until(C + "/Ok");
+			Show(play, C);
+			play.Click(C + "/Right");
+			Show(play, C);
+			play.Click(C + "/Ok");
+			play.Until("UI Root/StoryPanel(Clone)/Text");
 			play.Player.Until(() => false, 60);
-			output.WriteLine(play.Player.Dump());
-			output.WriteLine(string.Join("\n", EngineHost.Errors));
+			play.Click("UI Root/StoryPanel(Clone)");
+			play.Player.Until(() => false, 60);
+			play.Click("UI Root/StoryPanel(Clone)");
+			play.Player.Until(() => play.Player.Find("Field/Roles/Role0") != null && play.Player.Find("LoadingTransition/Panel/Circle") == null);
+			Show(play);
+			play.Player.Drag("UI Root/Touch", 80, 0);
+			play.Player.Frames(15);
+			play.Until("UI Root/NewbieTeachingView(Clone)/Dialog/Label");
+			play.Click("UI Root/NewbieTeachingView(Clone)");
+			play.Until(() => play.Player.Find("Battle/States/PlayerChoose") != null && play.Player.Get<UIButton>("UI Root/BattleUI/Commands/AI").isEnabled);
+			play.Click("UI Root/BattleUI/Commands/AI");
+			bool end = play.Player.Until(() => play.Player.Find("Battle/States/End") != null, 6000);
+			output.WriteLine("end " + end);
+			Show(play, "UI Root");
+			for (int i = 0; i < 10; i++) { play.Player.Click("UI Root/BattleUI/Screen"); play.Player.Until(() => false, 100); if (play.Player.Find("Field/Roles/Role0") != null) break; }
+			Show(play, "UI Root");
+			play.Player.Drag("UI Root/Touch", 80, 0);
+			play.Player.Frames(15);
+			play.Until("UI Root/RankingBoard(Clone)/Board/Ok");
+			play.Player.Frames(1);
+			play.Click("UI Root/RankingBoard(Clone)/Board/Ok");
+			for (int i = 0; i < 4; i++) Show(play, "UI Root");
+			lock (play.Server.State) output.WriteLine(play.Server.Accounts.Last().ToJsonString());
+			lock (play.Server.State) output.WriteLine(play.Server.Accounts.Last().ToJsonString());
 		}
 	}
 }

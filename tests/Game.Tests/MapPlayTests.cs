@@ -99,8 +99,8 @@ public class MapPlayTests {
 			Tap(play, Board + "/Ok");
 			const string Cards = "UI Root/RankingBoard(Clone)/LevelUpCardListUI(Clone)";
 			play.Until(Cards + "/Scroll/Grid/LevelUpCardItem(Clone)");
-			Assert.Equal("6", play.Text(Cards + "/Scroll/Grid/LevelUpCardItem(Clone)/LV/Old"));
-			Assert.Equal("7", play.Text(Cards + "/Scroll/Grid/LevelUpCardItem(Clone)/LV/New"));
+			Assert.Contains(("6", "7"), play.Player.Get<UIGrid>(Cards + "/Scroll/Grid").GetChildList()
+				.Select(t => (t.Find("LV/Old").GetComponent<UILabel>().text, t.Find("LV/New").GetComponent<UILabel>().text)));
 			Tap(play, Cards + "/Ok");
 			Assert.Equal("Coral", play.Text("UI Root/RankingBoard(Clone)/FriendInviteUI(Clone)/Name"));
 			Tap(play, "UI Root/RankingBoard(Clone)/FriendInviteUI(Clone)/Invite");

@@ -10,11 +10,13 @@ using Xunit;
 
 public class StoreTests {
 	const string Store = "UI Root/StoreView(Clone)", Result = "UI Root/GachaResultPanel(Clone)", Toast = "UI Root/CentralMsg(Clone)/Msg/Label";
-	const string Shelf = Store + "/Store/Scroll/Grid/", Packs = Store + "/Charge/Scroll/Grid/";
+	const string Shelf = Store + "/Store/Scroll/Grid/", Packs = Store + "/Charge/Scroll/Grid/", Events = "UI Root/ActivitiesView(Clone)/Below/Grid/";
 
+	// Logs in and opens the store once the back title has slid out after the popups (0.5 s).
 	static void OpenStore(Play play) {
 		play.LoginToMain();
 		play.ClosePopups();
+		play.Player.Frames(30);
 		play.Click(Play.Main + "/Tabs/Store");
 		play.Until(Store + "/Egg/Machine");
 	}
@@ -147,7 +149,10 @@ public class StoreTests {
 			play.Click(Store + "/Tabs/Store");
 			play.Click(Shelf + "2/Buy");
 			Answer(play, "Not enough gold. Get more?");
-			play.Until(Play.Main + "/Tabs/Activity/Outline");
+			string exchange = null;
+			play.Until(() => (exchange = Enumerable.Range(0, 20).Select(i => Events + i + "/" + i).FirstOrDefault(p => play.Text(p + "/Title") == "Gold Exchange")) != null);
+			play.Click(exchange + "/Charge");
+			play.Until(Packs + "02");
 			Assert.Equal(100, Value(play, "PirateCoin"));
 			Assert.Equal(120, Value(play, "StoreCoin"));
 			Assert.Equal(15000, Value(play, "GameCoin"));
