@@ -17,8 +17,11 @@ public class MapPlayTests {
 	}
 
 	/// <summary>Logs in (after seed changes the server's state) and enters the story stage through the quest list and the
-	/// battle preparation, hiring the ally of that row of the list when given; returns on the map.</summary>
+	/// battle preparation, hiring the ally of that row of the list when given; returns on the map. The play statics start as
+	/// in a fresh app (an earlier test may have left a stage or a PvP battle unfinished).</summary>
 	static Play EnterStage(int stage, Action<JsonObject> seed = null, int ally = -1) {
+		PlayDataMgr.Instance.ClearDatas();
+		PvpBattleDataProvider.IsInPvP = false;
 		var play = new Play();
 		if (seed != null)
 			lock (play.Server.State) seed(play.Server.State);
@@ -64,7 +67,7 @@ public class MapPlayTests {
 	[Fact]
 	public void WalkingTheHarborMeetsItsPeopleChestsAndPiratesAndClearsTheStage() {
 		using (var play = EnterStage(1001003, s => {
-			s["accounts"][0]["cards"]["3"]["ExpValue"] = 1000;
+			s["accounts"][0]["cards"]["1"]["ExpValue"] = 6900;
 			s["accounts"][0]["quests"]["1001003"] = new JsonObject { ["ID"] = 1001003, ["rank"] = 0, ["state"] = 1, ["Times"] = 1 };
 		}, ally: 2)) {
 			Tap(play, "Field/Events/Npc1");
@@ -99,7 +102,7 @@ public class MapPlayTests {
 			Tap(play, Board + "/Ok");
 			const string Cards = "UI Root/RankingBoard(Clone)/LevelUpCardListUI(Clone)";
 			play.Until(Cards + "/Scroll/Grid/LevelUpCardItem(Clone)");
-			Assert.Contains(("6", "7"), play.Player.Get<UIGrid>(Cards + "/Scroll/Grid").GetChildList()
+			Assert.Contains(("12", "13"), play.Player.Get<UIGrid>(Cards + "/Scroll/Grid").GetChildList()
 				.Select(t => (t.Find("LV/Old").GetComponent<UILabel>().text, t.Find("LV/New").GetComponent<UILabel>().text)));
 			Tap(play, Cards + "/Ok");
 			Assert.Equal("Coral", play.Text("UI Root/RankingBoard(Clone)/FriendInviteUI(Clone)/Name"));
@@ -113,7 +116,7 @@ public class MapPlayTests {
 			Assert.Null(Server(play, "accounts/0/playing"));
 			Assert.Single(Server(play, "accounts/0/cards").AsObject(), c => (int)c.Value["ID"] == 1023014);
 			Assert.Equal(13, (int)Server(play, "accounts/0/items/22/Num"));
-			Assert.Equal(7, (int)Server(play, "accounts/0/cards/3/Lv"));
+			Assert.Equal(13, (int)Server(play, "accounts/0/cards/1/Lv"));
 			Assert.Contains("10000001", Server(play, "accounts/3/invitations").AsArray().Select(id => (string)id));
 			Assert.Empty(EngineHost.Errors);
 		}

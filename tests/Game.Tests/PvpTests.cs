@@ -66,6 +66,7 @@ public class PvpTests {
 			play.Click(Row + "/Team");
 			play.Until(Member + "/Grid/PvpMemberInfo(Clone)");
 			Assert.Equal("Coral", play.Text(Member + "/Name"));
+			Assert.Equal(new[] { "Coral 9", "Brawler Kai 7" }, Texts(play, Member + "/Grid", "Name", "Lv"));
 			play.Click(Member + "/Grid/PvpMemberInfo(Clone)");
 			play.Until(() => play.Text(Card + "/Detail/Lv") == "9/60");
 			Assert.Equal("[ffffff]Cutlass[-]", play.Text(Card + "/Equips/Equip1/Name"));
@@ -111,6 +112,7 @@ public class PvpTests {
 				Assert.Equal(19, (int)rowan["pvpRank"]);
 				Assert.Equal(23, (int)coral["pvpRank"]);
 				Assert.Equal(330, (int)rowan["player"]["PirateCoin"]);
+				Assert.Equal("[50,20]", rowan["player"]["GotRankQualifications"].ToJsonString());
 				Assert.Equal("Rowan", (string)coral["pvpReports"].AsArray().Last()["targetName"]);
 				Assert.False((bool)coral["pvpReports"].AsArray().Last()["win"]);
 			}

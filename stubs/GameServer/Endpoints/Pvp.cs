@@ -92,8 +92,8 @@ class PvpArea : IArea {
 			return Error(Res.ERR_INCORRECT_DATA);
 		c.Player["pvpRemainTimes"] = left - 1;
 		c.Player["PVPRemainTimeUpdateTime"] = GameServer.Now;
-		c.Account["pvpFight"] = target["player"]["accountID"].DeepClone();
 		var p = target["player"];
+		c.Account["pvpFight"] = p["accountID"].DeepClone();
 		var r = Ok(PlayerUpdate(c.Account, "pvpRemainTimes", "PVPRemainTimeUpdateTime"));
 		r["targetPVPData"] = new JsonObject { ["accountID"] = p["accountID"].DeepClone(), ["playerLV"] = p["Level"].DeepClone(), ["teamCards"] = TeamCards(target),
 			["teamEquipments"] = TeamEquipments(target), ["rank"] = rank, ["team"] = p["Team"].DeepClone() };
