@@ -629,8 +629,142 @@ public class SceneEventData : MonoBehaviour {
 		}
     }
 
+    /// <summary>
+    /// Writes to fileName the JSON that LoadSceneEventData reads: the blocks' exits and transports, then every spawn,
+    /// trigger, rolling block and marsh cell with its events.
+    /// </summary>
     public void SaveSceneEventData() {
+		var blocks = new List<object>();
+		foreach (MapBlock block in GetBlocks()) {
+			var b = new Dictionary<string, object> { { "Row", block.row }, { "Col", block.col }, { "Exit", block.exitData }, { "Transport", (int)block.transport } };
+			if (block.transport == TransportType.Transport) {
+				b["TransX"] = (int)block.trasnToBlock.x;
+				b["TransY"] = (int)block.trasnToBlock.y;
+			} else if (block.transport == TransportType.TransToMap) {
+				b["TransMap"] = block.transMap;
+				b["TransEventData"] = block.eventData;
+			}
+			blocks.Add(b);
+		}
+		var elites = new List<object>();
+		foreach (EnemySpawn spawn in eliteEnemySpawns) {
+			var e = Cell(spawn.position);
+			e["Index"] = spawn.index;
+			elites.Add(e);
+		}
+		var treasures = new List<object>();
+		foreach (TreasureSpawn spawn in treasureSpawns) {
+			var t = Cell(spawn.position);
+			t["Rare"] = (int)spawn.Kind;
+			t["Weight"] = spawn.Weight;
+			treasures.Add(t);
+		}
+		var stories = new List<object>();
+		foreach (StoryTrigger trigger in storyTriggers) {
+			var t = Cell(trigger.block);
+			t["StoryID"] = trigger.StoryID;
+			stories.Add(t);
+		}
+		var rollings = new List<object>();
+		foreach (RollingBlock rb in rollingBlocks) {
+			var roads = new List<object>();
+			foreach (RollingRoad road in rb.rollingRoads)
+				roads.Add(new Dictionary<string, object> { { "Start", (int)road.start }, { "End", (int)road.end } });
+			var r = Cell(rb.block);
+			r["RollingRoad"] = roads;
+			rollings.Add(r);
+		}
+		var marshCells = new List<object>();
+		foreach (Vector2 m in marshs)
+			marshCells.Add(Cell(m));
+		var data = new Dictionary<string, object> {
+			{ "Blocks", blocks }, { "EnemySpawns", Cells(enemySpawns) }, { "BossSpawns", Cells(bossSpawns) }, { "EliteEnemySpawns", elites },
+			{ "TreasureSpawns", treasures }, { "NpcEventSpawns", Spawns(npcSpawns) }, { "StoryTriggers", stories },
+			{ "TriggerEvents", Spawns(triggerSpawns) }, { "RollingBlocks", rollings }, { "Marsh", marshCells },
+		};
+		System.IO.File.WriteAllText(fileName, Json.Serialize(data));
     }
+
+	static Dictionary<string, object> Cell(Vector2 cell) {
+		return new Dictionary<string, object> { { "X", (int)cell.x }, { "Y", (int)cell.y } };
+	}
+
+	static List<object> Cells(IList<EnemySpawn> spawns) {
+		var list = new List<object>();
+		foreach (EnemySpawn spawn in spawns)
+			list.Add(Cell(spawn.position));
+		return list;
+	}
+
+	static List<object> Spawns(IList<NpcSpawn> spawns) {
+		var list = new List<object>();
+		foreach (NpcSpawn spawn in spawns) {
+			var events = new List<object>();
+			foreach (NpcEvent e in spawn.npcEvents)
+				events.Add(EventData(e));
+			var s = Cell(spawn.position);
+			s["Repeat"] = spawn.repeatEvent;
+			s["NpcEvents"] = events;
+			list.Add(s);
+		}
+		return list;
+	}
+
+	static Dictionary<string, object> EventData(NpcEvent e) {
+		var d = new Dictionary<string, object> { { "EventType", (int)e.EventKind } };
+		switch (e.EventKind) {
+		case NpcEventKind.Talk:
+			d["TalkID"] = e.talkID;
+			break;
+		case NpcEventKind.ExitTrigger:
+			var triggers = new List<object>();
+			foreach (ExitTrigger trigger in e.exitTriggers) {
+				var t = Cell(trigger.block);
+				t["Exit"] = (trigger.up ? 1 : 0) + (trigger.right ? 2 : 0) + (trigger.down ? 4 : 0) + (trigger.left ? 8 : 0);
+				triggers.Add(t);
+			}
+			d["ExitTriggers"] = triggers;
+			break;
+		case NpcEventKind.Battle:
+			var enemys = new List<object>();
+			foreach (EventEnemy enemy in e.eventEnemys)
+				enemys.Add(new Dictionary<string, object> { { "ID", enemy.ID }, { "Quantity", enemy.quantity } });
+			d["EventEnemys"] = enemys;
+			break;
+		case NpcEventKind.MoveCamera:
+			var camera = Cell(e.moveCamera.block);
+			camera["Sound"] = e.moveCamera.sound ? e.moveCamera.sound.name : string.Empty;
+			camera["Time"] = e.moveCamera.time;
+			d["MoveCamera"] = camera;
+			break;
+		case NpcEventKind.ReplaceTile:
+			var tiles = new List<object>();
+			foreach (ReplaceTile tile in e.replaceTiles) {
+				var t = Cell(tile.tile);
+				t["ReplaceTileType"] = (int)tile.type;
+				t["Layer"] = tile.layer;
+				t["TileID"] = tile.tileID;
+				tiles.Add(t);
+			}
+			d["ReplaceTiles"] = tiles;
+			break;
+		case NpcEventKind.Guide:
+			GuideEventData guide = e.guideEvent;
+			d["AfterBattle"] = guide.Battle;
+			d["Icon"] = guide.Icon;
+			d["TalkID"] = guide.TalkID;
+			d["Kind"] = (int)guide.Kind;
+			if (guide.Kind == GuideEventDataKind.ClickTarget) {
+				d["ClickKind"] = (int)guide.ClickKind;
+				d["X"] = guide.Point.x;
+				d["Y"] = guide.Point.y;
+			} else if (guide.Kind == GuideEventDataKind.Slide) {
+				d["SlideToDir"] = (int)guide.SlideToDir;
+			}
+			break;
+		}
+		return d;
+	}
 
     /// <summary>
     /// Resets the editor state and the child map blocks. Elite spawns, story-trigger selection and

@@ -20,9 +20,9 @@ public class MapPlayTests {
 	/// battle preparation, hiring the ally of that row of the list when given; returns on the map. The play statics start as
 	/// in a fresh app (an earlier test may have left a stage or a PvP battle unfinished).</summary>
 	static Play EnterStage(int stage, Action<JsonObject> seed = null, int ally = -1) {
+		var play = new Play();
 		PlayDataMgr.Instance.ClearDatas();
 		PvpBattleDataProvider.IsInPvP = false;
-		var play = new Play();
 		if (seed != null)
 			lock (play.Server.State) seed(play.Server.State);
 		play.LoginToMain();
@@ -68,6 +68,7 @@ public class MapPlayTests {
 	public void WalkingTheHarborMeetsItsPeopleChestsAndPiratesAndClearsTheStage() {
 		using (var play = EnterStage(1001003, s => {
 			s["accounts"][0]["cards"]["1"]["ExpValue"] = 6900;
+			s["accounts"][0]["player"]["Exp"] = 3590;
 			s["accounts"][0]["quests"]["1001003"] = new JsonObject { ["ID"] = 1001003, ["rank"] = 0, ["state"] = 1, ["Times"] = 1 };
 		}, ally: 2)) {
 			Tap(play, "Field/Events/Npc1");
@@ -81,11 +82,17 @@ public class MapPlayTests {
 			Walk(play, 0, -80);
 			Assert.Equal(new Vector2(0, 0), At);
 			Walk(play, 80, 0);
+			const string Story = "UI Root/StoryPanel(Clone)";
+			play.Until(() => play.Player.Find(Story) != null && play.Player.Dump(Story).Contains("half-buried"));
+			Tap(play, Story);
+			Tap(play, Story);
+			play.Until(() => play.Player.Find(Story) == null);
 			Tap(play, "Field/Events/Treasure1_0");
 			Assert.Equal("Got Sea Biscuit x1", play.Text(Talk + "/Label"));
 			Walk(play, 80, 0);
 			Assert.Equal("The harbor gate creaks open to the north.", play.Text(Talk + "/Label"));
 			Tap(play, Talk);
+			play.Until(() => play.Player.Get<BoxCollider>(Touch).enabled);
 			Walk(play, 0, 80);
 			Assert.True(Fight(play));
 			Assert.Equal("70", play.Text("UI Root/MapPlayUI/Money"));
@@ -96,9 +103,11 @@ public class MapPlayTests {
 			Assert.True(Fight(play));
 			Assert.Equal("1", play.Text("UI Root/MapPlayUI/Partner"));
 			Walk(play, 80, 0);
-			play.Until(() => play.Player.Find(Board + "/Ok") != null && play.Text(Board + "/Money") == "250");
-			Assert.Equal("UI_BASE_VICTORY", play.Player.Get<UISprite>(Board + "/Top").spriteName);
+			play.Until(() => play.Player.Get<UISprite>(Board + "/Top")?.spriteName == "UI_BASE_VICTORY");
 			Assert.NotNull(play.Player.Find(Board + "/Partners/1"));
+			play.Until(() => play.Text("UI Root/RankingBoard(Clone)/LevelUp(Clone)/NewLv") == "13");
+			Tap(play, "UI Root/RankingBoard(Clone)/LevelUp(Clone)/Ok");
+			play.Until(() => play.Player.Find(Board + "/Ok") != null && play.Text(Board + "/Money") == "250");
 			Tap(play, Board + "/Ok");
 			const string Cards = "UI Root/RankingBoard(Clone)/LevelUpCardListUI(Clone)";
 			play.Until(Cards + "/Scroll/Grid/LevelUpCardItem(Clone)");
@@ -111,6 +120,7 @@ public class MapPlayTests {
 			Tap(play, Play.MsgBox + "/Buttons/Ok");
 			play.Until(Q);
 			Assert.Equal("15250", play.Text(Play.Main + "/Header/GameCoin"));
+			Assert.Equal("13", play.Text(Play.Main + "/Header/Lv"));
 			Assert.Equal(3, (int)Server(play, "accounts/0/quests/1001003/rank"));
 			Assert.Equal(2, (int)Server(play, "accounts/0/quests/1001003/state"));
 			Assert.Null(Server(play, "accounts/0/playing"));
