@@ -18,6 +18,7 @@ public class NpcEventView : MonoBehaviour, INpcEventView
 	public CameraFollow cameraFollow;
 	public GameObject talkBox;
 	public UILabel talkLabel;
+	public UITexture talkIcon;
 	public Collider talkCollider;
 	public Collider mapCollider;
 	public GameObject npcPrefab;
@@ -170,7 +171,7 @@ public class NpcEventView : MonoBehaviour, INpcEventView
 
 	public void ShowGetItem(int itemID)
 	{
-		ResourceMgr.SetIconTexture(ResourceMgr.IconKind.IK_PROP, itemID, talkBox.GetComponentInChildren<UITexture>());
+		ResourceMgr.SetIconTexture(ResourceMgr.IconKind.IK_PROP, itemID, talkIcon);
 	}
 
 	public void PlayTreasureSound()

@@ -16,8 +16,9 @@ public class BattleTests : IClassFixture<LoggedIn> {
 	const string UI = "UI Root/BattleUI";
 
 	/// <summary>
-	/// The battle scene with the offline test provider in place of the stage's (its fields as a tester sets them): the
-	/// crew fights on auto, the ship fires its broadside first (level 5 starts with full AP), and the battle ends won.
+	/// The battle scene with the offline test provider in place of the stage's (its fields as a tester sets them): the ship
+	/// fires its broadside first (level 5 starts with full AP); an attack ignores a tap on a partner and takes the enemy
+	/// tapped; then the crew fights on auto and the battle ends won.
 	/// </summary>
 	[Fact]
 	public void TheOfflineTestBattleIsFoughtOnAutoToItsEnd() {
@@ -38,6 +39,13 @@ public class BattleTests : IClassFixture<LoggedIn> {
 			play.Until(() => play.Player.Find("Battle/States/PlayerChoose") != null && play.Player.Get<UIButton>(UI + "/Commands/Attack").isEnabled);
 			var battle = Object.FindObjectOfType<BattleController>();
 			Assert.All(battle.enemyRoleDatas.Where(r => r != null), r => Assert.True(r.HP < r.MaxHP));
+			play.Click(UI + "/Commands/Attack");
+			Assert.Equal(2, play.Player.Get<UIGrid>(UI + "/CharacterUI/Scroll/Grid").GetChildList().Count);
+			play.Click("Field/Roles/PlayerRole1/Body");
+			Assert.Equal(eBattleState.BS_PLAYER_CHOOSE_ACTION, battle.GetCurrentState());
+			play.Click("Field/Roles/EnemyRole2/Body");
+			Assert.Equal(eBattleState.BS_ROLE_ACTION, battle.GetCurrentState());
+			play.Until(() => play.Player.Find("Battle/States/PlayerChoose") != null && play.Player.Get<UIButton>(UI + "/Commands/Attack").isEnabled);
 			play.Click(UI + "/Commands/AI");
 			Assert.Equal("Manual", play.Text(UI + "/Commands/AI/Label"));
 			Assert.True(play.Player.Until(() => play.Player.Find("Battle/States/End") != null, 3000));

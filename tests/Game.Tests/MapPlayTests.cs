@@ -143,6 +143,7 @@ public class MapPlayTests {
 			Walk(play, 80, 0);
 			Walk(play, 80, 0);
 			Tap(play, Talk);
+			play.Until(() => play.Player.Get<BoxCollider>(Touch).enabled);
 			Walk(play, 0, 80);
 			Assert.False(Fight(play));
 			play.Until(() => play.Text(Board + "/Reborn/Gems") == "10");

@@ -39,11 +39,15 @@ public class NewbieTests {
 			play.Click(Play.Login);
 			play.Until(() => play.Text(Role + "/Scroll/Grid/1/Name") == "Rowena");
 			Assert.Equal(2, (int)Player(play)["newbie"]);
+			play.Player.Frames(2);
 			play.Click(Role + "/Right");
 			play.Click(Role + "/Ok");
 			Story(play);
 			Assert.Equal(3, (int)Player(play)["newbie"]);
 			Assert.Equal(2, (int)Player(play)["Gender"]);
+			play.Until(() => play.Player.Find("Field/Roles/Role0") != null && play.Player.Find("LoadingTransition/Panel/Circle") == null);
+			System.Console.WriteLine("DBG0 " + (PlayDataMgr.Instance.getEnterStageData() == null) + " " + (PlayDataMgr.Instance.getEnterStageData()?.RewardItems == null));
+			Assert.Null(play.Player.Drag("UI Root/Touch", 80, 0));
 
 			play.Until(() => play.Text(Dialog) == "See the five icons beside you? Those are your skill buttons.");
 			play.Click(N);
@@ -53,8 +57,11 @@ public class NewbieTests {
 			play.Click("UI Root/BattleUI/Commands/AI");
 			play.Until(() => play.Player.Click("UI Root/BattleUI/Screen") != null && play.Player.Find("Field/Roles/Role0") != null);
 			play.Until(() => play.Player.Find("LoadingTransition/Panel/Circle") == null);
+			System.Console.WriteLine("DBG " + (PlayDataMgr.Instance.getEnterStageData() == null) + " " + (PlayDataMgr.Instance.getEnterStageData()?.RewardItems == null) + " " + string.Join("|", EngineHost.Errors));
 			Assert.Null(play.Player.Drag("UI Root/Touch", 80, 0));
-			play.Until(() => play.Player.Click("UI Root/RankingBoard(Clone)/Board/Ok") == null);
+			play.Until("UI Root/RankingBoard(Clone)/Board/Ok");
+			play.Player.Frames(1);
+			play.Click("UI Root/RankingBoard(Clone)/Board/Ok");
 			Story(play);
 			Assert.Equal(4, (int)Player(play)["newbie"]);
 
@@ -79,20 +86,19 @@ public class NewbieTests {
 			Finger(play, "Machine");
 			Finger(play, "Draw1");
 			const string Result = "UI Root/GachaResultPanel(Clone)";
-			play.Until(Result + "/Cup");
-			play.Player.Frames(1);
+			play.Until(() => play.Player.Get<Animator>(Result + "/Anim")?.GetCurrentAnimatorStateInfo(0).IsName("Lottery_A_OP") == true);
 			Assert.Null(play.Player.Drag(Result + "/Cup", 300, 0));
-			play.Until(() => play.Player.Click(Result + "/Touch") == null && play.Player.Find("UI Root/GachaResultMsg(Clone)") != null);
+			play.Until(() => play.Player.Click(Result + "/Touch") != null && play.Player.Find("UI Root/GachaResultMsg(Clone)") != null);
 			Assert.Equal("A new companion! Head back home.", play.Text(Dialog));
 			Finger(play, "Close");
 			play.Until(() => play.Text(Dialog) == "New companions can be recruited any time in the shop.");
 			play.Click(N);
 			Assert.Equal("Now let us set up your team.", play.Text(Dialog));
-			Assert.NotNull(play.Player.Find(Play.Home));
+			play.Until(Play.Home);
 			Assert.Equal(6, (int)Player(play)["newbie"]);
 			Assert.Equal(0, (int)Player(play)["StoreCoin"]);
 			lock (play.Server.State) Assert.Equal(2, play.Server.Accounts.Last()["cards"].AsObject().Count);
-			Assert.Empty(EngineHost.Errors);
+			Assert.True(EngineHost.Errors.Count == 0, string.Join("\n", EngineHost.Errors));
 		}
 	}
 }
