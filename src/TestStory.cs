@@ -15,6 +15,7 @@ public class TestStory : UnityEngine.MonoBehaviour
 
     void Start()
     {
+        bLogin = DataStore.isLoggedIn;
     }
 
     void OnGUI()

@@ -61,6 +61,12 @@ namespace StandIn {
 			return null;
 		}
 
+		// A touch on the OnGUI button of that text (the code's debug buttons have no object).
+		public void Press(string text) {
+			EngineHost.PressButton(text);
+			Frames(1);
+		}
+
 		public string Input(string path, string text) {
 			var input = Get<UIInput>(path);
 			if (input == null) return "no input at " + path;
@@ -109,7 +115,7 @@ namespace StandIn {
 			}
 		}
 
-		// One typed command: frames N, click PATH, drag PATH DX DY, input PATH TEXT, dump [PATH]. Returns the answer.
+		// One typed command: frames N, click PATH, drag PATH DX DY, input PATH TEXT, press TEXT, dump [PATH]. Returns the answer.
 		public string Execute(string line) {
 			var words = line.Trim().Split(' ', 2);
 			var arg = words.Length > 1 ? words[1].Trim() : null;
@@ -135,10 +141,14 @@ namespace StandIn {
 				var sep = arg == null ? -1 : arg.LastIndexOf(' ');
 				if (sep < 0) return "usage: input PATH TEXT";
 				return Input(arg.Substring(0, sep), arg.Substring(sep + 1)) ?? "ok";
+			case "press":
+				if (arg == null) return "usage: press TEXT";
+				Press(arg);
+				return "ok";
 			case "dump":
 				return Dump(arg).TrimEnd('\n');
 			default:
-				return "commands: frames N, click PATH, drag PATH DX DY, input PATH TEXT, dump [PATH], quit";
+				return "commands: frames N, click PATH, drag PATH DX DY, input PATH TEXT, press TEXT, dump [PATH], quit";
 			}
 		}
 	}

@@ -54,7 +54,9 @@ namespace UnityEngine {
 
 	public sealed class GUILayoutOption {}
 
+	// Immediate-mode GUI: OnGUI runs each frame, and a button is pressed in the frame after the host pressed its text.
 	public static class GUILayout {
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+		internal static string pressed;
+		public static bool Button(string text, params GUILayoutOption[] options) { return text == pressed; }
 	}
 }

@@ -210,6 +210,8 @@ namespace UnityEngine {
 			Resume(false);
 			foreach (var a in behaviours.OfType<Animator>().ToArray()) if (Live(a)) a.Tick(Time.deltaTime);
 			Pass("LateUpdate");
+			Pass("OnGUI");
+			GUILayout.pressed = null;
 			Resume(true);
 			for (int i = 0; i < doomed.Count; i++)
 				if (doomed[i].Item2 <= Time.time) {

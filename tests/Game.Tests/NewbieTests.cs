@@ -5,6 +5,7 @@ using Xunit;
 
 public class NewbieTests {
 	const string N = "UI Root/NewbieTeachingView(Clone)", Dialog = N + "/Dialog/Label", S = "UI Root/StoryPanel(Clone)", Role = "UI Root/CreateRoleView(Clone)";
+	const string Board = "UI Root/RankingBoard(Clone)/Board";
 
 	static JsonNode Player(Play play) {
 		lock (play.Server.State) return play.Server.Accounts.Last()["player"].DeepClone();
@@ -32,6 +33,7 @@ public class NewbieTests {
 	/// </summary>
 	[Fact]
 	public void ANewPlayerGoesFromTheOpeningThroughRoleBattleAndNameToTheFirstRecruit() {
+		PlayDataMgr.Instance.ClearDatas();
 		using (var play = new Play()) {
 			lock (play.Server.State) play.Server.FindAccount("10000001")["token"] = "another device";
 			play.FastLogin();
@@ -46,7 +48,6 @@ public class NewbieTests {
 			Assert.Equal(3, (int)Player(play)["newbie"]);
 			Assert.Equal(2, (int)Player(play)["Gender"]);
 			play.Until(() => play.Player.Find("Field/Roles/Role0") != null && play.Player.Find("LoadingTransition/Panel/Circle") == null);
-			System.Console.WriteLine("DBG0 " + (PlayDataMgr.Instance.getEnterStageData() == null) + " " + (PlayDataMgr.Instance.getEnterStageData()?.RewardItems == null));
 			Assert.Null(play.Player.Drag("UI Root/Touch", 80, 0));
 
 			play.Until(() => play.Text(Dialog) == "See the five icons beside you? Those are your skill buttons.");
@@ -57,11 +58,9 @@ public class NewbieTests {
 			play.Click("UI Root/BattleUI/Commands/AI");
 			play.Until(() => play.Player.Click("UI Root/BattleUI/Screen") != null && play.Player.Find("Field/Roles/Role0") != null);
 			play.Until(() => play.Player.Find("LoadingTransition/Panel/Circle") == null);
-			System.Console.WriteLine("DBG " + (PlayDataMgr.Instance.getEnterStageData() == null) + " " + (PlayDataMgr.Instance.getEnterStageData()?.RewardItems == null) + " " + string.Join("|", EngineHost.Errors));
 			Assert.Null(play.Player.Drag("UI Root/Touch", 80, 0));
-			play.Until("UI Root/RankingBoard(Clone)/Board/Ok");
-			play.Player.Frames(1);
-			play.Click("UI Root/RankingBoard(Clone)/Board/Ok");
+			play.Until(() => play.Player.Find(Board + "/Ok") != null && play.Text(Board + "/Money") == "60");
+			play.Click(Board + "/Ok");
 			Story(play);
 			Assert.Equal(4, (int)Player(play)["newbie"]);
 
@@ -98,7 +97,7 @@ public class NewbieTests {
 			Assert.Equal(6, (int)Player(play)["newbie"]);
 			Assert.Equal(0, (int)Player(play)["StoreCoin"]);
 			lock (play.Server.State) Assert.Equal(2, play.Server.Accounts.Last()["cards"].AsObject().Count);
-			Assert.True(EngineHost.Errors.Count == 0, string.Join("\n", EngineHost.Errors));
+			Assert.Empty(EngineHost.Errors);
 		}
 	}
 }

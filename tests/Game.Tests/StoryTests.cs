@@ -14,16 +14,23 @@ public class StoryTests {
 	}
 
 	/// <summary>
-	/// Fog Bank, not cleared yet, opens with its story: narration, a speaker sliding in, the same speaker again at once
+	/// The debug button of TestStory plays its story. Fog Bank, not cleared yet, opens with its story: narration, a speaker sliding in, the same speaker again at once
 	/// with an item shown, a second speaker in front of the first, narration sending both off with a shaken background,
 	/// an effect; the last tap enters the stage.
 	/// </summary>
 	[Fact]
-	public void AStageNotClearedPlaysItsStartStoryThenEntersTheMap() {
+	public void TheDebugButtonAndAStageNotClearedPlayTheirStories() {
 		using (var play = new Play()) {
 			lock (play.Server.State) play.Server.FindAccount("10000001")["quests"].AsObject().Remove("1001004");
 			play.LoginToMain();
 			play.ClosePopups();
+			new GameObject("Debug").AddComponent<TestStory>().StoryID = 100004;
+			play.Player.Frames(1);
+			play.Player.Press("PlayStory");
+			play.Until(() => play.Text(S + "/Text") == "Captain Rowan, the chart shows more trouble along the coast.");
+			play.Click(S);
+			play.Until(() => play.Player.Find(S) == null);
+
 			play.Click(Play.Home + "/Quest");
 			Tap(play, "UI Root/QuestPanel(Clone)/UIRoot/Tags/Scroll/Grid/StageTag1001");
 			Tap(play, "UI Root/QuestPanel(Clone)/UIRoot/Stages/Scroll/Grid/Quest1001004");
