@@ -38,21 +38,29 @@ namespace StandIn {
 			return go == null ? null : go.GetComponent<T>();
 		}
 
-		// A touch as NGUI's camera delivers it: only on an active object whose collider and button are enabled.
-		public string Click(string path) {
-			var go = Find(path);
+		// NGUI's camera touches only an active object whose collider and button are enabled; else why not.
+		string Touchable(string path, out GameObject go) {
+			go = Find(path);
 			if (go == null) return "no active object at " + path;
 			var collider = go.GetComponent<Collider>();
 			var button = go.GetComponent<UIButton>();
 			if ((collider != null && !collider.enabled) || (button != null && !button.isEnabled)) return path + " is disabled";
-			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			return null;
+		}
+
+		// A touch as NGUI's camera delivers it.
+		public string Click(string path) {
+			GameObject go;
+			var error = Touchable(path, out go);
+			if (error == null) go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			return error;
 		}
 
 		// A drag as NGUI's camera delivers it: a press on the object, the drag's start, one move by (dx, dy), its end, the release.
 		public string Drag(string path, float dx, float dy) {
-			var go = Find(path);
-			if (go == null) return "no active object at " + path;
+			GameObject go;
+			var error = Touchable(path, out go);
+			if (error != null) return error;
 			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnDragStart", SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnDrag", new Vector2(dx, dy), SendMessageOptions.DontRequireReceiver);
