@@ -33,8 +33,8 @@ public class NewbieTests {
 	/// </summary>
 	[Fact]
 	public void ANewPlayerGoesFromTheOpeningThroughRoleBattleAndNameToTheFirstRecruit() {
-		PlayDataMgr.Instance.ClearDatas();
 		using (var play = new Play()) {
+			PlayDataMgr.Instance.ClearDatas();
 			lock (play.Server.State) play.Server.FindAccount("10000001")["token"] = "another device";
 			play.FastLogin();
 			play.Until(Play.Login + "/ServerView/Now");
