@@ -1,11 +1,12 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// After a won battle, shows the partners gained in it one by one (PlayDataMgr.currentGotPartnerIds).
-/// OnShowGetPartnerCompleted is raised when the first one has been revealed; the rest follow on
-/// ShowNextPartner.
+/// Each is revealed in turn on the clock (a tap's ShowNextPartner moves on sooner);
+/// OnShowGetPartnerCompleted is raised when the last one has been revealed.
 /// </summary>
 public class GetPartnerController : MonoBehaviour
 {
@@ -22,8 +23,16 @@ public class GetPartnerController : MonoBehaviour
 	{
 		index = -1;
 		gameObject.SetActive(true);
-		ShowNextPartner();
-		App.startCoroutine(Util.runAt(() => Util.trigger(OnShowGetPartnerCompleted), new WaitForSeconds(RevealTime)));
+		App.startCoroutine(Reveal());
+	}
+
+	IEnumerator Reveal()
+	{
+		do {
+			ShowNextPartner();
+			yield return new WaitForSeconds(RevealTime);
+		} while (!hadShowTotalPartners);
+		Util.trigger(OnShowGetPartnerCompleted);
 	}
 
 	public void ShowNextPartner()

@@ -44,10 +44,16 @@ public class ShipRoot : MonoBehaviour
 		return list.Count;
 	}
 
+	/// <summary>
+	/// Every ship of the table; with none on board but the dinghy (ship 0), the first one to buy is shown.
+	/// </summary>
 	public void LoadAllShipDatas()
 	{
 		Load(new List<ShipData>(DataStore.shipDataTab.Values));
-		ShowCurrentBoardShip();
+		if (DataStore.player.ActiveShip == 0)
+			Show(Math.Max(0, datas.FindIndex(data => !DataStore.player.HasShip(data.ID))));
+		else
+			ShowCurrentBoardShip();
 	}
 
 	void Load(List<ShipData> list)

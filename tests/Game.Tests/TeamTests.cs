@@ -68,7 +68,7 @@ public class TeamTests {
 	public void CardHintShowsTheSlotsCardAndItsTabs() {
 		const string Hint = "UI Root/CardDetailHint(Clone)";
 		using (var play = Formation(1)) {
-			play.Click(Info + "/Below/Grid/1/Pic");
+			play.Click(Info + "/Below/Grid/1");
 			play.Until(() => play.Text(Hint + "/Name") == "[3c96ff]Cutpurse Wren[-]");
 			Assert.Equal("8/40", play.Text(Hint + "/Lv"));
 			Assert.Equal("Wren", Texture(play, Hint + "/Cards/Grid/1"));

@@ -37,7 +37,19 @@ class NewbieArea : IArea {
 			return Error(Res.ERR_INCORRECT_DATA);
 		int done = Math.Max(step, Array.IndexOf(chapters, (int)c.Player["newbie"]));
 		c.Player["newbie"] = chapters[Math.Min(done + 1, chapters.Length - 1)];
-		return Ok(PlayerUpdate(c.Account, "newbie"));
+		return Ok(PlayerUpdate(c.Account, Done(c, chapters[done]).ToArray()));
+	}
+
+	/// <summary>A finished town chapter (14, 20, 21) leaves ignoreNewbieSteps, the town chapters still to do.</summary>
+	static List<string> Done(Call c, int chapter) {
+		var keys = new List<string> { "newbie" };
+		var left = c.Player["ignoreNewbieSteps"]?.AsArray();
+		var node = left?.FirstOrDefault(s => Num(s) == chapter);
+		if (node != null) {
+			left.Remove(node);
+			keys.Add("ignoreNewbieSteps");
+		}
+		return keys;
 	}
 
 	/// <summary>Chapter 2: the role card of the gender joins the team's first slot.</summary>
@@ -69,8 +81,25 @@ class NewbieArea : IArea {
 	public static void Finished(string path, Call c, JsonObject reply) {
 		if (c.Account == null || Num(reply["res"]) != 0 || !finishedBy.TryGetValue(path, out var done) || !done.Contains((int)Num(c.Player["newbie"])))
 			return;
-		c.Player["newbie"] = chapters[Array.IndexOf(chapters, (int)Num(c.Player["newbie"])) + 1];
-		(reply["data"] ??= new JsonArray()).AsArray().Add(PlayerUpdate(c.Account, "newbie"));
+		int chapter = (int)Num(c.Player["newbie"]);
+		var keys = Done(c, chapter);
+		if (chapter == 3) {
+			JoinTeam(c);
+			keys.Add("Team");
+		}
+		c.Player["newbie"] = chapters[Array.IndexOf(chapters, chapter) + 1];
+		(reply["data"] ??= new JsonArray()).AsArray().Add(PlayerUpdate(c.Account, keys.ToArray()));
+	}
+
+	/// <summary>Chapter 3: the partners won in the first battle that fought in its slots 1 and 2 (constants 33, 34) keep
+	/// those places in the team.</summary>
+	static void JoinTeam(Call c) {
+		var team = c.Player["Team"].AsArray();
+		for (int slot = 1; slot <= 2; slot++) {
+			var card = c.Account["cards"].AsObject().FirstOrDefault(p => Num(p.Value["ID"]) == Constant(32 + slot) && !team.Any(s => Num(s) == int.Parse(p.Key)));
+			if (card.Value != null && Num(team[slot]) == 0)
+				team[slot] = int.Parse(card.Key);
+		}
 	}
 }
 

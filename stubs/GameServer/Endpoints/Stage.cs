@@ -63,7 +63,7 @@ class StageArea : IArea {
 		int exp = c.Int("exp"), coins = c.Int("coins"), rank = c.Int("clearStageRank");
 		var cards = (c.Body["cards"] as JsonArray ?? new JsonArray()).Select(n => (int)Num(n)).ToList();
 		var death = (c.Body["death"] as JsonArray ?? new JsonArray()).Select(n => (int)Num(n)).ToList();
-		var rewards = stage == null ? new List<int>() : (stage["Enemys"]?.AsArray() ?? new JsonArray()).Append(stage["Boss"])
+		var rewards = stage == null ? new List<int>() : new[] { "Enemys", "EliteEnemys" }.SelectMany(k => stage[k]?.AsArray() ?? new JsonArray()).Append(stage["Boss"])
 			.Where(e => e != null).Select(e => (int)Num(e["RewardID"])).Where(id => id != 0).ToList();
 		if (stage == null || rank < 1 || rank > 3 || exp < 0 || coins < 0 || cards.Count > 3 || cards.Any(id => !rewards.Contains(id)))
 			return Error(Res.ERR_INCORRECT_DATA);
