@@ -58,9 +58,11 @@ public class NewbieTests {
 
 	/// <summary>Fights the block's battle on auto (the setting may still be on from the last one) until the map is back.</summary>
 	static void Fight(Play play) {
-		Assert.True(play.Player.Until(() => play.Player.Find("Battle/States/End") != null
-			|| play.Player.Find("Battle/States/PlayerChoose") != null && play.Player.Get<UIButton>("UI Root/BattleUI/Commands/Attack").isEnabled
-				&& play.Player.Click("UI Root/BattleUI/Commands/AI") == null && false, 6000));
+		Assert.True(play.Player.Until(() => {
+			if (play.Player.Find("Battle/States/PlayerChoose") != null && play.Player.Get<UIButton>("UI Root/BattleUI/Commands/Attack").isEnabled)
+				play.Player.Click("UI Root/BattleUI/Commands/AI");
+			return play.Player.Find("Battle/States/End") != null;
+		}, 6000));
 		play.Until(() => play.Player.Click("UI Root/BattleUI/Screen") != null && play.Player.Find("UI Root/MapPlayUI") != null);
 		play.Until(() => play.Player.Find("LoadingTransition/Panel/Circle") == null);
 	}
@@ -95,8 +97,8 @@ public class NewbieTests {
 	/// <summary>
 	/// A new device gets a new account (newbie 1): the opening, the role (the female one), the story and the guided first
 	/// battle with the tutorial crew (whose two partners won join the team), the story and the name (an empty one and one
-	/// another player has are refused), the guided first recruit, the team (the recruit joins the fourth place), the level
-	/// up (the rare material asks first), the first stage (with a find and a hired ally), equipping the find and enhancing
+	/// another player has are refused), the guided first recruit, the team (the list's fourth card takes the fourth place),
+	/// the level up (the rare material asks first), the first stage (with a find and a hired ally), equipping the find and enhancing
 	/// it; each chapter is finished on the server. Ships and town wait for stage 1001-5 (the next test).
 	/// </summary>
 	[Fact]

@@ -1,6 +1,6 @@
 // Stand-in for the game server's tutorial endpoints: the role and the name a new player chooses (/newBie/ChooseRole,
 // /newBie/ChooseName), the chapters the client reports (/newBie/finish), and the chapters the player's own actions
-// finish (Finished, after any endpoint).
+// finish (Finished, after any endpoint); the town chapters still to do are the player's ignoreNewbieSteps.
 using System;
 using System.Collections.Generic;
 using System.Linq;
