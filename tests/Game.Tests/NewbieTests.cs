@@ -208,6 +208,7 @@ public class NewbieTests {
 			Tap(play, "UI Root/RankingBoard(Clone)/LevelUpCardListUI(Clone)/Ok");
 			play.Until(() => play.Text(Dialog) == "You found equipment! It makes characters stronger.");
 			Assert.Equal(10, (int)Player(play)["newbie"]);
+			Assert.Equal((1001, 1), (DataStore.player.LastClearTagIdx, DataStore.player.LastClearTagNum));
 			play.Click(N);
 			Finger(play, "Team");
 			Finger(play, "Team");

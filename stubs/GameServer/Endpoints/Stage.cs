@@ -92,8 +92,13 @@ class StageArea : IArea {
 		var quest = quests[stage["ID"].ToString()];
 		quest["state"] = 2;
 		quest["rank"] = Math.Max((int)Num(quest["rank"]), rank);
+		int tag = (int)Num(stage["TagID"]), sort = (int)Num(stage["SortIndex"]);
+		if ((string)Row("QuestStageTag", "ID", tag)?["Kind"] == "Story" && (tag > Num(p["LastClearTagIdx"]) || tag == Num(p["LastClearTagIdx"]) && sort > Num(p["LastClearTagNum"]))) {
+			p["LastClearTagIdx"] = tag;
+			p["LastClearTagNum"] = sort;
+		}
 		c.Account.Remove("playing");
-		var blocks = new List<JsonObject> { PlayerUpdate(c.Account, "GameCoin", "Exp", "Level", "APRefillTime", "EPRefillTime"),
+		var blocks = new List<JsonObject> { PlayerUpdate(c.Account, "GameCoin", "Exp", "Level", "APRefillTime", "EPRefillTime", "LastClearTagIdx", "LastClearTagNum"),
 			Block(DataType.QUEST_LIST, DataMode.UPDATE, quest.DeepClone()) };
 		blocks.AddRange(ItemGrant.Give(c.Account, real.Concat(cards.Select(id => (id, 1)))));
 		if (!blocks.Any(b => Num(b["type"]) == (int)DataType.CARD_LIST))
