@@ -54,14 +54,15 @@ namespace UnityEngine {
 			done = true;
 		}
 
-		// A frame with requests in flight lasts at most its real duration, as on the device: a quick answer arrives within it.
+		// A frame with requests in flight waits for them up to a second of real time, so that an answer lands in the same
+		// simulated frame however busy the machine is, and runs stay repeatable.
 		internal static void Wait() {
 			Task[] tasks;
 			lock (pending) {
 				pending.RemoveAll(t => t.IsCompleted);
 				tasks = pending.ToArray();
 			}
-			if (tasks.Length > 0) Task.WaitAll(tasks, (int)(Time.step * 1000));
+			if (tasks.Length > 0) Task.WaitAll(tasks, 1000);
 		}
 
 		public void Dispose() {}

@@ -46,8 +46,9 @@ public class BagTests {
 			Assert.Null(play.Player.Find("UI Root/EquipLvUp(Clone)"));
 
 			play.Click(Bag + "/Tabs/Material");
-			Tap(play, Rows + "10/Combine");
+			play.Until(Rows + "10/Combine");
 			Assert.Equal("[00ff00]6/5[-]", play.Text(Rows + "10/Num"));
+			Tap(play, Rows + "10/Combine");
 			play.Until(Reward + "/Close");
 			Assert.Equal("[ffffff]Cutlass[-]", play.Text(Reward + "/List/Grid/0/Name"));
 			lock (play.Server.State) {
