@@ -20,7 +20,6 @@ public class TestStory : UnityEngine.MonoBehaviour
 
     void OnGUI()
     {
-        // bLogin is never set in this class, so the button shows only if it becomes true.
         if (bLogin)
         {
             if (UnityEngine.GUILayout.Button("PlayStory",new UnityEngine.GUILayoutOption[0]))
