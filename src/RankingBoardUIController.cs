@@ -506,10 +506,10 @@ public class RankingBoardUIController : MonoBehaviour
         MercenaryData mercenaryData = PlayDataMgr.Instance.GetCurrentMercenaryData();
         PlayerInfo player = DataStore.player;
 
-        // The invite is offered only for a hired mercenary of some kind, and only while the player
-        // still has room in the friend list.
+        // The invite is offered only for a hired mercenary who is not a friend yet, and only while the
+        // player still has room in the friend list.
         if (mercenaryData != null
-            && mercenaryData.kind != eMERCENARY_RANKERS.NONE
+            && mercenaryData.kind != MercenaryData.eMercenaryKind.MK_FRIEND
             && player.FriendDatas.Count < player.MaxFriendNum)
         {
             ShowFriendInviteUI();
