@@ -13,13 +13,7 @@ public class AccountBindingView : MonoBehaviour
 
 	public static AccountBindingView Create()
 	{
-		GameObject prefab = Resources.Load("UI/Menu/AccountBindingView") as GameObject;
-		if (prefab == null)
-		{
-			Util.LogError("could not load AccountBindingView prefab");
-			return null;
-		}
-		return NGUITools.AddChild(GameObject.Find("UI Root"), prefab).GetComponent<AccountBindingView>();
+		return Util.createUI<AccountBindingView>("UI/Menu/AccountBindingView");
 	}
 
 	void Awake()

@@ -6,11 +6,9 @@ using System;
 public class BattleEvent : INpcEventType
 {
 	public event Action OnEnd;
-	NpcEvent data;
 
 	public BattleEvent(NpcEvent data)
 	{
-		this.data = data;
 	}
 
 	public void Execute(INpcEventView view, IGuideView guideView, INpcEventRepository repository, NpcEventPresenter presenter)

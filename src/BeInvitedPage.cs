@@ -21,13 +21,7 @@ public class BeInvitedPage : MonoBehaviour
 	/// </summary>
 	public static void CreateShowData()
 	{
-		GameObject prefab = Resources.Load("UI/FriendUI/BeInvitedPage") as GameObject;
-		if (prefab == null)
-		{
-			Util.LogError("could not load BeInvitedPage prefab");
-			return;
-		}
-		NGUITools.AddChild(GameObject.Find("UI Root"), prefab);
+		Util.createUI<BeInvitedPage>("UI/FriendUI/BeInvitedPage");
 	}
 
 	void Start()

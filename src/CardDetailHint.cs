@@ -90,13 +90,9 @@ public class CardDetailHint : MonoBehaviour, ICardDetailHint
 
 	static void Create(int pos, Action onExit, Action<int> onChangeDragResult, string playerName, params CardDetailHintData[] datas)
 	{
-		GameObject prefab = Resources.Load("UI/CardDetail/CardDetailHint") as GameObject;
-		if (prefab == null)
-		{
-			Util.LogError("could not load card detail hint prefab");
+		CardDetailHint hint = Util.createUI<CardDetailHint>("UI/CardDetail/CardDetailHint");
+		if (hint == null)
 			return;
-		}
-		CardDetailHint hint = NGUITools.AddChild(GameObject.Find("UI Root"), prefab).GetComponent<CardDetailHint>();
 		CardDetailHintPresenter presenter = hint.presenter = new CardDetailHintPresenter(hint, pos, onExit, onChangeDragResult, playerName, datas);
 		hint.OnSkill += presenter.OnSkill;
 		hint.OnFriend += presenter.OnFriend;

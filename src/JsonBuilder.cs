@@ -66,20 +66,8 @@ public class JsonBuilder
 		if (value == null) json.Append("null");
 		else if (value is string) writeString((string)value);
 		else if (value is bool) json.Append((bool)value ? "true" : "false");
-		else if (value is Enum) json.Append(Convert.ToInt64(value));
 		else if (value is IFormattable) json.Append(((IFormattable)value).ToString(null, CultureInfo.InvariantCulture));
-		else if (value is IDictionary) {
-			json.Append('{');
-			string sep = "";
-			foreach (DictionaryEntry e in (IDictionary)value) {
-				json.Append(sep);
-				writeString(e.Key.ToString());
-				json.Append(':');
-				write(e.Value);
-				sep = ",";
-			}
-			json.Append('}');
-		} else if (value is IEnumerable) {
+		else {
 			json.Append('[');
 			string sep = "";
 			foreach (object o in (IEnumerable)value) {
@@ -88,7 +76,7 @@ public class JsonBuilder
 				sep = ",";
 			}
 			json.Append(']');
-		} else writeString(value.ToString());
+		}
 	}
 
 	void writeString(string s) {

@@ -95,12 +95,7 @@ public class MainBootstrap : MonoBehaviour
 	}
 
 	public static void runAtNextFrame(Action action) {
-		instance.StartCoroutine(nextFrame(action));
-	}
-
-	static IEnumerator nextFrame(Action action) {
-		yield return null;
-		action();
+		instance.StartCoroutine(Util.runAtNextFrame(action));
 	}
 
 	/// <summary>

@@ -5,11 +5,6 @@ using UnityEngine;
 /// </summary>
 public class MapPlayPlayer : MonoBehaviour
 {
-	/// <summary>
-	/// The marsh the player last walked into.
-	/// </summary>
-	public Marsh marsh;
-
 	public void Flip()
 	{
 		Vector3 scale = transform.localScale;
@@ -24,6 +19,5 @@ public class MapPlayPlayer : MonoBehaviour
 
 	public void OnTriggerEvent(Marsh marsh)
 	{
-		this.marsh = marsh;
 	}
 }

@@ -11,25 +11,15 @@ public class PriceComponent : MonoBehaviour
 	public int Index;
 	public int ItemID;
 
-	int price;
-	CurrencyKind currency;
-
 	public int Price
 	{
-		get { return price; }
-		set
-		{
-			price = value;
-			PriceLabel.text = value.ToString();
-		}
+		set { PriceLabel.text = value.ToString(); }
 	}
 
 	public CurrencyKind Currency
 	{
-		get { return currency; }
 		set
 		{
-			currency = value;
 			CurrencySprite.spriteName = value == CurrencyKind.Game ? "T_COIN" : value == CurrencyKind.Store ? "market_coin" : "PIRATE_COIN";
 		}
 	}

@@ -41,13 +41,9 @@ public class RecoverDialogView : MonoBehaviour, IRecoerDialogView
 
 	static void Show(IRecoverDialogRepository repository)
 	{
-		GameObject prefab = Resources.Load("UI/Common/RecoverDialogView") as GameObject;
-		if (prefab == null)
-		{
-			Util.LogError("could not load RecoverDialogView prefab");
+		RecoverDialogView dialog = Util.createUI<RecoverDialogView>("UI/Common/RecoverDialogView");
+		if (dialog == null)
 			return;
-		}
-		RecoverDialogView dialog = NGUITools.AddChild(GameObject.Find("UI Root"), prefab).GetComponent<RecoverDialogView>();
 		dialog.OnShowAct += () => {
 			bool left = repository.GetChargeCount() > 0;
 			dialog.SetCost(repository.GetCost());

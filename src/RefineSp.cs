@@ -28,13 +28,9 @@ public class RefineSp : MonoBehaviour, IRefineSp
 
 	public static void CreateShowData(int serial, bool isCard, bool enable, Action<int> refineSpAct, Action exitAct = null)
 	{
-		GameObject prefab = Resources.Load("UI/Card/RefineSp") as GameObject;
-		if (prefab == null)
-		{
-			Util.LogError("could not load RefineSp prefab");
+		RefineSp refineSp = Util.createUI<RefineSp>("UI/Card/RefineSp");
+		if (refineSp == null)
 			return;
-		}
-		RefineSp refineSp = NGUITools.AddChild(GameObject.Find("UI Root"), prefab).GetComponent<RefineSp>();
 		if (isCard)
 		{
 			CardRefineSpPresenter presenter = new CardRefineSpPresenter(refineSp, serial, refineSpAct);

@@ -21,13 +21,7 @@ public class ShipDetailPage : MonoBehaviour
 
 	public static ShipDetailPage CreateShowData()
 	{
-		GameObject prefab = Resources.Load("UI/ShipUI/ShipDetailPage") as GameObject;
-		if (prefab == null)
-		{
-			Util.LogError("could not load ShipDetailPage prefab");
-			return null;
-		}
-		return NGUITools.AddChild(GameObject.Find("UI Root"), prefab).GetComponent<ShipDetailPage>();
+		return Util.createUI<ShipDetailPage>("UI/ShipUI/ShipDetailPage");
 	}
 
 	/// <summary>

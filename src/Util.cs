@@ -228,6 +228,18 @@ public static class Util
 		return key != null && strings.TryGetValue(key, out s) ? s : key;
 	}
 
+	/// <summary>
+	/// The prefab at path instantiated under "UI Root", or null (logged) when there is none.
+	/// </summary>
+	public static T createUI<T>(string path) where T : Component {
+		GameObject prefab = Resources.Load(path) as GameObject;
+		if (prefab == null) {
+			LogError("could not load {0} prefab", path);
+			return null;
+		}
+		return NGUITools.AddChild(GameObject.Find("UI Root"), prefab).GetComponent<T>();
+	}
+
 	public static void destroyAllChildrenImmediate(GameObject go) {
 		Transform t = go.transform;
 		for (int i = t.childCount - 1; i >= 0; i--) UnityEngine.Object.DestroyImmediate(t.GetChild(i).gameObject);

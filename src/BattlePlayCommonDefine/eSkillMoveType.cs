@@ -5,7 +5,6 @@ namespace BattlePlayCommonDefine
     /// </summary>
     public enum eSkillMoveType : int
     {
-        SMT_STAY = 0,
         SMT_MOVE = 1
     }
 }

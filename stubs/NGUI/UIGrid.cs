@@ -41,22 +41,17 @@ public class UIGrid : MonoBehaviour {
 		return index < list.Count ? list[index] : null;
 	}
 
-	// Cells run along the arrangement, maxPerLine to a line (0: one line); the pivot places the block.
+	// Cells run along the arrangement from the top left, maxPerLine to a line (0: one line).
 	public void Reposition() {
-		List<Transform> list = GetChildList();
 		bool h = arrangement == Arrangement.Horizontal;
-		int x = 0, y = 0, maxX = 0, maxY = 0;
-		foreach (Transform t in list) {
+		int x = 0, y = 0;
+		foreach (Transform t in GetChildList()) {
 			t.localPosition = h ? new Vector3(cellWidth * x, -cellHeight * y, t.localPosition.z) : new Vector3(cellWidth * y, -cellHeight * x, t.localPosition.z);
-			maxX = Mathf.Max(maxX, x);
-			maxY = Mathf.Max(maxY, y);
 			if (++x >= maxPerLine && maxPerLine > 0) {
 				x = 0;
 				++y;
 			}
 		}
-		Vector3 shift = new Vector3((int)pivot % 3 * 0.5f * (h ? maxX : maxY) * cellWidth, -((int)pivot / 3) * 0.5f * (h ? maxY : maxX) * cellHeight, 0f);
-		foreach (Transform t in list) t.localPosition -= shift;
 		if (onReposition != null) onReposition();
 	}
 }

@@ -12,7 +12,7 @@ public abstract class UIRect : MonoBehaviour {
 }
 
 public class UIWidget : UIRect {
-	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum Pivot { TopLeft }
 
 	public Color color = Color.white;
 	public int width = 100, height = 100, depth;

@@ -1,8 +1,7 @@
 // Stand-in for UnityEngine.Animator (Unity engine): keeps its current state and plays none of the art. Its layout entry may
 // describe the controller: "default" state, "triggers" {trigger: state}, "states" {name: {length, next, events:
-// [{time, function, intParameter, ...}]}}; playing a state raises its events on the simulated clock, normalizedTime reaches
-// 1 after its length, and then the state goes on to "next" if given.
-using System;
+// [{time, function, intParameter, ...}]}}; playing a state raises its events on the simulated clock, and after its length
+// the state goes on to "next" if given.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -30,9 +29,7 @@ namespace UnityEngine {
 		}
 		public bool IsInTransition(int layerIndex) { return false; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) {
-			State s;
-			float length = states.TryGetValue(current ?? "", out s) ? s.length : 0;
-			return new AnimatorStateInfo { name = current, length = length, normalizedTime = length > 0 ? time / length : 1 };
+			return new AnimatorStateInfo { name = current };
 		}
 		public void Update(float deltaTime) { Tick(deltaTime); }
 		internal void Tick(float dt) {
@@ -54,8 +51,7 @@ namespace UnityEngine {
 					var ps = m.GetParameters();
 					if (ps.Length > 1) continue;
 					var t = ps.Length == 0 ? null : ps[0].ParameterType;
-					Engine.Call(c, m, t == typeof(AnimationEvent) ? e : t == typeof(int) ? e.intParameter : t == typeof(float) ? e.floatParameter
-						: t == typeof(string) ? e.stringParameter : (object)e.objectReferenceParameter);
+					Engine.Call(c, m, t == typeof(AnimationEvent) ? e : t == typeof(int) ? e.intParameter : (object)e.objectReferenceParameter);
 					received = true;
 					break;
 				}
@@ -95,8 +91,6 @@ namespace UnityEngine {
 
 	public struct AnimatorStateInfo {
 		internal string name;
-		public float length { get; internal set; }
-		public float normalizedTime { get; internal set; }
 		public int nameHash { get { return Animator.StringToHash("Base Layer." + name); } }
 		public bool IsName(string name) { return name == this.name || name == "Base Layer." + this.name; }
 	}
@@ -106,7 +100,6 @@ namespace UnityEngine {
 		public string functionName;
 		public int intParameter;
 		public float floatParameter;
-		public string stringParameter;
 		public Object objectReferenceParameter;
 	}
 

@@ -2,7 +2,6 @@
 // at the end of the frame, the data folder, screen size and device id as plain state; movies and GUI draw nothing.
 using System;
 using System.IO;
-using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -10,13 +9,10 @@ namespace UnityEngine {
 	public static class Application {
 		public static bool isEditor { get { return false; } }
 		public static string persistentDataPath { get; private set; }
-		public static string loadedLevelName { get; internal set; }
 		internal static void Reset(string dataPath) {
 			var local = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
 			persistentDataPath = dataPath ?? Path.Combine(local == "" ? Path.GetTempPath() : local, "GamePlayer");
-			loadedLevelName = null;
 		}
-		public static void LoadLevel(string name) { Engine.level = name; }
 		public static AsyncOperation LoadLevelAsync(string name) {
 			Engine.level = name;
 			return Engine.levelOp = new AsyncOperation();
@@ -25,7 +21,6 @@ namespace UnityEngine {
 
 	public class AsyncOperation : YieldInstruction {
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1 : 0; } }
 	}
 
 	public static class Screen {
@@ -34,16 +29,14 @@ namespace UnityEngine {
 
 	public static class SystemInfo {
 		public static string deviceUniqueIdentifier { get; private set; }
-		public static string deviceModel { get { return Environment.MachineName; } }
-		public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
 		internal static void Reset(string id) {
 			var hash = SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName));
 			deviceUniqueIdentifier = id ?? Convert.ToHexString(hash).ToLowerInvariant();
 		}
 	}
 
-	public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
-	public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
+	public enum FullScreenMovieControlMode { CancelOnInput }
+	public enum FullScreenMovieScalingMode { AspectFit }
 
 	public static class Handheld {
 		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode) {

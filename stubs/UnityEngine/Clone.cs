@@ -11,7 +11,7 @@ namespace UnityEngine {
 	static class Clone {
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
-		internal static Object Instantiate(Object original, Action<Transform> place) {
+		internal static Object Instantiate(Object original) {
 			if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
 			var go = original as GameObject ?? (original as Component)?.go;
 			if (go == null) {
@@ -22,7 +22,6 @@ namespace UnityEngine {
 			var map = Copy(go);
 			var root = (GameObject)map[go];
 			root.name = go.name + "(Clone)";
-			if (place != null) place(root.transform);
 			Enter(map.Values.OfType<GameObject>(), new[] { root });
 			return map[original];
 		}

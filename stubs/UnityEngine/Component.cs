@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Component and Behaviour (Unity engine): a part of a GameObject, with the GameObject's look-ups and
-// messages, and the enabled switch that raises OnEnable/OnDisable.
+// Stand-in for UnityEngine.Component and Behaviour (Unity engine): a part of a GameObject with the GameObject's look-ups;
+// a Behaviour's enabled switch raises OnEnable/OnDisable.
 using System;
 using System.Text.Json;
 
@@ -9,7 +9,6 @@ namespace UnityEngine {
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 		// A key of its own in this component's layout entry (beside type, enabled and fields); false when it takes none.
 		internal virtual bool ReadLayoutKey(string key, JsonElement value, Layout layout) { return false; }
 
@@ -24,15 +23,6 @@ namespace UnityEngine {
 		public Collider collider { get { return go.collider; } }
 		public Camera camera { get { return go.camera; } }
 		public ParticleSystem particleSystem { get { return go.particleSystem; } }
-
-		public void SendMessage(string methodName) { go.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { go.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object value) { go.BroadcastMessage(methodName, value); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { go.BroadcastMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { go.BroadcastMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component {

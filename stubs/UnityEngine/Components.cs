@@ -28,7 +28,7 @@ namespace UnityEngine {
 		public Vector3 center, size = Vector3.one;
 	}
 
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3 }
 
 	public class Camera : Behaviour {
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
@@ -62,15 +62,11 @@ namespace UnityEngine {
 	}
 
 	public class AudioSource : Behaviour {
-		bool playing;
 		public AudioClip clip;
 		public float volume = 1;
-		public bool loop, mute;
-		// A blank clip ends at once; only a looping one plays on until stopped.
-		public bool isPlaying { get { return playing && loop && clip; } }
-		public void Play() { playing = true; }
-		public void Stop() { playing = false; }
+		public bool loop;
+		public void Play() {}
+		public void Stop() {}
 		public void PlayOneShot(AudioClip clip) {}
-		public void PlayOneShot(AudioClip clip, float volumeScale) {}
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop (Unity engine): the scene's objects, lifecycle messages in Unity's order, coroutines,
-// Invoke, end-of-frame Destroy and level loading, all on simulated frames.
+// end-of-frame Destroy and level loading, all on simulated frames.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,12 +8,10 @@ using System.Reflection;
 
 namespace UnityEngine {
 	static class Engine {
-		internal class Invocation { internal MonoBehaviour owner; internal string name; internal float at, rate; }
 		internal static int building;
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Behaviour> behaviours = new List<Behaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		internal static readonly List<Tuple<Object, float>> doomed = new List<Tuple<Object, float>>();
 		internal static string level;
 		internal static AsyncOperation levelOp;
@@ -28,7 +26,6 @@ namespace UnityEngine {
 			objects.Clear();
 			behaviours.Clear();
 			coroutines.Clear();
-			invokes.Clear();
 			doomed.Clear();
 			level = null;
 			levelOp = null;
@@ -127,7 +124,6 @@ namespace UnityEngine {
 			}
 			obj.destroyed = true;
 			StopCoroutines(x => x.owner.destroyed);
-			invokes.RemoveAll(v => v.owner.destroyed);
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator e, string name) {
@@ -201,12 +197,6 @@ namespace UnityEngine {
 				Time.inFixed = false;
 			}
 			Pass("Update");
-			foreach (var v in invokes.ToArray()) {
-				if (v.at > Time.time || !invokes.Contains(v)) continue;
-				if (v.rate > 0) v.at += v.rate; else invokes.Remove(v);
-				var m = Method(v.owner.GetType(), v.name, null);
-				if (m != null) Call(v.owner, m, null); else Debug.LogError("Trying to Invoke method: " + v.owner.GetType().Name + "." + v.name + " couldn't be called.");
-			}
 			Resume(false);
 			foreach (var a in behaviours.OfType<Animator>().ToArray()) if (Live(a)) a.Tick(Time.deltaTime);
 			Pass("LateUpdate");
@@ -230,10 +220,7 @@ namespace UnityEngine {
 			foreach (var go in objects.ToArray()) if (!go.destroyed && (object)go.transform.parentT == null && !go.keep) DestroyNow(go);
 			var scene = Resources.Load("Scenes/" + name, typeof(GameObject)) as GameObject;
 			if (scene == null) Debug.LogError("Level '" + name + "' couldn't be loaded: no Resources/Scenes/" + name + ".prefab");
-			else {
-				Application.loadedLevelName = name;
-				Clone.Scene(scene);
-			}
+			else Clone.Scene(scene);
 			if (levelOp != null) levelOp.isDone = true;
 			levelOp = null;
 		}

@@ -23,7 +23,6 @@ namespace UnityEngine {
 			Engine.level = name;
 			Engine.LoadLevel();
 		}
-		public static void RunFrame() { Engine.Frame(); }
 		// A touch on the OnGUI button of that text, seen in the next frame.
 		public static void PressButton(string text) { GUILayout.pressed = text; }
 		public static void RunFrames(int n) { for (int i = 0; i < n; i++) Engine.Frame(); }

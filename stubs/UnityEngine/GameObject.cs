@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.GameObject (Unity engine): a named node with a Transform and components, active state, layer, tag,
-// Find by name or path among the active scene objects, component look-ups and SendMessage/BroadcastMessage.
+// Find by name or path among the active scene objects, component look-ups and SendMessage.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -73,18 +73,11 @@ namespace UnityEngine {
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { Send(new[] { this }, methodName, value, options); }
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { Send(Tree(false).ToArray(), methodName, value, options); }
-		void Send(GameObject[] targets, string methodName, object value, SendMessageOptions options) {
+		public void SendMessage(string methodName, object value, SendMessageOptions options) {
 			bool received = false;
-			foreach (var o in targets)
-				if (o.activeInHierarchy)
-					foreach (var c in o.components.ToArray()) received |= Engine.Send(c, methodName, value);
+			if (activeInHierarchy)
+				foreach (var c in components.ToArray()) received |= Engine.Send(c, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 

@@ -58,11 +58,7 @@ namespace UnityEngine {
 		// Component types by simple name (the game's in the global namespace, the stand-ins' there or in UnityEngine).
 		Type FindType(string name) {
 			Type t;
-			if (types.Count == 0) Index();
-			if (!types.TryGetValue(name, out t)) {
-				LoadAssemblies();
-				Index();
-			}
+			if (!types.TryGetValue(name, out t)) Index();
 			if (!types.TryGetValue(name, out t)) throw Error("unknown component type '" + name + "'");
 			return t;
 		}
@@ -77,13 +73,6 @@ namespace UnityEngine {
 				foreach (var x in all)
 					if ((x.Namespace == null || x.Namespace == "UnityEngine") && typeof(Component).IsAssignableFrom(x) && !x.IsAbstract) types[x.Name] = x;
 			}
-		}
-		// The game's assembly may not be loaded yet when the first scene is read: load what sits beside the binaries.
-		static void LoadAssemblies() {
-			var loaded = new HashSet<string>(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name));
-			foreach (var f in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
-				if (!loaded.Contains(Path.GetFileNameWithoutExtension(f)))
-					try { Assembly.Load(new AssemblyName(Path.GetFileNameWithoutExtension(f))); } catch (Exception) {}
 		}
 
 		void Fill(Component c, JsonElement e) {

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.MonoBehaviour and its yield instructions (Unity engine): coroutines and Invoke on the simulated clock.
+// Stand-in for UnityEngine.MonoBehaviour and its yield instructions (Unity engine): coroutines on the simulated clock.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -16,19 +16,6 @@ namespace UnityEngine {
 		}
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(c => ReferenceEquals(c.owner, this) && c.name == methodName); }
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(c => ReferenceEquals(c.owner, this) && c.root == routine); }
-		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(c => c == routine); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(c => ReferenceEquals(c.owner, this)); }
-
-		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) {
-			Engine.invokes.Add(new Engine.Invocation { owner = this, name = methodName, at = Time.time + time, rate = repeatRate });
-		}
-		public void CancelInvoke() { Engine.invokes.RemoveAll(v => ReferenceEquals(v.owner, this)); }
-		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(v => ReferenceEquals(v.owner, this) && v.name == methodName); }
-		public bool IsInvoking() { return Engine.invokes.Exists(v => ReferenceEquals(v.owner, this)); }
-		public bool IsInvoking(string methodName) { return Engine.invokes.Exists(v => ReferenceEquals(v.owner, this) && v.name == methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class YieldInstruction {}

@@ -1,19 +1,14 @@
-// Stand-in for UnityEngine.Object (Unity engine): names, instance ids, "fake null" for destroyed objects, Destroy, Instantiate,
+// Stand-in for UnityEngine.Object (Unity engine): names, "fake null" for destroyed objects, Destroy, Instantiate,
 // DontDestroyOnLoad and FindObjectOfType.
 using System;
 
 namespace UnityEngine {
 	public class Object {
-		static int lastId;
-		internal int id = ++lastId;
 		internal bool destroyed;
 		string objName = "";
 
 		public virtual string name { get { return objName; } set { objName = value; } }
-		public int GetInstanceID() { return id; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
-		public override bool Equals(object o) { return o == null ? destroyed : ReferenceEquals(this, o); }
-		public override int GetHashCode() { return id; }
 
 		static bool Alive(Object o) { return (object)o != null && !o.destroyed; }
 		public static bool operator ==(Object a, Object b) { return Alive(a) || Alive(b) ? ReferenceEquals(a, b) : true; }
@@ -28,16 +23,9 @@ namespace UnityEngine {
 			if (go) go.transform.root.gameObject.keep = true;
 		}
 
-		public static Object Instantiate(Object original) { return Clone.Instantiate(original, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-			return Clone.Instantiate(original, t => { t.position = position; t.rotation = rotation; });
-		}
+		public static Object Instantiate(Object original) { return Clone.Instantiate(original); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-		internal Object Copy() {
-			var o = (Object)MemberwiseClone();
-			o.id = ++lastId;
-			return o;
-		}
+		internal Object Copy() { return (Object)MemberwiseClone(); }
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type type) {

@@ -25,12 +25,10 @@ namespace UnityEngine {
 		public static int GetInt(string key, int defaultValue = 0) { int v; return S.ints.TryGetValue(key, out v) ? v : defaultValue; }
 		public static float GetFloat(string key, float defaultValue = 0) { float v; return S.floats.TryGetValue(key, out v) ? v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { string v; return S.strings.TryGetValue(key, out v) ? v : defaultValue; }
-		static bool Drop(string key) { return S.ints.Remove(key) | S.floats.Remove(key) | S.strings.Remove(key); }
+		static void Drop(string key) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); }
 		public static void SetInt(string key, int value) { Drop(key); S.ints[key] = value; Save(); }
 		public static void SetFloat(string key, float value) { Drop(key); S.floats[key] = value; Save(); }
 		public static void SetString(string key, string value) { Drop(key); S.strings[key] = value; Save(); }
-		public static bool HasKey(string key) { return S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Drop(key)) Save(); }
 		public static void Save() {
 			Directory.CreateDirectory(Application.persistentDataPath);
 			File.WriteAllText(FilePath, JsonSerializer.Serialize(S));

@@ -8,7 +8,7 @@ namespace UnityEngine {
 	public static class Resources {
 		static string root;
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
-		static readonly string[] textExtensions = { ".txt", ".json", ".bytes", ".xml", ".csv" };
+		static readonly string[] textExtensions = { ".txt", ".json" };
 
 		internal static void Reset(string resourcesRoot) {
 			root = resourcesRoot;

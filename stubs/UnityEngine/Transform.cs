@@ -35,7 +35,6 @@ namespace UnityEngine {
 
 		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
 		public Transform root { get { return (object)parentT == null ? this : parentT.root; } }
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays) {
 			Vector3 wp = position, ws = lossyScale;
 			Quaternion wr = rotation;

@@ -16,7 +16,6 @@ namespace UnityEngine {
 		byte[] data;
 
 		public WWW(string url) : this(url, null, null) {}
-		public WWW(string url, byte[] postData) : this(url, postData, null) {}
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers) {
 			this.url = url;
 			task = Fetch(postData, headers ?? new Dictionary<string, string>());
@@ -25,11 +24,8 @@ namespace UnityEngine {
 
 		public string url { get; private set; }
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1 : 0; } }
 		public string error { get; private set; }
-		public byte[] bytes { get { return data ?? new byte[0]; } }
 		public string text { get { return data == null ? "" : Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
-		public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
 
 		async Task Fetch(byte[] postData, Dictionary<string, string> headers) {
 			try {
@@ -43,9 +39,6 @@ namespace UnityEngine {
 					if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value) && req.Content != null) req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
 				using (var res = await http.SendAsync(req).ConfigureAwait(false)) {
 					data = await res.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-					var hs = new Dictionary<string, string> { { "STATUS", "HTTP/" + res.Version + " " + (int)res.StatusCode + " " + res.ReasonPhrase } };
-					foreach (var h in res.Headers.Concat(res.Content.Headers)) hs[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					responseHeaders = hs;
 					if (!res.IsSuccessStatusCode) error = (int)res.StatusCode + " " + res.ReasonPhrase;
 				}
 			} catch (Exception e) {

@@ -24,10 +24,6 @@ namespace tk2dRuntime.TileMap {
 			return chunks[y * numColumns + x];
 		}
 
-		public int GetRawTile(int x, int y) {
-			return GetChunk(x / divX, y / divY).spriteIds[y % divY * divX + x % divX];
-		}
-
 		public void SetRawTile(int x, int y, int rawTile) {
 			SpriteChunk chunk = GetChunk(x / divX, y / divY);
 			chunk.spriteIds[y % divY * divX + x % divX] = rawTile;

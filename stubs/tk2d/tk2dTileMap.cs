@@ -19,14 +19,6 @@ public class tk2dTileMap : MonoBehaviour {
 			Layers[i] = new Layer { width = width, height = height, divX = partitionSizeX, divY = partitionSizeY };
 	}
 
-	public int GetTile(int x, int y, int layer) {
-		return BuilderUtil.GetTileFromRawTile(Layers[layer].GetRawTile(x, y));
-	}
-
-	public int GetRawTile(int x, int y, int layer) {
-		return Layers[layer].GetRawTile(x, y);
-	}
-
 	public void SetTile(int x, int y, int layer, int tile) {
 		Layers[layer].SetRawTile(x, y, tile);
 	}

@@ -27,12 +27,12 @@ class ActivitiesArea : IArea {
 	/// <summary>An event of the function (and EventIdx, unless -1) runs now; EndTime 0 never ends.</summary>
 	static bool Open(Call c, int function, int eventIdx = -1) {
 		long now = GameServer.Now;
-		return c.Server.State["events"].AsArray().Any(e => (int)Num(e["Function"]) == function && (eventIdx == -1 || (int)Num(e["EventIdx"]) == eventIdx)
+		return c.Server.State["events"].AsArray().Any(e => I(e["Function"]) == function && (eventIdx == -1 || I(e["EventIdx"]) == eventIdx)
 			&& Num(e["StartTime"]) <= now && (Num(e["EndTime"]) == 0 || now < Num(e["EndTime"])));
 	}
 
 	static JsonNode Row(Call c, string tab, int eventIdx, string key, int value) {
-		return c.Server.State["ActivityDataTabs"][tab]?[eventIdx.ToString()]?.AsArray().FirstOrDefault(r => (int)Num(r[key]) == value);
+		return c.Server.State["ActivityDataTabs"][tab]?[eventIdx.ToString()]?.AsArray().FirstOrDefault(r => I(r[key]) == value);
 	}
 
 	/// <summary>The player's entry for the event in a dictionary keyed by EventIdx.</summary>
@@ -81,17 +81,17 @@ class ActivitiesArea : IArea {
 	/// GameCoinExchangeTab.Values[level - 1]; at most constant 11 plus the VIP level's 11th function a day.</summary>
 	static JsonObject Exchange(Call c) {
 		var p = c.Player;
-		int done = Today(c, Num(p["ActivityDailyChargeLastUpdateTime"])) ? (int)Num(p["ActivityDailyChargeNum"]) : 0;
-		var vip = Tables.Get("VIPTabData").AsArray().Where(v => (int)Num(v["Cost"]) <= (int)Num(p["TotalCharge"])).OrderBy(v => (int)Num(v["Level"])).LastOrDefault();
+		int done = Today(c, Num(p["ActivityDailyChargeLastUpdateTime"])) ? I(p["ActivityDailyChargeNum"]) : 0;
+		var vip = Tables.Get("VIPTabData").AsArray().Where(v => I(v["Cost"]) <= I(p["TotalCharge"])).OrderBy(v => I(v["Level"])).LastOrDefault();
 		var prices = Tables.Get("RecoverData").AsObject();
 		var price = prices[(done + 1).ToString()] ?? prices.Last().Value;
 		var gains = c.Server.State["ActivityDataTabs"]["GameCoinExchangeTab"]["Values"].AsArray();
-		int level = (int)Num(p["Level"]);
-		if (!Open(c, 3) || done >= Tables.Constant(11) + (int)Num(vip?["SubData"][10]) || level > gains.Count || !ItemGrant.Pay(c.Account, 1, (int)Num(price["Exchange"])))
+		int level = I(p["Level"]);
+		if (!Open(c, 3) || done >= Tables.Constant(11) + I(vip?["SubData"][10]) || level > gains.Count || !ItemGrant.Pay(c.Account, 1, I(price["Exchange"])))
 			return Error(Res.ERR_INCORRECT_DATA);
 		p["ActivityDailyChargeNum"] = done + 1;
 		p["ActivityDailyChargeLastUpdateTime"] = GameServer.Now;
-		ItemGrant.Give(c.Account, new[] { (10011001, (int)Num(gains[level - 1])) });
+		ItemGrant.Give(c.Account, new[] { (10011001, I(gains[level - 1])) });
 		return Ok(PlayerUpdate(c.Account, "StoreCoin", "GameCoin", "ActivityDailyChargeNum", "ActivityDailyChargeLastUpdateTime"));
 	}
 
@@ -102,9 +102,9 @@ class ActivitiesArea : IArea {
 		if (!Open(c, 4, eventIdx) || row == null)
 			return Error(Res.ERR_INCORRECT_DATA);
 		var info = Get(c, "LimitedSaleExchangeNum", eventIdx)?[num.ToString()];
-		int times = info == null || (int)Num(row["Reset"]) == 1 && !Today(c, Num(info["updateTime"])) ? 0 : (int)Num(info["times"]);
-		int coin = (int)Num(row["CoinType"]), price = (int)Num(row["Price"]);
-		if (times >= (int)Num(row["Quota"]) || !(coin <= 2 ? ItemGrant.Pay(c.Account, coin, price) : ItemGrant.Take(c.Account, coin, price)))
+		int times = info == null || I(row["Reset"]) == 1 && !Today(c, Num(info["updateTime"])) ? 0 : I(info["times"]);
+		int coin = I(row["CoinType"]), price = I(row["Price"]);
+		if (times >= I(row["Quota"]) || !(coin <= 2 ? ItemGrant.Pay(c.Account, coin, price) : ItemGrant.Take(c.Account, coin, price)))
 			return Error(Res.ERR_INCORRECT_DATA);
 		(Get(c, "LimitedSaleExchangeNum", eventIdx) ?? Set(c, "LimitedSaleExchangeNum", eventIdx, new JsonObject()))[num.ToString()] =
 			new JsonObject { ["times"] = times + 1, ["updateTime"] = GameServer.Now };
@@ -119,10 +119,10 @@ class ActivitiesArea : IArea {
 		int eventIdx = c.Int("eventIdx"), charge = c.Int("charge");
 		var row = Row(c, "ChargeAmountTab", eventIdx, "Charge", charge);
 		var info = Get(c, "ChargeAmount", eventIdx)?[charge.ToString()];
-		if (!Open(c, 6, eventIdx) || row == null || info == null || (int)Num(info["remainTimes"]) <= 0 || (int)Num(info["gotTimes"]) >= (int)Num(row["Quota"]))
+		if (!Open(c, 6, eventIdx) || row == null || info == null || I(info["remainTimes"]) <= 0 || I(info["gotTimes"]) >= I(row["Quota"]))
 			return Error(Res.ERR_INCORRECT_DATA);
-		info["remainTimes"] = (int)Num(info["remainTimes"]) - 1;
-		info["gotTimes"] = (int)Num(info["gotTimes"]) + 1;
+		info["remainTimes"] = I(info["remainTimes"]) - 1;
+		info["gotTimes"] = I(info["gotTimes"]) + 1;
 		return Granted(c, row["Reward"], "ChargeAmount");
 	}
 
@@ -132,7 +132,7 @@ class ActivitiesArea : IArea {
 		if (!Open(c, 8) || (bool?)c.Player["EnterInviteCode"] == true || inviter == null || inviter == c.Account)
 			return Error(Res.ERR_INCORRECT_DATA);
 		c.Player["EnterInviteCode"] = true;
-		inviter["player"]["InviteCodeNum"] = (int)Num(inviter["player"]["InviteCodeNum"]) + 1;
+		inviter["player"]["InviteCodeNum"] = I(inviter["player"]["InviteCodeNum"]) + 1;
 		return Ok(PlayerUpdate(c.Account, "EnterInviteCode"));
 	}
 
@@ -141,8 +141,8 @@ class ActivitiesArea : IArea {
 		int idx = c.Int("idx");
 		var row = c.Server.State["ActivityDataTabs"]["InviteDataTab"]?[idx.ToString()];
 		var got = (c.Player["inviteCodeReward"] ??= new JsonArray()).AsArray();
-		bool reached = row != null && ((int)Num(row["Condition"]) == 1 ? (bool?)c.Player["EnterInviteCode"] == true
-			: (int)Num(row["Condition"]) == 2 && (int)Num(c.Player["InviteCodeNum"]) >= (int)Num(row["Value"]));
+		bool reached = row != null && (I(row["Condition"]) == 1 ? (bool?)c.Player["EnterInviteCode"] == true
+			: I(row["Condition"]) == 2 && I(c.Player["InviteCodeNum"]) >= I(row["Value"]));
 		if (!Open(c, 8) || !reached || got.Any(v => Num(v) == idx))
 			return Error(Res.ERR_INCORRECT_DATA);
 		got.Add(idx);
@@ -154,7 +154,7 @@ class ActivitiesArea : IArea {
 		if (!Open(c, 10) || Today(c, Num(c.Player["LastGotChickenTime"])))
 			return Error(Res.ERR_INCORRECT_DATA);
 		c.Player["LastGotChickenTime"] = GameServer.Now;
-		c.Player["BonusAP"] = (int)Num(c.Player["BonusAP"]) + Tables.Constant(49);
+		c.Player["BonusAP"] = I(c.Player["BonusAP"]) + Tables.Constant(49);
 		return Ok(PlayerUpdate(c.Account, "LastGotChickenTime", "BonusAP"));
 	}
 

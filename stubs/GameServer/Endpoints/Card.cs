@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using static StandIn.Reply;
+using static StandIn.Tables;
 using static StandIn.ItemArea;
 
 namespace StandIn {
@@ -75,8 +76,8 @@ class CardArea : IArea {
 	}
 
 	static bool Pay(Call c, long cost) {
-		if (L(c.Player["GameCoin"]) < cost) return false;
-		c.Player["GameCoin"] = L(c.Player["GameCoin"]) - cost;
+		if (Num(c.Player["GameCoin"]) < cost) return false;
+		c.Player["GameCoin"] = Num(c.Player["GameCoin"]) - cost;
 		return true;
 	}
 

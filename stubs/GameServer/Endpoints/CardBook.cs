@@ -4,6 +4,7 @@
 using System.Linq;
 using System.Text.Json.Nodes;
 using static StandIn.Reply;
+using static StandIn.Tables;
 using static StandIn.ItemArea;
 
 namespace StandIn {
@@ -27,7 +28,7 @@ class CardBookArea : IArea {
 		var got = (c.Player["CardBookReward"] ??= new JsonArray()).AsArray();
 		var book = c.Player["CardBook"] as JsonObject ?? new JsonObject();
 		var owned = c.Account["cards"].AsObject().Select(p => I(p.Value["ID"])).ToHashSet();
-		long points = Tables.Get("CardData").AsArray().Where(d => owned.Contains(I(d["ID"])) || I(book[I(d["ID"]).ToString()]) == 1).Sum(d => L(d["DictionaryPoint"]));
+		long points = Tables.Get("CardData").AsArray().Where(d => owned.Contains(I(d["ID"])) || I(book[I(d["ID"]).ToString()]) == 1).Sum(d => Num(d["DictionaryPoint"]));
 		if (row == null || got.Any(p => I(p) == point) || points < point)
 			return Error(Res.ERR_INCORRECT_DATA);
 		got.Add(point);

@@ -37,7 +37,7 @@ class DowntownArea : IArea {
 	}
 
 	static JsonObject Stock(Call c, string name) {
-		int n = (int)Num(c.Account[name + "Restocks"]);
+		int n = I(c.Account[name + "Restocks"]);
 		c.Account[name + "Restocks"] = n + 1;
 		Func<JsonNode, int, JsonArray> rotate = (pool, take) => {
 			var rows = pool.AsArray().Select(x => x.DeepClone()).ToList();

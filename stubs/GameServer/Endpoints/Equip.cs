@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using static StandIn.Reply;
+using static StandIn.Tables;
 using static StandIn.ItemArea;
 
 namespace StandIn {
@@ -57,7 +58,7 @@ class EquipArea : IArea {
 		if (data == null)
 			return Error(Res.ERR_INCORRECT_DATA);
 		var sub = item["SubData"];
-		long coins = L(c.Player["GameCoin"]);
+		long coins = Num(c.Player["GameCoin"]);
 		int cost = 0, max = System.Math.Min(I(data["LimitLv"]), I(c.Player["Level"]));
 		var step = new JsonArray();
 		while (I(sub["Level"]) < max) {
@@ -84,7 +85,7 @@ class EquipArea : IArea {
 	}
 
 	static bool Pay(Call c, int cost) {
-		if (L(c.Player["GameCoin"]) < cost)
+		if (Num(c.Player["GameCoin"]) < cost)
 			return false;
 		c.Player["GameCoin"] = I(c.Player["GameCoin"]) - cost;
 		return true;

@@ -27,17 +27,17 @@ class ExploreArea : IArea {
 			return Error(Res.ERR_INCORRECT_DATA);
 		long now = GameServer.Now;
 		if (Num(p["BonusEP"]) > 0)
-			p["BonusEP"] = (int)Num(p["BonusEP"]) - 1;
+			p["BonusEP"] = I(p["BonusEP"]) - 1;
 		else
 			p["EPRefillTime"] = Math.Max(now, Num(p["EPRefillTime"])) + Num(c.Server.State["server_config"]["ExploreApRecoverTime"]);
 		var outcomes = c.Server.State["explore"].AsArray();
-		int n = (int)Num(c.Account["explored"]);
+		int n = I(c.Account["explored"]);
 		c.Account["explored"] = n + 1;
 		var o = outcomes[n % outcomes.Count];
 		int exp = (int)o["Exp"], coin = (int)o["GameCoin"];
 		var keys = new List<string> { "EPRefillTime", "BonusEP", "GameCoin", "Level", "Exp", "APRefillTime" };
 		var blocks = new List<JsonObject>();
-		p["GameCoin"] = (int)Num(p["GameCoin"]) + coin;
+		p["GameCoin"] = I(p["GameCoin"]) + coin;
 		AddExp(c, exp);
 		if (o["Item"] != null)
 			blocks.AddRange(ItemGrant.Give(c.Account, new[] { ((int)o["Item"], (int)o["Num"]) }));
@@ -50,7 +50,7 @@ class ExploreArea : IArea {
 		var r = Ok(blocks.ToArray());
 		r["Exp"] = exp;
 		r["GameCoin"] = coin;
-		r["successLv"] = (int)Num(o["successLv"]);
+		r["successLv"] = I(o["successLv"]);
 		if (o["Item"] != null)
 			r["Item"] = new JsonArray(new JsonObject { ["item"] = (int)o["Item"], ["amount"] = (int)o["Num"] });
 		if (o["Stage"] != null)

@@ -19,21 +19,21 @@ class GiftBoxArea : IArea {
 		var reward = c.Player["DailyReward"];
 		int today = DateTimeOffset.FromUnixTimeSeconds(GameServer.Now + Num(c.Server.State["time_offset"])).DayOfYear;
 		var rows = Tables.Get("DailyLoginRewardTabData").AsArray();
-		if ((int)Num(reward["LastGain"]) == today || rows.Count == 0)
+		if (I(reward["LastGain"]) == today || rows.Count == 0)
 			return Error(Res.ERR_INCORRECT_DATA);
-		int day = (int)Num(reward["Day"]) % rows.Count + 1;
+		int day = I(reward["Day"]) % rows.Count + 1;
 		reward["Day"] = day;
 		reward["LastGain"] = today;
-		var grants = ItemGrant.Give(c.Account, ItemGrant.Groups(rows.First(r => (int)Num(r["Days"]) == day)["Item"]));
+		var grants = ItemGrant.Give(c.Account, ItemGrant.Groups(rows.First(r => I(r["Days"]) == day)["Item"]));
 		return Ok(grants.Prepend(PlayerUpdate(c.Account, "DailyReward")).ToArray());
 	}
 
 	/// <summary>LevelReward lists the levels claimed; a level not reached, claimed or not in the table is an error.</summary>
 	static JsonObject Level(Call c) {
 		int level = c.Int("level");
-		var row = Tables.Get("LevelRewardTabData").AsArray().FirstOrDefault(r => (int)Num(r["Level"]) == level);
+		var row = Tables.Get("LevelRewardTabData").AsArray().FirstOrDefault(r => I(r["Level"]) == level);
 		var got = (c.Player["LevelReward"] ??= new JsonArray()).AsArray();
-		if (row == null || level > (int)Num(c.Player["Level"]) || got.Any(l => Num(l) == level))
+		if (row == null || level > I(c.Player["Level"]) || got.Any(l => Num(l) == level))
 			return Error(Res.ERR_INCORRECT_DATA);
 		got.Add(level);
 		var grants = ItemGrant.Give(c.Account, ItemGrant.Groups(row["Item"]));

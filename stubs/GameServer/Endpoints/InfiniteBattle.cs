@@ -40,7 +40,7 @@ class InfiniteBattleArea : IArea {
 	}
 
 	static int Daily(Call c, string key, int fresh) {
-		return Today(c.Server, Num(c.Player[key + "UpdateTime"])) ? (int)Num(c.Player[key]) : fresh;
+		return Today(c.Server, Num(c.Player[key + "UpdateTime"])) ? I(c.Player[key]) : fresh;
 	}
 
 	static void SetDaily(Call c, string key, int value) {
@@ -156,7 +156,7 @@ class InfiniteBattleArea : IArea {
 		if (Num(e?["item"]) <= 0)
 			return Error(Res.ERR_INCORRECT_DATA);
 		c.Player["InfiniteBattleExtraReward"] = new JsonObject { ["item"] = 0, ["amount"] = 0 };
-		return Ok(ItemGrant.Give(c.Account, new[] { ((int)Num(e["item"]), (int)Num(e["amount"])) }).Append(PlayerUpdate(c.Account, "InfiniteBattleExtraReward")).ToArray());
+		return Ok(ItemGrant.Give(c.Account, new[] { (I(e["item"]), I(e["amount"])) }).Append(PlayerUpdate(c.Account, "InfiniteBattleExtraReward")).ToArray());
 	}
 }
 

@@ -4,10 +4,10 @@
 // EquipmentData); the account's "items" are keyed by serial, each with SubData {Level, RankValue, Holder}.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Text.Json.Nodes;
 using static StandIn.Reply;
+using static StandIn.Tables;
 
 namespace StandIn {
 
@@ -25,14 +25,6 @@ class ItemArea : IArea {
 		s.On("/item/decompose", Decompose);
 		s.On("/combine/item", CombineItem);
 		s.On("/combine/stage", CombineStage);
-	}
-
-	public static int I(JsonNode n) {
-		return (int)L(n);
-	}
-
-	public static long L(JsonNode n) {
-		return n == null ? 0 : (long)double.Parse(n.ToJsonString(), CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>The account's item of the serial in the request key, or null.</summary>
@@ -76,7 +68,7 @@ class ItemArea : IArea {
 		info["Times"] = I(info["Times"]) - 1;
 		var keys = new List<string> { "RecoverTimes", r.key };
 		if (r.kind == "PVP") {
-			if (Tables.Day(c.Server, L(p["PVPRemainTimeUpdateTime"])) != Tables.Day(c.Server, GameServer.Now))
+			if (Tables.Day(c.Server, Num(p["PVPRemainTimeUpdateTime"])) != Tables.Day(c.Server, GameServer.Now))
 				p["pvpRemainTimes"] = Tables.Constant(30);
 			p["PVPRemainTimeUpdateTime"] = GameServer.Now;
 			keys.Add("PVPRemainTimeUpdateTime");

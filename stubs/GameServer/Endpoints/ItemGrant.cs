@@ -23,7 +23,7 @@ static class ItemGrant {
 		bool itemsChanged = false, cardsChanged = false;
 		foreach (var (id, num) in groups) {
 			if (Coins.TryGetValue(id, out var key)) {
-				player[key] = (int)Num(player[key]) + num;
+				player[key] = I(player[key]) + num;
 				keys.Add(key);
 			} else if (id < 10000000) {
 				for (int i = 0; i < num; i++) {
@@ -33,9 +33,9 @@ static class ItemGrant {
 				cardsChanged = true;
 			} else {
 				bool equipment = Tables.Row("EquipmentData", "ID", id) != null;
-				var item = equipment ? null : items.Select(p => p.Value).FirstOrDefault(x => (int)Num(x["ID"]) == id);
+				var item = equipment ? null : items.Select(p => p.Value).FirstOrDefault(x => I(x["ID"]) == id);
 				if (item != null)
-					item["Num"] = (int)Num(item["Num"]) + num;
+					item["Num"] = I(item["Num"]) + num;
 				else for (int i = 0; i < (equipment ? num : 1); i++) {
 					int serial = NextSerial(items);
 					items[serial.ToString()] = new JsonObject { ["Serial"] = serial, ["ID"] = id, ["Num"] = equipment ? 1 : num,
@@ -52,7 +52,7 @@ static class ItemGrant {
 	}
 
 	public static IEnumerable<(int, int)> Groups(JsonNode list) {
-		return list.AsArray().Select(g => ((int)Num(g["ID"]), (int)Num(g["Num"])));
+		return list.AsArray().Select(g => (I(g["ID"]), I(g["Num"])));
 	}
 
 	/// <summary>Takes price of the currency code; false (and nothing taken) when the player has less.</summary>
@@ -60,20 +60,20 @@ static class ItemGrant {
 		var player = account["player"];
 		if (currency < 0 || currency >= Currency.Length || Num(player[Currency[currency]]) < price)
 			return false;
-		player[Currency[currency]] = (int)Num(player[Currency[currency]]) - price;
+		player[Currency[currency]] = I(player[Currency[currency]]) - price;
 		return true;
 	}
 
 	/// <summary>Takes num of the item id from one stack; false (and nothing taken) when no stack holds that many.</summary>
 	public static bool Take(JsonObject account, int id, int num) {
 		var items = account["items"].AsObject();
-		var item = items.FirstOrDefault(p => (int)Num(p.Value["ID"]) == id && (int)Num(p.Value["Num"]) >= num);
+		var item = items.FirstOrDefault(p => I(p.Value["ID"]) == id && I(p.Value["Num"]) >= num);
 		if (item.Value == null)
 			return false;
-		if ((int)Num(item.Value["Num"]) == num)
+		if (I(item.Value["Num"]) == num)
 			items.Remove(item.Key);
 		else
-			item.Value["Num"] = (int)Num(item.Value["Num"]) - num;
+			item.Value["Num"] = I(item.Value["Num"]) - num;
 		return true;
 	}
 

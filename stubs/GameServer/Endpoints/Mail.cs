@@ -27,11 +27,11 @@ class MailArea : IArea {
 		var mails = c.Account["mails"].AsArray();
 		bool all = c.Body["mailID"] is JsonValue v && v.TryGetValue(out int id) && id == 0;
 		var claimed = all ? mails.ToList() : new List<JsonNode> { Find(c) };
-		if (claimed.Count == 0 || claimed[0] == null || !all && (int)Num(claimed[0]["Content"]) == 0)
+		if (claimed.Count == 0 || claimed[0] == null || !all && I(claimed[0]["Content"]) == 0)
 			return Error(Res.ERR_INCORRECT_DATA);
 		foreach (var m in claimed)
 			mails.Remove(m);
-		return Ok(ItemGrant.Give(c.Account, claimed.Where(m => (int)Num(m["Content"]) != 0).Select(m => ((int)Num(m["Content"]), (int)Num(m["Num"])))));
+		return Ok(ItemGrant.Give(c.Account, claimed.Where(m => I(m["Content"]) != 0).Select(m => (I(m["Content"]), I(m["Num"])))));
 	}
 
 	static JsonObject Read(Call c) {

@@ -79,9 +79,9 @@ class NewbieArea : IArea {
 	/// <summary>After a successful call: when it finishes the player's chapter, newbie moves to the next one and the
 	/// reply tells the client.</summary>
 	public static void Finished(string path, Call c, JsonObject reply) {
-		if (c.Account == null || Num(reply["res"]) != 0 || !finishedBy.TryGetValue(path, out var done) || !done.Contains((int)Num(c.Player["newbie"])))
+		if (c.Account == null || Num(reply["res"]) != 0 || !finishedBy.TryGetValue(path, out var done) || !done.Contains(I(c.Player["newbie"])))
 			return;
-		int chapter = (int)Num(c.Player["newbie"]);
+		int chapter = I(c.Player["newbie"]);
 		var keys = Done(c, chapter);
 		if (chapter == 3) {
 			JoinTeam(c);

@@ -42,7 +42,7 @@ class PvpArea : IArea {
 
 	/// <summary>A daily player value: key while its time is of today, else the day's start value.</summary>
 	static int Today(Call c, string key, string time, int fresh) {
-		return Day(c.Server, Num(c.Player[time])) == Day(c.Server, GameServer.Now) ? (int)Num(c.Player[key]) : fresh;
+		return Day(c.Server, Num(c.Player[time])) == Day(c.Server, GameServer.Now) ? I(c.Player[key]) : fresh;
 	}
 
 	static JsonObject Entry(Call c, JsonObject a) {
@@ -172,7 +172,7 @@ class PvpArea : IArea {
 	/// <summary>Once a day, the reward of the PvpDailyRankReward row whose range holds LastFinalRank (RankLowest 0: no bound).</summary>
 	static JsonObject LastFinalRankPresents(Call c) {
 		var row = Row("PvpDailyRankReward", "ID", c.Int("idx"));
-		int rank = (int)Num(c.Player["LastFinalRank"]);
+		int rank = I(c.Player["LastFinalRank"]);
 		if (row == null || rank < (int)row["RankHighest"] || ((int)row["RankLowest"] != 0 && rank > (int)row["RankLowest"])
 			|| Day(c.Server, Num(c.Player["GotLastFinalRankPresentTime"])) == Day(c.Server, GameServer.Now))
 			return Error(Res.ERR_INCORRECT_DATA);

@@ -138,7 +138,7 @@ class QuestArea : IArea {
 	static int TriesLeft(Call c, JsonNode stage) {
 		var q = c.Account["quests"][stage["ID"].ToString()];
 		bool today = q != null && Day(c.Server, Num(q["RefreshTime"])) == Day(c.Server, GameServer.Now);
-		return (int)stage["DailyCount"] - (today ? (int)Num(q["Times"]) : 0);
+		return (int)stage["DailyCount"] - (today ? I(q["Times"]) : 0);
 	}
 
 	/// <summary>One more try today: a stage not played before is added as played.</summary>

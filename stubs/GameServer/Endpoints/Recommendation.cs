@@ -32,11 +32,11 @@ class RecommendationArea : IArea {
 		var pool = c.Server.State["recommendationPool"]?.AsArray();
 		if (pool == null || pool.Count == 0)
 			return Ok();
-		int turn = (int)Num(c.Account["recommendTurn"]);
+		int turn = I(c.Account["recommendTurn"]);
 		c.Account["recommendTurn"] = turn + 1;
 		var next = pool[turn % pool.Count];
 		var data = next["Data"].DeepClone();
-		data[(int)Num(next["Type"]) == 3 ? "FinishTime" : "EndTime"] = GameServer.Now + Num(next["Seconds"]);
+		data[I(next["Type"]) == 3 ? "FinishTime" : "EndTime"] = GameServer.Now + Num(next["Seconds"]);
 		var offer = new JsonObject { ["Type"] = next["Type"].DeepClone(), ["Data"] = data };
 		Offers(c).Add(offer);
 		var r = Ok();
@@ -48,13 +48,13 @@ class RecommendationArea : IArea {
 	/// <summary>The offer at idx of the list, if it is a sale still running and the player has the price in its Currency.</summary>
 	static JsonObject Buy(Call c) {
 		var offer = Offers(c).ElementAtOrDefault(c.Int("idx"));
-		int type = (int)Num(offer?["Type"]);
+		int type = I(offer?["Type"]);
 		var data = offer?["Data"];
-		if (type != 1 && type != 2 || Num(data["EndTime"]) <= GameServer.Now || !ItemGrant.Pay(c.Account, (int)Num(data["Currency"]), (int)Num(data["Price"])))
+		if (type != 1 && type != 2 || Num(data["EndTime"]) <= GameServer.Now || !ItemGrant.Pay(c.Account, I(data["Currency"]), I(data["Price"])))
 			return Error(Res.ERR_INCORRECT_DATA);
 		Offers(c).Remove(offer);
-		return Ok(ItemGrant.Give(c.Account, new[] { ((int)Num(data[type == 1 ? "Item" : "Card"]), 1) })
-			.Prepend(PlayerUpdate(c.Account, ItemGrant.Currency[(int)Num(data["Currency"])])).ToArray());
+		return Ok(ItemGrant.Give(c.Account, new[] { (I(data[type == 1 ? "Item" : "Card"]), 1) })
+			.Prepend(PlayerUpdate(c.Account, ItemGrant.Currency[I(data["Currency"])])).ToArray());
 	}
 
 	/// <summary>A finished lesson's Exp (doubled for ItemAmountNeeded Training Manuals) to each team card, levelling by CardExpData.</summary>
@@ -62,17 +62,17 @@ class RecommendationArea : IArea {
 		var offer = Offers(c).ElementAtOrDefault(c.Int("idx"));
 		var data = offer?["Data"];
 		bool twice = c.Body["double"] is JsonValue v && v.TryGetValue(out bool b) && b;
-		if ((int)Num(offer?["Type"]) != 3 || Num(data["FinishTime"]) > GameServer.Now || twice && !ItemGrant.Take(c.Account, 10503002, (int)Num(data["ItemAmountNeeded"])))
+		if (I(offer?["Type"]) != 3 || Num(data["FinishTime"]) > GameServer.Now || twice && !ItemGrant.Take(c.Account, 10503002, I(data["ItemAmountNeeded"])))
 			return Error(Res.ERR_INCORRECT_DATA);
 		Offers(c).Remove(offer);
-		int exp = (int)Num(data["Exp"]) * (twice ? 2 : 1);
+		int exp = I(data["Exp"]) * (twice ? 2 : 1);
 		var levelUps = new JsonArray();
-		foreach (var serial in c.Player["Team"].AsArray().Select(n => (int)Num(n)).Where(s => s != 0)) {
+		foreach (var serial in c.Player["Team"].AsArray().Select(n => I(n)).Where(s => s != 0)) {
 			var card = c.Account["cards"][serial.ToString()];
 			var info = Row("CardData", "ID", Num(card["ID"]));
 			var steps = Row("CardExpData", "Type", Num(info["ExpModel"]))?["ExpToNextLevel"]?.AsArray();
-			int lv = (int)Num(card["Lv"]), old = lv, limit = (int)Num(info["LevelLimit"]), left = (int)Num(card["ExpValue"]) + exp, need;
-			for (; lv < limit && steps != null && lv <= steps.Count && left >= (need = (int)Num(steps[lv - 1])); lv++)
+			int lv = I(card["Lv"]), old = lv, limit = I(info["LevelLimit"]), left = I(card["ExpValue"]) + exp, need;
+			for (; lv < limit && steps != null && lv <= steps.Count && left >= (need = I(steps[lv - 1])); lv++)
 				left -= need;
 			card["Lv"] = lv;
 			card["ExpValue"] = lv >= limit ? 0 : left;

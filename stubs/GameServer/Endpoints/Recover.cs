@@ -15,7 +15,7 @@ class RecoverArea : IArea {
 		s.On("/store/buyExploreTimes", c => Buy(c, "EP", "ExploreChargeCount", 9, 3, p => p["EPRefillTime"] = GameServer.Now, "EPRefillTime"));
 		s.On("/store/buyPVPTimes", c => Buy(c, "PVP", "PvpChargeCount", 8, 2, p => {
 			bool today = Day(c.Server, Num(p["PVPRemainTimeUpdateTime"])) == Day(c.Server, GameServer.Now);
-			p["pvpRemainTimes"] = (today ? (int)Num(p["pvpRemainTimes"]) : Constant(30)) + Constant(30);
+			p["pvpRemainTimes"] = (today ? I(p["pvpRemainTimes"]) : Constant(30)) + Constant(30);
 			p["PVPRemainTimeUpdateTime"] = GameServer.Now;
 		}, "pvpRemainTimes", "PVPRemainTimeUpdateTime"));
 		s.On("/questList/buyQuestRemainTimes", BuyQuest);
@@ -28,7 +28,7 @@ class RecoverArea : IArea {
 
 	static JsonObject Buy(Call c, string kind, string count, int baseConst, int vipFunc, Action<JsonNode> restore, params string[] keys) {
 		var p = c.Player;
-		int bought = (int)Num(p[count]);
+		int bought = I(p[count]);
 		var vip = Get("VIPTabData").AsArray().Where(v => Num(v["Cost"]) <= Num(p["TotalCharge"])).OrderBy(v => (int)v["Level"]).LastOrDefault();
 		int limit = Constant(baseConst) + (vip == null ? 0 : (int)vip["SubData"][vipFunc - 1]);
 		if (bought >= limit || !ItemGrant.Pay(c.Account, 1, Price(kind, bought + 1)))
@@ -44,7 +44,7 @@ class RecoverArea : IArea {
 		if (q == null)
 			return Error(Res.ERR_INCORRECT_DATA);
 		long now = GameServer.Now;
-		int bought = Day(c.Server, Num(q["lastBuyTime"])) == Day(c.Server, now) ? (int)Num(q["buyTimes"]) : 0;
+		int bought = Day(c.Server, Num(q["lastBuyTime"])) == Day(c.Server, now) ? I(q["buyTimes"]) : 0;
 		if (!ItemGrant.Pay(c.Account, 1, Price("Stage", bought + 1)))
 			return Error(Res.ERR_INCORRECT_DATA);
 		q["buyTimes"] = bought + 1;

@@ -43,7 +43,7 @@ class ShipArea : IArea {
 		var data = Row("ShipData", "ID", index);
 		if (data == null || Ship(c, index) != null)
 			return Error(Res.ERR_INCORRECT_DATA);
-		var conditions = (data["unlockConditions"]?.AsArray() ?? new JsonArray()).Select(u => ((int)Num(u["ConditionID"]), (int)Num(u["ConditionVal"]))).ToList();
+		var conditions = (data["unlockConditions"]?.AsArray() ?? new JsonArray()).Select(u => (I(u["ConditionID"]), I(u["ConditionVal"]))).ToList();
 		var p = c.Player;
 		foreach (var (id, val) in conditions) {
 			bool pass = id == 1 ? Num(p["Level"]) >= val : id == 2 ? Num(p["GameCoin"]) >= val : id == 3 ? Num(p["PirateCoin"]) >= val
@@ -87,9 +87,9 @@ class ShipArea : IArea {
 		var ship = Ship(c, c.Int("ship"));
 		if (ship == null || Num(ship["Level"]) >= MaxLevel || !ItemGrant.Take(c.Account, Parts, 1))
 			return Error(Res.ERR_INCORRECT_DATA);
-		int n = (int)Num(c.Account["refits"]) + 1, result = n % 10 == 0 ? 3 : n % 5 == 0 ? 2 : 1;
+		int n = I(c.Account["refits"]) + 1, result = n % 10 == 0 ? 3 : n % 5 == 0 ? 2 : 1;
 		c.Account["refits"] = n;
-		int exp = (int)Num(ship["Exp"]) + RefitExp * result;
+		int exp = I(ship["Exp"]) + RefitExp * result;
 		var thresholds = Row("ShipExpData", "GroupId", Num(Row("ShipData", "ID", Num(ship["Index"]))["ExpId"]))["Exp"].AsArray();
 		ship["Exp"] = exp;
 		ship["Level"] = Math.Min(MaxLevel, thresholds.Count(t => exp >= Num(t)) + 1);

@@ -28,7 +28,7 @@ class StageArea : IArea {
 	}
 
 	static List<(int item, int amount)> Items(Call c, string key) {
-		return (c.Body[key] as JsonArray ?? throw new BadRequest(key)).Select(g => ((int)Num(g["item"]), (int)Num(g["amount"]))).ToList();
+		return (c.Body[key] as JsonArray ?? throw new BadRequest(key)).Select(g => (I(g["item"]), I(g["amount"]))).ToList();
 	}
 
 	/// <summary>
@@ -39,7 +39,7 @@ class StageArea : IArea {
 		var stage = Stage(c);
 		var add = Items(c, "addItems");
 		var del = Items(c, "delItems");
-		var found = new[] { "Treasures", "RareTreasures", "NpcTreasures" }.SelectMany(k => stage?[k]?.AsArray() ?? new JsonArray()).Select(t => (int)Num(t["ItemID"]));
+		var found = new[] { "Treasures", "RareTreasures", "NpcTreasures" }.SelectMany(k => stage?[k]?.AsArray() ?? new JsonArray()).Select(t => I(t["ItemID"]));
 		bool held = del.GroupBy(d => d.item).All(g => g.Sum(d => d.amount) <= add.Where(a => a.item == g.Key).Sum(a => a.amount)
 			+ c.Account["items"].AsObject().Where(p => Num(p.Value["ID"]) == g.Key).Sum(p => Num(p.Value["Num"])));
 		if (stage == null || !held || add.Concat(del).Any(g => g.amount < 0) || add.Any(a => !found.Contains(a.item)))
@@ -61,24 +61,24 @@ class StageArea : IArea {
 	static JsonObject ExitStage(Call c) {
 		var stage = Stage(c);
 		int exp = c.Int("exp"), coins = c.Int("coins"), rank = c.Int("clearStageRank");
-		var cards = (c.Body["cards"] as JsonArray ?? new JsonArray()).Select(n => (int)Num(n)).ToList();
-		var death = (c.Body["death"] as JsonArray ?? new JsonArray()).Select(n => (int)Num(n)).ToList();
+		var cards = (c.Body["cards"] as JsonArray ?? new JsonArray()).Select(n => I(n)).ToList();
+		var death = (c.Body["death"] as JsonArray ?? new JsonArray()).Select(n => I(n)).ToList();
 		var rewards = stage == null ? new List<int>() : new[] { "Enemys", "EliteEnemys" }.SelectMany(k => stage[k]?.AsArray() ?? new JsonArray()).Append(stage["Boss"])
-			.Where(e => e != null).Select(e => (int)Num(e["RewardID"])).Where(id => id != 0).ToList();
+			.Where(e => e != null).Select(e => I(e["RewardID"])).Where(id => id != 0).ToList();
 		if (stage == null || rank < 1 || rank > 3 || exp < 0 || coins < 0 || cards.Count > 3 || cards.Any(id => !rewards.Contains(id)))
 			return Error(Res.ERR_INCORRECT_DATA);
 		var p = c.Player;
 		p["GameCoin"] = Num(p["GameCoin"]) + coins;
-		ExploreArea.AddExp(c, (int)Num(stage["RewardPlrExp"]));
+		ExploreArea.AddExp(c, I(stage["RewardPlrExp"]));
 		var levelUps = new JsonArray();
-		foreach (var serial in p["Team"].AsArray().Select(n => (int)Num(n)).Where(s => s != 0 && !death.Contains(s))) {
+		foreach (var serial in p["Team"].AsArray().Select(n => I(n)).Where(s => s != 0 && !death.Contains(s))) {
 			var card = c.Account["cards"][serial.ToString()];
 			var data = card == null ? null : Row("CardData", "ID", Num(card["ID"]));
 			if (data == null) continue;
-			int lv = (int)Num(card["Lv"]), old = lv, limit = (int)Num(data["LevelLimit"]);
-			int left = (int)Num(card["ExpValue"]) + exp, need;
+			int lv = I(card["Lv"]), old = lv, limit = I(data["LevelLimit"]);
+			int left = I(card["ExpValue"]) + exp, need;
 			var steps = Row("CardExpData", "Type", Num(data["ExpModel"]))?["ExpToNextLevel"]?.AsArray();
-			while (lv < limit && steps != null && lv <= steps.Count && left >= (need = (int)Num(steps[lv - 1]))) {
+			while (lv < limit && steps != null && lv <= steps.Count && left >= (need = I(steps[lv - 1]))) {
 				left -= need;
 				lv++;
 			}
@@ -87,12 +87,12 @@ class StageArea : IArea {
 			if (lv > old)
 				levelUps.Add(new JsonObject { ["CardSerial"] = serial, ["oldLV"] = old, ["newLV"] = lv });
 		}
-		var real = (stage["RealRewards"]?.AsArray() ?? new JsonArray()).Select(n => ((int)Num(n), 1)).ToList();
+		var real = (stage["RealRewards"]?.AsArray() ?? new JsonArray()).Select(n => (I(n), 1)).ToList();
 		var quests = c.Account["quests"].AsObject();
 		var quest = quests[stage["ID"].ToString()];
 		quest["state"] = 2;
-		quest["rank"] = Math.Max((int)Num(quest["rank"]), rank);
-		int tag = (int)Num(stage["TagID"]), sort = (int)Num(stage["SortIndex"]);
+		quest["rank"] = Math.Max(I(quest["rank"]), rank);
+		int tag = I(stage["TagID"]), sort = I(stage["SortIndex"]);
 		if ((string)Row("QuestStageTag", "ID", tag)?["Kind"] == "Story" && (tag > Num(p["LastClearTagIdx"]) || tag == Num(p["LastClearTagIdx"]) && sort > Num(p["LastClearTagNum"]))) {
 			p["LastClearTagIdx"] = tag;
 			p["LastClearTagNum"] = sort;
@@ -127,7 +127,7 @@ class StageArea : IArea {
 		var p = c.Player;
 		var table = Get("RecoverData").AsObject();
 		var row = table[(Num(p["BuyRebornTimes"]) + 1).ToString()] ?? table.OrderBy(r => int.Parse(r.Key)).Last().Value;
-		if (Stage(c) == null || !ItemGrant.Pay(c.Account, 1, (int)Num(row["Reborn"])))
+		if (Stage(c) == null || !ItemGrant.Pay(c.Account, 1, I(row["Reborn"])))
 			return Error(Res.ERR_INCORRECT_DATA);
 		p["BuyRebornTimes"] = Num(p["BuyRebornTimes"]) + 1;
 		return Ok(PlayerUpdate(c.Account, "StoreCoin", "BuyRebornTimes"));

@@ -8,6 +8,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json.Nodes;
 using static StandIn.Reply;
+using static StandIn.Tables;
 
 namespace StandIn {
 
@@ -17,11 +18,6 @@ class StoreArea : IArea {
 		s.On("/store/buyStoreItem", BuyStoreItem);
 		s.On("/store/info", Info);
 		s.On("/store/verifyPurchase", VerifyPurchase);
-	}
-
-	/// <summary>A whole number of a row or of the state, however it was stored (int or long).</summary>
-	static int I(JsonNode n, string key) {
-		return n[key] == null ? 0 : int.Parse(n[key].ToJsonString());
 	}
 
 	/// <summary>
@@ -35,11 +31,11 @@ class StoreArea : IArea {
 		if (c.Int("kind") != 1 || (amount != 1 && amount != 10))
 			return Error(Res.ERR_INVALID_REQUEST);
 		var p = c.Player;
-		if (c.Account["cards"].AsObject().Count > I(c.Server.State["server_config"], "maxCardNum")
+		if (c.Account["cards"].AsObject().Count > I(c.Server.State["server_config"]["maxCardNum"])
 			|| !ItemGrant.Pay(c.Account, 1, Tables.Constant(amount == 1 ? 1 : 2)))
 			return Error(Res.ERR_INCORRECT_DATA);
 		var sets = Tables.Row("GachaData", "GachaType", 1)["GachaRate"].AsArray();
-		int times = I(p, "DrawTimes");
+		int times = I(p["DrawTimes"]);
 		var ids = new List<int>();
 		for (int i = 0; i < amount; i++, times++) {
 			var rng = new Random(int.Parse((string)p["accountID"]) * 31 + times);
@@ -61,8 +57,8 @@ class StoreArea : IArea {
 	}
 
 	static int VipLevel(JsonNode player) {
-		int charge = I(player, "TotalCharge");
-		return Tables.Get("VIPTabData").AsArray().Where(v => I(v, "Cost") <= charge).Select(v => I(v, "Level")).Append(0).Max();
+		int charge = I(player["TotalCharge"]);
+		return Tables.Get("VIPTabData").AsArray().Where(v => I(v["Cost"]) <= charge).Select(v => I(v["Level"])).Append(0).Max();
 	}
 
 	/// <summary>
@@ -76,13 +72,13 @@ class StoreArea : IArea {
 		if (p["PurchaseProducts"] == null)
 			p["PurchaseProducts"] = new JsonObject();
 		var bought = p["PurchaseProducts"].AsObject();
-		int count = I(bought, idx.ToString());
-		if (row == null || I(row, "Shelf") != 1 || I(row, "VIPLevel") > VipLevel(p) || (I(row, "PurchaseAmount") > 0 && count >= I(row, "PurchaseAmount"))
-			|| !ItemGrant.Pay(c.Account, I(row, "MoneyKind"), I(row, "DiscountPrice") > 0 ? I(row, "DiscountPrice") : I(row, "Price")))
+		int count = I(bought[idx.ToString()]);
+		if (row == null || I(row["Shelf"]) != 1 || I(row["VIPLevel"]) > VipLevel(p) || (I(row["PurchaseAmount"]) > 0 && count >= I(row["PurchaseAmount"]))
+			|| !ItemGrant.Pay(c.Account, I(row["MoneyKind"]), I(row["DiscountPrice"]) > 0 ? I(row["DiscountPrice"]) : I(row["Price"])))
 			return Error(Res.ERR_INCORRECT_DATA);
 		bought[idx.ToString()] = (long)count + 1;
-		return Ok(ItemGrant.Give(c.Account, new[] { (I(row, "ItemIdx"), I(row, "Amount")) })
-			.Prepend(PlayerUpdate(c.Account, ItemGrant.Currency[I(row, "MoneyKind")], "PurchaseProducts")).ToArray());
+		return Ok(ItemGrant.Give(c.Account, new[] { (I(row["ItemIdx"]), I(row["Amount"])) })
+			.Prepend(PlayerUpdate(c.Account, ItemGrant.Currency[I(row["MoneyKind"])], "PurchaseProducts")).ToArray());
 	}
 
 	/// <summary>The state's top-up "products": productId: {Price, NTCoin, FreeNTCoin}.</summary>
@@ -114,10 +110,10 @@ class StoreArea : IArea {
 			return Error(Res.ERR_RECEIPT_PAID);
 		paid.Add(id);
 		var p = c.Player;
-		int charge = I(p, "TotalCharge");
-		p["TotalCharge"] = (long)charge + I(product, "Price");
+		int charge = I(p["TotalCharge"]);
+		p["TotalCharge"] = (long)charge + I(product["Price"]);
 		var gift = charge > 0 ? new (int, int)[0] : new[] { 4, 5, 6 }.Select(k => (Tables.Constant(k), 1)).Where(g => g.Item1 != 0);
-		return Ok(ItemGrant.Give(c.Account, gift.Append((10011101, I(product, "NTCoin") + (charge == 0 ? I(product, "NTCoin") : I(product, "FreeNTCoin")))))
+		return Ok(ItemGrant.Give(c.Account, gift.Append((10011101, I(product["NTCoin"]) + (charge == 0 ? I(product["NTCoin"]) : I(product["FreeNTCoin"])))))
 			.Append(PlayerUpdate(c.Account, "TotalCharge")).ToArray());
 	}
 }

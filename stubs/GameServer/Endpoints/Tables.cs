@@ -2,6 +2,7 @@
 // (the same rows the client loads) for the rules the endpoints compute with.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -25,12 +26,16 @@ static class Tables {
 	}
 
 	public static int Constant(int idx) {
-		return (int)Num(Row("ConstantTabData", "Idx", idx)?["Value"]);
+		return I(Row("ConstantTabData", "Idx", idx)?["Value"]);
 	}
 
-	/// <summary>A number as whichever code wrote it (int, long or parsed), 0 when absent.</summary>
+	/// <summary>A whole number as whichever code wrote it (int, long, double or parsed), 0 when absent.</summary>
 	public static long Num(JsonNode n) {
-		return n == null ? 0 : long.Parse(n.ToJsonString());
+		return n == null ? 0 : (long)double.Parse(n.ToJsonString(), CultureInfo.InvariantCulture);
+	}
+
+	public static int I(JsonNode n) {
+		return (int)Num(n);
 	}
 
 	/// <summary>The day of a time on the server's clock (time_offset from UTC).</summary>
