@@ -202,6 +202,7 @@ public static class DataStore
 			Util.trigger(progress, ++count / (float)tables.Count);
 		}
 		loaded = true;
+		foreach (CardInfo card in player.Cards.Values) card.CheckLearnSkill();
 		Util.trigger(done, true);
 	}
 

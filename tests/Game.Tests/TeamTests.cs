@@ -78,6 +78,8 @@ public class TeamTests {
 			play.Click(Hint + "/Right/Property");
 			Assert.Null(play.Player.Find(Hint + "/Detail/Friend"));
 			Assert.Equal("56", play.Text(Hint + "/Detail/Property/Str"));
+			play.Click(Hint + "/Right/Skill");
+			Assert.Equal("Cutlass Slash", play.Text(Hint + "/Detail/Skill/Name"));
 			play.Click(Hint + "/Right/Sound");
 			Assert.NotNull(play.Player.Find(Hint + "/Detail/Sound/Voice5"));
 			play.Click(Hint + "/Detail/Hide");
