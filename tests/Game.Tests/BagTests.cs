@@ -55,6 +55,15 @@ public class BagTests {
 				Assert.Equal(1, (int)Items(play)["10"]["Num"]);
 				Assert.Equal(3, Items(play).Count(i => (int)i.Value["ID"] == 10101001));
 			}
+			play.Click(Reward + "/Close");
+			play.Click(Bag + "/Tabs/Sell");
+			Tap(play, Rows + "7/Check");
+			play.Click(Rows + "8/Check");
+			play.Click(Bag + "/Sell/Ok");
+			play.Until(Reward + "/Close");
+			Assert.Equal("[ffffff]Whetstone[-]", play.Text(Reward + "/List/Grid/0/Name"));
+			Assert.Equal("20/150", play.Text(Bag + "/Count"));
+			Assert.Null(DataStore.player.GetItemInfo(7));
 			Assert.Empty(EngineHost.Errors);
 		}
 	}

@@ -135,7 +135,8 @@ class ItemArea : IArea {
 		if (items.Count == 0 || items.Distinct().Count() < items.Count || items.Any(i => i == null || Equipment(i) == null || I(i["SubData"]["Holder"]) > 0))
 			return Error(Res.ERR_INCORRECT_DATA);
 		var got = items.Select(i => (I(Equipment(i)["SellIdx"]), 1)).Where(g => g.Item1 != 0).ToList();
-		var blocks = items.Select(i => Take(c.Account, i, I(i["Num"]))).Concat(ItemGrant.Give(c.Account, got));
+		var blocks = items.Select(i => Take(c.Account, i, I(i["Num"]))).ToList();
+		blocks.AddRange(ItemGrant.Give(c.Account, got));
 		var r = Ok(blocks.ToArray());
 		r["newItems"] = Groups(got);
 		return r;
