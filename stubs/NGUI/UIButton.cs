@@ -1,5 +1,5 @@
 // Stand-in for NGUI's input controls (UIButton, UIEventListener, UIToggle, UIProgressBar, UISlider, UIInput).
-// A click is SendMessage("OnClick") on the object, as NGUI's camera sends it; each control reacts here.
+// A click is SendMessage("OnClick") on the object, a drag OnDrag, as NGUI's camera sends them; each control reacts here.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -103,7 +103,12 @@ public class UIProgressBar : MonoBehaviour {
 	}
 }
 
-public class UISlider : UIProgressBar {}
+// A drag on the slider moves its value by the drag's share of the slider's width (its widget's), as NGUI's follows the touch.
+public class UISlider : UIProgressBar {
+	void OnDrag(Vector2 delta) {
+		value += delta.x / GetComponent<UIWidget>().width;
+	}
+}
 
 // The host types by setting value (a change raises onChange), then calls Submit, as NGUI does on the Enter key.
 public class UIInput : MonoBehaviour {

@@ -36,7 +36,7 @@ public class MenuTests {
 			play.Click(Menu + "/Setting");
 			play.Until(() => play.Text(Title) == "Settings");
 			Assert.True(play.Player.Get<UIToggle>(Setting + "/AP").value);
-			play.Player.Get<UISlider>(Setting + "/Music").value = 0.25f;
+			Assert.Null(play.Player.Drag(Setting + "/Music", -75, 0));
 			play.Click(Setting + "/AP");
 			Assert.Equal(0.25f, MainBootstrap.bgmVolume);
 			Assert.False(Preferences.isNotificationApOn);
