@@ -1,6 +1,7 @@
 // Stand-in for the Unity player (the host program): boots the engine stand-in, points the login server setting of
 // the first scene at the given server, loads that scene and runs frames; clicks, typing and dumps of the screen.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -24,13 +25,25 @@ namespace StandIn {
 
 		public bool Until(Func<bool> condition, int maxFrames = 900) { return EngineHost.RunUntil(condition, maxFrames); }
 
-		// The active object at that path of the scene ("UI Root/MainUI/Top/Back"), or null.
+		// The active object at that path of the scene ("UI Root/MainUI/Top/Back"), or null; "Name#2" is the second active
+		// sibling of that name ("Name" or "Name#1" the first).
 		public GameObject Find(string path) {
-			var parts = path.Trim('/').Split('/');
-			var root = EngineHost.SceneRoots.FirstOrDefault(o => o.name == parts[0] && o.activeInHierarchy);
-			if (root == null) return null;
-			var t = parts.Length == 1 ? root.transform : root.transform.Find(string.Join("/", parts.Skip(1)));
-			return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
+			var level = EngineHost.SceneRoots.Select(o => o.transform);
+			Transform t = null;
+			foreach (var part in path.Trim('/').Split('/')) {
+				if ((t = Named(level).FirstOrDefault(c => c.name == part || c.t.name + "#1" == part).t) == null) return null;
+				level = t.Cast<Transform>();
+			}
+			return t.gameObject;
+		}
+
+		// The active ones of these siblings with their names in a path: repeats of a name as "Name#2", "Name#3", ...
+		static IEnumerable<(Transform t, string name)> Named(IEnumerable<Transform> siblings) {
+			var seen = new Dictionary<string, int>();
+			foreach (var t in siblings.Where(s => s.gameObject.activeInHierarchy)) {
+				int n = seen[t.name] = seen.GetValueOrDefault(t.name) + 1;
+				yield return (t, n == 1 ? t.name : t.name + "#" + n);
+			}
 		}
 
 		public T Get<T>(string path) where T : Component {
@@ -86,7 +99,7 @@ namespace StandIn {
 		// The active objects under path (the whole scene when null) with the state of their widgets.
 		public string Dump(string path = null) {
 			var sb = new StringBuilder();
-			if (path == null) foreach (var root in EngineHost.SceneRoots) Dump(root.transform, root.name, sb);
+			if (path == null) foreach (var root in Named(EngineHost.SceneRoots.Select(o => o.transform))) Dump(root.t, root.name, sb);
 			else {
 				var go = Find(path);
 				if (go == null) return "no active object at " + path;
@@ -96,7 +109,6 @@ namespace StandIn {
 		}
 
 		void Dump(Transform t, string path, StringBuilder sb) {
-			if (!t.gameObject.activeInHierarchy) return;
 			sb.Append(path);
 			foreach (var c in t.gameObject.GetComponents<Component>()) {
 				var label = c as UILabel;
@@ -117,10 +129,7 @@ namespace StandIn {
 				if (button != null && !button.isEnabled) sb.Append(" disabled");
 			}
 			sb.Append('\n');
-			for (int i = 0; i < t.childCount; i++) {
-				var child = t.GetChild(i);
-				Dump(child, path + "/" + child.name, sb);
-			}
+			foreach (var child in Named(t.Cast<Transform>())) Dump(child.t, path + "/" + child.name, sb);
 		}
 
 		// One typed command: frames N, click PATH, drag PATH DX DY, input PATH TEXT, press TEXT, dump [PATH]. Returns the answer.

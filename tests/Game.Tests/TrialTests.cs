@@ -42,12 +42,6 @@ public class TrialTests {
 		return Enumerable.Range(0, t.childCount).Select(i => string.Join(" ", labels.Select(l => t.GetChild(i).Find(l).GetComponent<UILabel>().text))).ToArray();
 	}
 
-	/// <summary>A touch on the object at path inside the i-th row of a grid (rows of one prefab share their name).</summary>
-	static void Tap(Play play, string grid, int i, string path) {
-		play.Player.Find(grid).transform.GetChild(i).Find(path).gameObject.SendMessage("OnClick");
-		play.Player.Frames(1);
-	}
-
 	[Fact]
 	public void TheTrialShowsTheDaysStandingAndTheBonusChestGivesItsItem() {
 		using (var play = Open()) {
@@ -108,9 +102,9 @@ public class TrialTests {
 			play.Until(Buffs + "/Grid/TrialBuffObject(Clone)");
 			Assert.Equal(new[] { "Sea Vigor +5% 10", "Iron Arm +5% 10", "Sharp Wits +5% 15", "Fair Wind +10% 30" }, Texts(play, Buffs + "/Grid", "Name", "Rate", "Cost"));
 			Assert.Equal("Crystals: [40c0ff]25[-]", play.Text(Buffs + "/Crystal"));
-			Tap(play, Buffs + "/Grid", 3, "Bg");
+			play.Click(Buffs + "/Grid/TrialBuffObject(Clone)#4/Bg");
 			play.Until(() => play.Text(Toast) == "Not enough crystals.");
-			Tap(play, Buffs + "/Grid", 0, "Bg");
+			play.Click(Buffs + "/Grid/TrialBuffObject(Clone)/Bg");
 			play.Until(() => play.Text(Toast) == "Purchase complete.");
 			Assert.Equal(("+5%", "Crystals: [40c0ff]15[-]"), (play.Text(Buffs + "/HP"), play.Text(Buffs + "/Crystal")));
 			Assert.Equal("HP +5%", play.Text(Select + "/HP"));
@@ -164,7 +158,7 @@ public class TrialTests {
 			play.Click(Rank + "/Tabs/C");
 			play.Player.Frames(1);
 			Assert.Equal(new[] { "No. 1 Marlin Floor 9 40 3-day streak", "No. 2 Rowan Floor 3 3000 2-day streak", "No. 3 Coral Floor 2 30 2-day streak" }, Texts(play, Rows, labels));
-			Assert.Equal("PIRATE_COIN", play.Player.Find(Rows).transform.GetChild(2).Find("Coin").GetComponent<UISprite>().spriteName);
+			Assert.Equal("PIRATE_COIN", play.Player.Get<UISprite>(Rows + "/TrialRankObject(Clone)#3/Coin").spriteName);
 			Assert.Equal(Color.cyan, play.Player.Get<UILabel>(Rank + "/Tabs/C/Label").color);
 			play.Click(Rows + "/TrialRankObject(Clone)/View");
 			play.Until("UI Root/PvpMemberPanel(Clone)/Grid/PvpMemberInfo(Clone)");
