@@ -97,7 +97,7 @@ public class NewbieTests {
 	/// <summary>
 	/// A new device gets a new account (newbie 1): the opening, the role (the female one), the story and the guided first
 	/// battle with the tutorial crew (whose two partners won join the team), the story and the name (an empty one and one
-	/// another player has are refused), the guided first recruit, the team (the list's fourth card takes the fourth place),
+	/// another player has are refused), the guided first recruit (the same card whatever the new account's id, here 10000008), the team (the list's fourth card takes the fourth place),
 	/// the level up (the rare material asks first), the first stage (with a find and a hired ally), equipping the find and enhancing
 	/// it; each chapter is finished on the server. Ships and town wait for stage 1001-5 (the next test).
 	/// </summary>
@@ -106,6 +106,7 @@ public class NewbieTests {
 		using (var play = new Play()) {
 			PlayDataMgr.Instance.ClearDatas();
 			lock (play.Server.State) play.Server.FindAccount("10000001")["token"] = "another device";
+			lock (play.Server.State) play.Server.FindAccount("10000005")["player"]["accountID"] = "10000007";
 			play.FastLogin();
 			play.Until(Play.Login + "/ServerView/Now");
 			play.Click(Play.Login);

@@ -24,7 +24,8 @@ class StoreArea : IArea {
 	/// Kind 1 (gems), 1 or 10 draws for constant 1 or 2; refused when the gems are short or the card bag is over
 	/// maxCardNum. Each draw picks a set of GachaData 1 by its rate for that draw (FirstTenPercent for the first nine,
 	/// then Percent[DrawTimes % 10]; the last set takes the rest), then a card of the state's "gachaSets". The rolls are
-	/// seeded by account and draw count, so a state replays the same draws.
+	/// seeded by account and draw count, so a state replays the same draws. The tutorial's draw (newbie 5) gives every
+	/// new player the first battle's slot 1 partner (constant 33): chapter 6's team list leaves that repeat out.
 	/// </summary>
 	static JsonObject DrawCard(Call c) {
 		int amount = c.Int("amount");
@@ -47,7 +48,7 @@ class StoreArea : IArea {
 					break;
 				}
 			var pool = c.Server.State["gachaSets"][((int)set["GachaSetID"]).ToString()].AsArray();
-			ids.Add((int)pool[rng.Next(pool.Count)]);
+			ids.Add(I(p["newbie"]) == 5 ? Constant(33) : (int)pool[rng.Next(pool.Count)]);
 		}
 		p["DrawTimes"] = (long)times;
 		p["FirstDrawCard"] = false;
