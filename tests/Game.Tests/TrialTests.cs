@@ -56,8 +56,11 @@ public class TrialTests {
 				Assert.Equal(7, ItemNum(play, 10503001));
 				Assert.Equal(0, (int)Rowan(play)["player"]["InfiniteBattleExtraReward"]["item"]);
 			}
+			BagTests.Tap(play, Chest + "/Ok");
+			play.Until(() => play.Player.Find(Chest) == null);
 			play.Click(Main + "/Rule");
 			play.Until("UI Root/TrialRulePanel(Clone)/Close");
+			Assert.StartsWith("Each day brings a set number of tries.", play.Text("UI Root/TrialRulePanel(Clone)/Text"));
 			play.Click("UI Root/TrialRulePanel(Clone)/Close");
 			play.Until(() => play.Player.Find("UI Root/TrialRulePanel(Clone)") == null);
 			Assert.Empty(EngineHost.Errors);
