@@ -1,4 +1,3 @@
-using System.Linq;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -103,8 +102,7 @@ public class MainTests {
 		using (var play = new Play()) {
 			play.LoginToMain();
 			play.Click(Play.MsgBox + "/Buttons/Cancel");
-			var lines = play.Text(Notice + "/Msg").Split('\n').Where(l => l != "").ToArray();
-			Assert.Equal(new[] { "You have 2 new friend invitations.", "You were hired as a mercenary 2 times and earned 40 Pirate Coins." }, lines);
+			Assert.Equal("You have 2 new friend invitations.\n\nYou were hired as a mercenary 2 times and earned 40 Pirate Coins.\n", play.Text(Notice + "/Msg"));
 			play.Click(Notice + "/Confirm");
 			play.Until(() => play.Text("UI Root/BeInvitedPage(Clone)/Name") == "Coral");
 			Assert.Equal("2", play.Text("UI Root/BeInvitedPage(Clone)/Count"));
