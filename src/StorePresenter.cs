@@ -504,8 +504,8 @@ public class StorePresenter
                 }, 
                 null,
                 SimpleMsgBox.eMsgStyle.MS_OK_CANCEL,
-                okStr,
-                cancelStr);
+                cancelStr,
+                okStr);
         }
         else
         {

@@ -175,6 +175,7 @@ public class StoreTests {
 			Assert.Equal("VIP5", play.Text(Store + "/Charge/VIPSub/Grid/4/Lv"));
 			play.Click(Store + "/Charge/VIPSub/Close");
 			play.Click(Packs + "00");
+			play.Until(() => play.Text(Play.MsgBox + "/Buttons/Ok/Label") == "Buy this one");
 			Answer(play, "The largest pack gives 1200 coins, this one 120. Buy this one anyway?");
 			Answer(play, "The purchase was cancelled.");
 			GooglePlayIap.paid(Receipt(play, "GPA.1001", "gem_700"));
