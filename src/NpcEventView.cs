@@ -59,6 +59,7 @@ public class NpcEventView : MonoBehaviour, INpcEventView
 	{
 		talkLabel.text = s;
 		talkBox.SetActive(!string.IsNullOrEmpty(s));
+		if (string.IsNullOrEmpty(s)) talkIcon.mainTexture = null;
 	}
 
 	public void MoveCamera(Vector2 block, float time)

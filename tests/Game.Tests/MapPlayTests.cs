@@ -91,6 +91,7 @@ public class MapPlayTests {
 			Assert.Equal("Got Sea Biscuit x1", play.Text(Talk + "/Label"));
 			Walk(play, 80, 0);
 			Assert.Equal("The harbor gate creaks open to the north.", play.Text(Talk + "/Label"));
+			Assert.Null(play.Player.Get<UITexture>(Talk + "/Icon").mainTexture);
 			Tap(play, Talk);
 			play.Until(() => play.Player.Get<BoxCollider>(Touch).enabled);
 			Walk(play, 0, 80);
