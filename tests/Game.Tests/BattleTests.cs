@@ -34,6 +34,7 @@ public class BattleTests : IClassFixture<LoggedIn> {
 			test.role1Equipments = test.role2Equipments = test.role3Equipments = new int[0];
 			test.enemyRoleIDs = new[] { 2016001, 0, 2016002, 0, 0, 0 };
 			test.enemyLevels = new[] { 3, 1, 3, 1, 1, 1 };
+			test.shipID = 2;
 			test.shipLevel = 5;
 			BattleController.enterBattle(false, null);
 			play.Until(() => play.Player.Find("Battle/States/PlayerChoose") != null && play.Player.Get<UIButton>(UI + "/Commands/Attack").isEnabled);
