@@ -103,8 +103,9 @@ public	class ShipUI : MonoBehaviour
 			yield return wait.Current;
 		}
 		
-		// Reads m_showMyShips from the component after loading, so a value set by CreateShowData
-		// after creation still picks the list.
+		// Reads m_showMyShips from the component a frame later, so a value set by CreateShowData
+		// after creation still picks the list even when every asset was cached.
+		yield return null;
 		ShipUI controller = Util.getComponent<ShipUI>(gameObject);
 		if(controller != null)
 		{
