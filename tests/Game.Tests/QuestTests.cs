@@ -150,7 +150,7 @@ public class QuestTests {
 
 	[Fact]
 	public void BattlePreparationHiresAnAllyAndEntersTheStage() {
-		using (var play = OpenQuests()) {
+		using (var play = OpenQuests(s => s["accounts"][0]["player"]["Team"] = new JsonArray(2, 1, 3, 0, 0, 0))) {
 			OpenStage(play, 1001001);
 			Tap(play, Detail + "/Go");
 			play.Until(() => play.Text(Prepare + "/Leader/Skill") == "Captain's Call");
