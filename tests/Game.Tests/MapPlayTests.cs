@@ -95,6 +95,7 @@ public class MapPlayTests {
 			Tap(play, Talk);
 			play.Until(() => play.Player.Get<BoxCollider>(Touch).enabled);
 			Walk(play, 0, 80);
+			play.Until("UI Root/WeatherRoot(Clone)/Effect/Rain");
 			Assert.True(Fight(play));
 			Assert.Equal("70", play.Text("UI Root/MapPlayUI/Money"));
 			Tap(play, "Field/Events/Treasure2_1");
