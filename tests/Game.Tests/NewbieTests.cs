@@ -97,9 +97,10 @@ public class NewbieTests {
 	/// <summary>
 	/// A new device gets a new account (newbie 1): the opening, the role (the female one), the story and the guided first
 	/// battle with the tutorial crew (whose two partners won join the team), the story and the name (an empty one and one
-	/// another player has are refused), the guided first recruit (the same card whatever the new account's id, here 10000008), the team (the list's fourth card takes the fourth place),
-	/// the level up (the rare material asks first), the first stage (with a find and a hired ally), equipping the find and enhancing
-	/// it; each chapter is finished on the server. Ships and town wait for stage 1001-5 (the next test).
+	/// another player has are refused), the guided first recruit (the same card whatever the new account's id, here
+	/// 10000008), the team (the list's fourth card takes the fourth place), the level up (the rare material asks first),
+	/// the first stage (with a find and a hired ally), equipping the find and enhancing it; each chapter is finished on
+	/// the server. Ships and town wait for stage 1001-5 (the next test).
 	/// </summary>
 	[Fact]
 	public void ANewPlayerGoesFromTheOpeningThroughTheFirstStageToEnhancingEquipment() {
