@@ -146,7 +146,7 @@ public class ActivitiesView : MonoBehaviour, IActivitiesView
 				if (mBelowChildObj[upperIdx].RecommendSaleAct (mBelowChildObj[upperIdx].RecommendSaleData)) 
 				{
 					RemoveChild (upperIdx);
-					if (DataStore.player.RecommendSaleList.Count != 0)
+					if (mBelowChildObj.Count == 0)
 						NGUITools.SetActive (NoSpecialMeetLbl.cachedGameObject, true);
 				}
             }
@@ -207,8 +207,8 @@ public class ActivitiesView : MonoBehaviour, IActivitiesView
 		if (UpperGridComp == null || BelowGridComp == null)
             return;
 
-		// IsMeet switches loadPageData to read DataStore.player.RecommendSaleList instead of the
-		// presenter's event list, so that list must not change order while the view is open.
+		// IsMeet switches loadPageData to read each page's RecommendSaleData instead of the
+		// presenter's event list; RecommendSaleList keeps the server's order, which a purchase sends.
 		IsMeet = true;
 		if (DataStore.player.RecommendSaleList.Count != 0) 
 		{
@@ -415,9 +415,9 @@ public class ActivitiesView : MonoBehaviour, IActivitiesView
         // label only when no offers remain.
         Action BuySuccess = () =>
         {
-            RemoveChild(index);           
+            RemoveChild(belowData.index);           
             DataStore.player.RecommendSaleList.Remove(info);
-            NGUITools.SetActive(NoSpecialMeetLbl.cachedGameObject, DataStore.player.RecommendSaleList.Count == 0);
+            NGUITools.SetActive(NoSpecialMeetLbl.cachedGameObject, mBelowChildObj.Count == 0);
         };
 
         switch (info.type)
@@ -695,8 +695,7 @@ public class ActivitiesView : MonoBehaviour, IActivitiesView
             return;
 
 		if (IsMeet) {
-			List<RecommendSaleInfo> RecommendSaleList = (List<RecommendSaleInfo>)DataStore.player.RecommendSaleList;
-			RecommendSaleInfo recommendInfo = RecommendSaleList [pageIdx];
+			RecommendSaleInfo recommendInfo = mBelowChildObj [pageIdx].RecommendSaleData;
 			GameObject prefabChild = GetBelowChildObj (recommendInfo);
 			GameObject child = NGUITools.AddChild (mBelowChildObj [pageIdx].parent, prefabChild);
 			child.name = pageIdx.ToString ();
