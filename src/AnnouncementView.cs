@@ -31,6 +31,8 @@ public class AnnouncementView : MonoBehaviour, IAnnouncementView
 
     private BetterList<AnnouncementChild> mChildGroup = new BetterList<AnnouncementChild>();
 
+    private AnnouncementChild mDetailChild = null;
+
     private static AnnouncementView mInstance = null;
 
     /// <summary>
@@ -128,9 +130,11 @@ public class AnnouncementView : MonoBehaviour, IAnnouncementView
         this.DetailInfoLbl.text = data.content;
         this.DetailScrollViewComp.ResetPosition();
 
-        // Subscribes on each opening of a detail page; the same row opened twice gets the handler
-        // twice.
+        // Only the row currently shown in the detail page keeps the handler.
+        if (this.mDetailChild != null)
+            this.mDetailChild.onBannerDownloaded -= this.onBannerDownloaded;
         child.onBannerDownloaded += this.onBannerDownloaded;
+        this.mDetailChild = child;
 
         this.DetailTexture.mainTexture = child.banner;
     }
