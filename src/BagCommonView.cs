@@ -639,9 +639,9 @@ public class BagCommonView : MonoBehaviour , IBagCommonView
         }
 
         CardDataController.SetItemNameLabel(data, listchild.Name);
-        listchild.Level.text = data.SubData.Level.ToString();
+        listchild.Level.text = data.SubData != null ? data.SubData.Level.ToString() : string.Empty;
         listchild.State.text = stateStr;
-        listchild.IconLv.text = String.Format("+{0}", data.SubData.RankValue);
+        listchild.IconLv.text = data.SubData != null ? String.Format("+{0}", data.SubData.RankValue) : string.Empty;
 
         CardDataController.SetFrame(eFrameSpKind.item, data.equipmentData.BaseRank, listchild.FrameSp);
         ResourceMgr.SetIconTexture(ResourceMgr.IconKind.IK_PROP, data.itemData.Icon, listchild.Icon);
@@ -659,7 +659,7 @@ public class BagCommonView : MonoBehaviour , IBagCommonView
         {
             listchild.EffectSprite.gameObject.SetActive(true);
             ResourceMgr.SetSkillAgainstSp(data.equipmentData.EffectKind, listchild.EffectSprite);
-            listchild.Effect.text = CardDataController.GetEffectValueStr(data.equipmentData, data.SubData.Level, data.SubData.RankValue);
+            listchild.Effect.text = data.SubData != null ? CardDataController.GetEffectValueStr(data.equipmentData, data.SubData.Level, data.SubData.RankValue) : string.Empty;
         }
     }
 
