@@ -61,7 +61,7 @@ public class BattleDataProvider : BattleDataProviderBehaviour
         App.cleanupMemory(false);
 
         // Item effects and sounds are added to the same group after its wait has finished, and the
-        // group is not awaited again here.
+        // group is awaited again below.
         List<UseItemData> items = PlayDataMgr.Instance.playerItems;
         items.ForEach(item =>
         {
@@ -81,6 +81,9 @@ public class BattleDataProvider : BattleDataProviderBehaviour
         });
 
         group.add(AssetLoader.loadEffect, EffectManager.SHOW_WIN_EFFECT_NAME, obj => obj);//Load Effect Name
+        IEnumerator itemWait = AssetLoader.waitGroupComplete(group);
+        while (itemWait.MoveNext())
+            yield return itemWait.Current;
 
         uiController.itemUI.LoadAllItems();//Item's data loading
         uiController.SetHadGotRewards();//show rewards if player has reveived from server
@@ -170,7 +173,7 @@ public class BattleDataProvider : BattleDataProviderBehaviour
                         group.add(platte.loadEffect, textEffectName, false, obj => obj);
                 }
 
-                if (skill.Cutin)
+                if (skill.Cutin && cData != null)
                     group.add(AssetLoader.loadRoleSpecailSkillSound, cData.RoleTextureName, clip => clip);
             }
         }
