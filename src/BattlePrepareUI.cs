@@ -198,8 +198,7 @@ public class BattlePrepareUI : MonoBehaviour {
 		PlayDataMgr.Instance.LoadPlayerItems ();
 		characterUIController.LoadRoleDatas(playerRoleDatas, CharacterItemObjController.eHPBarStyle.DO_NOT_SHOW);
 
-		// LeaderPic and MercenaryPic are passed by value and never assigned, so every call adds a
-		// new picture.
+		// LeaderPic and MercenaryPic are stored by SetRolePic, so later calls reuse the same picture.
 		SetRolePic(LeaderPosObj, LeaderPic, playerRoleDatas [0]);
 		SkillTableData sData;
 		sData = DataStore.GetSkillTableData (playerRoleDatas [0].m_CardInfo.data.LeaderSkill);
@@ -240,10 +239,15 @@ public class BattlePrepareUI : MonoBehaviour {
 		if (characterItemPrefab == null) {
 			characterItemPrefab = Resources.Load<GameObject>("UI/Common/CharacterItemObj");
 		}
-		// The created object is not stored back in the field, since Obj is a local copy of the
-		// reference.
+		// Obj is a local copy of the reference, so the created object is stored back in the field
+		// matching its parent.
 		if (Obj == null) {
 			Obj = NGUITools.AddChild(parent, characterItemPrefab);
+			if (parent == LeaderPosObj) {
+				LeaderPic = Obj;
+			} else if (parent == MercenaryPosObj) {
+				MercenaryPic = Obj;
+			}
 		}
 		
 		CharacterItemObjController controller = Obj.GetComponent<CharacterItemObjController>();
