@@ -1336,8 +1336,12 @@ public class BattleUIController : MonoBehaviour {
                     myBattleController.m_currentCmdData.iTargetPos = (int)selTargetRoleData.m_RolePos;
                 }
                 break;
-            // Clicking a role with no command pending acts as an attack on that role.
+            // Clicking an enemy role with no command pending acts as an attack on that role.
             default:
+                if (selTargetRoleData.bIsPlayer)
+                {
+                    return;
+                }
                 myBattleController.m_currentCmdData.eTargetType = eActionTargetType.AT_ENEMY;
                 myBattleController.m_currentCmdData.eActionCmd = eRoleActionCommands.RAC_ATTACK;
                 myBattleController.m_currentCmdData.iTargetPos = (int)selTargetRoleData.m_RolePos;
