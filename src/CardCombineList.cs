@@ -127,8 +127,8 @@ public class CardCombineList : MonoBehaviour
         }
         else
         {
-            // A reused list is only shown again; Start and CreateChildObj do not rerun, so a new
-            // card list is used only by rows bound later.
+            // A reused list is shown again; Start and CreateChildObj do not rerun, so its rows
+            // are rebound to the new card list below.
             SetUIActive(true);
         }
         
@@ -139,6 +139,7 @@ public class CardCombineList : MonoBehaviour
         cardComebineList.mCheckFunc = checkFunc; 
         cardComebineList.mCardList = cardlist;
         cardComebineList.mCheckCanSelect = checkCanSelect;
+        cardComebineList.RefreshRows();
     }
     /// <summary>
     /// 卡片升级列表  -  Open 、off
@@ -181,6 +182,23 @@ public class CardCombineList : MonoBehaviour
             SetData.SetData(mCardList[realIndex], exp, GlobalString.Select, false, mBtnAct, mCheckCanSelect);
         }
         
+    }
+    private void RefreshRows()
+    {
+        if (ChildObjList.size == 0)
+            return;
+        WrapContentComp.minIndex = 1 - mCardList.Count;
+        WrapContentComp.enabled = mCardList.Count > ChildObjList.size;
+        for (int i = 0; i < ChildObjList.size; i++)
+        {
+            ChildObjList[i].SetActive(i < mCardList.Count);
+        }
+        WrapContentComp.SortAlphabetically();
+        ScrollViewComp.ResetPosition();
+        for (int i = 0; i < ChildObjList.size && i < mCardList.Count; i++)
+        {
+            SetListChild(ChildObjList[i], i);
+        }
     }
     private void CreateChildObj()
     {
