@@ -75,12 +75,12 @@ public class CardData
 	}
 
 	/// <summary>
-	/// Returns true for every instance, including ordinary cards, so it does not tell a real card
+	/// Returns false for ordinary cards; only the sentinel returns true, so it tells a real card
 	/// from the sentinel.
 	/// </summary>
 	public virtual bool IsNull
 	{
-		get { return true; }
+		get { return false; }
 	}
 }
 
