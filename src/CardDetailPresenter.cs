@@ -520,7 +520,9 @@ public class CardDetailPresenter
     void ShowStageDetailUI(int stageID)
     {
         view.SetUIActive(false);
-        QuestStageDetailView.Create(stageID, QuestPageType.Story);
+        QuestStageData stage = DataStore.GetQuestStageData(stageID);
+        QuestStageTag stageTag = stage == null ? null : DataStore.GetQuestStageTag(stage.TagID);
+        QuestStageDetailView.Create(stageID, stageTag == null ? QuestPageType.Story : stageTag.Kind);
     }
 
     void SetStageEnableChild(sItemHintData data, string name, Action act)
