@@ -76,6 +76,12 @@ public class CardInfo
 		{
 			m_LV = value;
 			ResetBaseValues();
+			ResetShipValues();
+			ResetFriendEffectValues();
+			ResetFriendshipValues();
+			ResetLeaderSkillValues();
+			ResetMercenarySkillValues();
+			ResetTalentSkillValues();
 			ResetTotalValues();
 			CheckLearnSkill();
 		}
@@ -1150,6 +1156,7 @@ public class CardInfo
 	public CardInfo cloneForRefineSpAct(CardInfo info)
 	{
 		info.ID = this.data.RankUpIdx;
+		info.cachedData = null;
 		info.Serial = this.Serial;
 		info.Lv = this.Lv;
 		info.Equipment = this.Equipment.Clone() as int[];
