@@ -66,6 +66,10 @@ public class CentralMsg : MonoBehaviour
                 {
                     data.Act();
                 }
+                if (mMsgData == data)
+                {
+                    mMsgData = null;
+                }
                 mMsgObj.SetActive(false);
             });
         mTweener = HOTween.To(mMsgSp, AlphaTime, t);
