@@ -113,6 +113,7 @@ public class ChestData
 				{
 					for(int i = 0; i < data.SubData.Length; ++i)
 					{
+						if(data.SubData[i].ID == 0)	continue;
 					    ItemGroup = new ItemGroup();
 						ItemGroup.ID = data.SubData[i].ID;
 						ItemGroup.Num = data.SubData[i].Num;
