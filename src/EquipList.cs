@@ -91,6 +91,7 @@ public class EquipList : MonoBehaviour
         RenewPage();
 
         ScrollViewObj.ResetPosition();
+        CreateListObj();
         GridObj.Reposition();
     }
 
@@ -488,8 +489,12 @@ public class EquipList : MonoBehaviour
     {
         SelfEquipObj.Serial = data.Serial;
         SetEquipCardListChildData(SelfEquipObj, data);
-        // Handlers are added with +=. Each call adds them again to the reused worn row, so
-        // repeated calls stack them.
+        // Handlers are removed before being added again, so repeated calls on the reused worn row
+        // do not stack them.
+        SelfEquipObj.mHintAct -= HintAct;
+        SelfEquipObj.mBtn1Act -= LvUpAct;
+        SelfEquipObj.mBtn2Act -= RefineAct;
+        SelfEquipObj.mBtn3Act -= PutOnAct;
         SelfEquipObj.mHintAct += HintAct;
         // Sub items worn here only offer refine. Main items get level-up and refine; Btn3 is wired
         // up but hidden.
@@ -561,9 +566,22 @@ public class EquipList : MonoBehaviour
         ResourceMgr.SetSkillAgainstSp(data.equipmentData.EffectKind, listchild.EffectSprite);
     }
 
+    private void ClearListObj()
+    {
+        for (int i = 0; i < mChildGroup.Count; i++)
+        {
+            if (mChildGroup[i] != null)
+            {
+                NGUITools.Destroy(mChildGroup[i]);
+            }
+        }
+        mChildGroup.Clear();
+    }
+
     //create child obj
     private void CreateListObj()
     {
+        ClearListObj();
         CardInfo cardinfo = DataStore.player.GetCardInfo(mCardSerial);
         if (cardinfo == null)
         {
