@@ -179,9 +179,18 @@ public class EquipLvUp : MonoBehaviour, IEquipLvUp
     public static void CreateShowData(int serial)
     {
         var lvup = Instance;
+        if (lvup.presenter != null)
+        {
+            lvup.OnShow -= lvup.presenter.OnShow;
+            lvup.OnHint -= lvup.presenter.DoHint;
+            lvup.OnAutoLvUp -= lvup.presenter.DoAutoLvUp;
+            lvup.OnLvUp -= lvup.presenter.DoLvUp;
+            lvup.OnEffectPerLvUpAct -= lvup.presenter.DoEffectPerLvUpAct;
+            lvup.OnEffectEndAct -= lvup.presenter.DoEffectEndAct;
+        }
         lvup.presenter = new EquipLvUpPresenter(lvup, serial);
-        // Each call makes a new presenter and subscribes it. Earlier subscriptions on the same
-        // instance are not removed.
+        // Each call makes a new presenter and subscribes it. The previous presenter's
+        // subscriptions on the same instance are removed first.
         lvup.OnShow += lvup.presenter.OnShow;
         lvup.OnHint += lvup.presenter.DoHint;
         lvup.OnAutoLvUp += lvup.presenter.DoAutoLvUp;
