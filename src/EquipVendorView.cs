@@ -128,8 +128,8 @@ public class EquipVendorView : MonoBehaviour, IEquipVendorView
 			priceComponent.PriceLabel.color = Color.yellow;
 			priceComponent.collider.enabled = true;
 
-			// Every slot is cleared first. Slots beyond the item count stay blank, and the loop
-			// ends at the first one of them.
+			// Every slot is cleared first. Slots beyond the item count stay blank, and their
+			// price collider is turned off.
 			if (i < items.Count)
 			{
 				equipVendorItem.Item = items[i];
@@ -162,7 +162,7 @@ public class EquipVendorView : MonoBehaviour, IEquipVendorView
 			}
 			else
 			{
-				return;
+				priceComponent.collider.enabled = false;
 			}
 		}
 	}
