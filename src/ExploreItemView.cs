@@ -135,21 +135,27 @@ public class ExploreItemView : MonoBehaviour
 
 	void OnDestroy()
 	{
-		instance = null;
+		if(instance == this)
+		{
+			instance = null;
+		}
 	}
 
 	void OnClickOkBtn(GameObject g)
 	{
 		App.playSound(AudioBox.instance.Sure01Sound);
 
+		// Cleared before onOk and Destroy so a Create call in the same frame builds a new popup
+		// instead of reusing this one.
+		if(instance == this)
+		{
+			instance = null;
+		}
+
 		if(onOk != null)
 		{
 			onOk();
 		}
-
-		// Cleared before Destroy so a Create call in the same frame builds a new popup instead of
-		// reusing this one.
-		instance = null;
 
 		Destroy(gameObject);
 	}
