@@ -233,10 +233,25 @@ public class ExploreSeaView : MonoBehaviour
 					itemInfo = item[0];
 				}
 
-				// On a failed request nothing is called, so the mask stays on.
 				ShowExploreResult(exploreKind, ec, itemInfo, stage);
 	        }
+			else
+			{
+				// On a failed request the mask is removed so input returns.
+				NGUITools.SetActive(MaskObj.cachedGameObject, false);
+			}
 	    });
+	}
+
+	bool resumeExplore = false;
+
+	void OnEnable()
+	{
+		if (resumeExplore)
+		{
+			resumeExplore = false;
+			EndExploreResult();
+		}
 	}
 
 	void EndExploreResult()
@@ -314,9 +329,9 @@ public class ExploreSeaView : MonoBehaviour
 				}, delegate {
 					App.playSound(AudioBox.instance.AdventureSound);
 					QuestStageDetailView.Create(questID, QuestPageType.Explore);
-					EndExploreResult();
-					// The screen is hidden while the quest stage detail is open; EndExploreResult
-					// may already have started another exploration.
+					// The screen is hidden while the quest stage detail is open; the chain goes on
+					// when it shows again (OnEnable).
+					resumeExplore = true;
 					gameObject.SetActive(false);
 				});
 				if(bAllExploreToggle == true)
