@@ -40,11 +40,15 @@ public class FingerPointer : MonoBehaviour
 				fingerTweener = HOTween.From(FingerSprite.transform, ClickDuration, tweenParms);
 			} else {
 				fingerTweener.ResetAndChangeParms(TweenType.From, ClickDuration, tweenParms);
+				fingerTweener.Play();
 			}
 			break;
 		// Slide only swaps the sprite; SlideDirector moves the finger from its tween update.
 		case GuideEventDataKind.Slide:
 			FingerSprite.GetComponent<UISprite>().spriteName = "finger_slide";
+			if(fingerTweener != null) {
+				fingerTweener.Pause();
+			}
 			break;
 		}
 	}
