@@ -71,7 +71,11 @@ public class GiftBoxView : MonoBehaviour, IGiftBoxView
     /// </summary>
     private void CreateDataList<T>(List<T> list, Action<int, T, GiftRewardChild> act)
     {
-        StartCoroutine(ResureDataCreate(list, act));
+        if (mCreateCoroutine != null)
+        {
+            StopCoroutine(mCreateCoroutine);
+        }
+        mCreateCoroutine = StartCoroutine(ResureDataCreate(list, act));
     }
 
     private IEnumerator ResureDataCreate<T>(List<T> list, Action<int, T, GiftRewardChild> act)
@@ -253,4 +257,6 @@ public class GiftBoxView : MonoBehaviour, IGiftBoxView
     private IView view;
     
     private List<GiftRewardChild> mChildGroup = new List<GiftRewardChild>();
+
+    private Coroutine mCreateCoroutine;
 }

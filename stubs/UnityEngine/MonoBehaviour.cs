@@ -16,6 +16,7 @@ namespace UnityEngine {
 		}
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(c => ReferenceEquals(c.owner, this) && c.name == methodName); }
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(c => ReferenceEquals(c.owner, this) && c.root == routine); }
+		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(c => c == routine); }
 	}
 
 	public class YieldInstruction {}
