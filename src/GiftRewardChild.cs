@@ -30,9 +30,9 @@ public class GiftRewardChild : MonoBehaviour
         {
             int id = 0;
 
-            // Reads the single character after a four-character prefix, so names must follow the
+            // Reads the single character after a five-character prefix, so names must follow the
             // ICON_n pattern with a one-digit n.
-            if (!int.TryParse(obj.name.Substring(4, 1), out id)) //ICON_{n}
+            if (!int.TryParse(obj.name.Substring(5, 1), out id)) //ICON_{n}
             {
                 return;
             }
