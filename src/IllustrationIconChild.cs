@@ -15,6 +15,7 @@ public class IllustrationIconChild : MonoBehaviour
 			case IllustrationKind.Never:
 				BlackSpObj.SetActive(false);
 				ResourceMgr.SetUnknowIcon(IconTexture);
+				UIEventListener.Get (gameObject).onClick = null;
 				CardDataController.SetFrame(eFrameSpKind.card, 0, IconFrame);
 				return;
 			case IllustrationKind.Own:
