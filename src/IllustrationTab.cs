@@ -36,7 +36,7 @@ public class IllustrationTab : MonoBehaviour
 			pos.y = center.y + Mathf.Sqrt (bar);
 		} else {
 			offset = Mathf.Abs (offset) - radius;
-			pos.y = center.y + offset * 1.5f;
+			pos.y = center.y - offset * 1.5f;
 		}
 
 		cachedTransform.localPosition = pos;
