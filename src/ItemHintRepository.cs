@@ -69,8 +69,11 @@ public class ItemHintRepository : IItemHintRepository
         InitNewStoryStageData();
 
         // A stage counts as reachable when its tag comes before the next tag, or in the same tag
-        // when tagNum is at most newStageID.
-        return ((newStageTagID > tag) || (newStageTagID == tag && newStageID >= tagNum) ? true : false);
+        // when tagNum is at most newStageSortIndex or names the stage newStageID.
+        Dictionary<int, int> stages;
+        int stageID;
+        return ((newStageTagID > tag) || (newStageTagID == tag && (newStageSortIndex >= tagNum
+            || (newStageID != 0 && storyQuestStages.TryGetValue(tag, out stages) && stages.TryGetValue(tagNum, out stageID) && stageID == newStageID))) ? true : false);
     }
 
     private void SetStoryQuestStageTags()
