@@ -96,10 +96,8 @@ public class ItemUIController : MonoBehaviour {
             GameObject.DestroyImmediate(trans.gameObject);
         }
         childTrans.Clear();
-        // controllers is only filled while flashing is on, so it is only cleared then too.
-        if (showFlash) {
-            controllers.Clear();
-        }
+        // controllers is cleared on every reload so no destroyed item stays in it.
+        controllers.Clear();
         itemGrid.repositionNow = true;
     }
 
@@ -191,6 +189,7 @@ public class ItemUIController : MonoBehaviour {
     {
         UseItemObjController controller = obj.GetComponent<UseItemObjController>();
         controller.OnItemObjDestroy -= OnItemObjDestory; //要remove否则调用同一个事件注册两次
+        controllers.Remove(controller);
 
         //这句代码不能删，原先用RemoveChild也会自动repostition
         itemGrid.repositionNow = true;
