@@ -137,6 +137,13 @@ public class Login : MonoBehaviour {
 			if(result == Result.SUCCESS) {
 				PlayOpenMV();
 				CommonChangeSceneToMain();
+			} else {
+				if (result != Result.ERR_HANDLED) {
+					CentralMsg.ShowMsg(StaticString.LoadDataFailed);
+				}
+				LoadingTransition.ShowLoadingIcon(false);
+				loggingIn = false;
+				loginProgress = 0f;
 			}
 		});
 	}
