@@ -386,10 +386,13 @@ public class MainUI : MonoBehaviour
 		// explore stage gets an explore quest, and with none the town page opens.
 		if(MapPlayCommonDefine.StaticDatas.questStageData.DailyCount > 0)
 		{
-			instance.SwitchPage(MainFuncKind.Home);
-			instance.currentPanel.SetActive(false);
-			ShowSmallBtn(false);
-			GameObject qobj = QuestView.Create();
+			HideBackTitle( () =>
+			{
+				instance.SwitchPage(MainFuncKind.Home);
+				instance.currentPanel.SetActive(false);
+				ShowSmallBtn(false);
+				GameObject qobj = QuestView.Create();
+			} );
 		}
 		else
 		{
