@@ -29,11 +29,11 @@ public class MarqueeEffect : MonoBehaviour {
         if (!lbl)
         {
             lbl = gameObject.GetComponentInChildren<UILabel>();
-        }
-        if (lbl)
-        {
-            // Records the label's start x position; ReSet returns the label to this point.
-            Ori_Pos = lbl.transform.localPosition.x;
+            if (lbl)
+            {
+                // Records the label's start x position once; ReSet returns the label to this point.
+                Ori_Pos = lbl.transform.localPosition.x;
+            }
         }
     }
 
@@ -90,6 +90,7 @@ public class MarqueeEffect : MonoBehaviour {
             // Unless forced, text narrower than the panel's clip width does not scroll.
             if (lbl.width < panel.baseClipRegion.z)
             {
+                ReSet();
                 isStart = false;
                 return;
             }
