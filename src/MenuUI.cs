@@ -232,6 +232,7 @@ public class MenuUI : MonoBehaviour
     void OnCloseBtnClicked(GameObject obj)
     {
         // Closes at once, with no slide-out tween, unlike OnClose.
+        myView.ShowSmallBtn(true);
         myView.Close();        
     }
 
