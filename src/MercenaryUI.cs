@@ -250,7 +250,7 @@ public class MercenaryUI : MonoBehaviour {
 				if(item.mercenaryData != SortDataList[i])
 					continue;
 				// The name is set to the sorted index, since the grid orders its children by name.
-				item.name = i.ToString();
+				item.name = i.ToString().PadLeft(SortDataList.Count.ToString().Length, '0');
 				NGUITools.SetActive (item.gameObject, true);
 				break;
 			}
