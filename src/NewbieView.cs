@@ -248,7 +248,7 @@ public class NewbieView : MonoBehaviour, INewbieView
         Show(false);
         if (_listener != null)
         {
-            _listener.onClick = null;
+            _listener.onClick -= UnFocusIcon;
         }
         if (_clickListener != null)
         {
@@ -906,14 +906,19 @@ public class NewbieView : MonoBehaviour, INewbieView
         }
 
         // Focusing the same object twice in a row is ignored, so no second clone is made;
-        // LastFocusObj is never cleared in this class, so a later step that targets the same
-        // object again gets no clone or finger placement.
+        // LastFocusObj is cleared in UnFocus, so a later step may target the same object again.
         if (LastFocusObj == focusObj.gameObject)
         {
             return;
         }
 
         LastFocusObj = focusObj.gameObject;
+
+        if (focusCloneObj)
+        {
+            Destroy(focusCloneObj);
+            focusCloneObj = null;
+        }
 
         // 創造讓人點的東西
         GameObject dummyFocus = NGUITools.AddChild(focusObj.parent.gameObject,
@@ -994,6 +999,8 @@ public class NewbieView : MonoBehaviour, INewbieView
         {
             _clickListener.onClick = null;
         }
+
+        LastFocusObj = null;
 
         // 執行下一步
         newbiePresenter.NextStep();
