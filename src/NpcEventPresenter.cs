@@ -156,14 +156,20 @@ public class NpcEventPresenter
                     // A repeating chain resets and re-enables its trigger collider, so it can fire
                     // again.
                     npcEventData.EventIndex = NoEvent;
-                    trigger.collider.enabled = true;
+                    if (trigger != null)
+                    {
+                        trigger.collider.enabled = true;
+                    }
                 }
                 else
                 {
-                    // A one-shot chain is removed from the repository and its trigger object is
-                    // destroyed.
+                    // A one-shot chain is removed from the repository and an NPC's trigger object
+                    // is destroyed.
                     repository.RemoveEvent(npcEventID);
-                    GameObject.Destroy(trigger);
+                    if (trigger != null)
+                    {
+                        GameObject.Destroy(trigger);
+                    }
                 }
             }
 
@@ -218,6 +224,7 @@ public class NpcEventPresenter
     void InitTriggerEventData(int id)
     {
         npcEventID = id;
+        trigger = null;
         npcEventData = repository.GetTriggerEventData(npcEventID);
         if (npcEventData != null)
         {
