@@ -599,7 +599,6 @@ public class PlayDataMgr
                 float fMPRestoreValue = ((float) (role.m_CardInfo.TotalValues.MP) * 0.1f );
                 int iMPRestoreValue = (int) Math.Round((double) fMPRestoreValue, MidpointRounding.AwayFromZero);
                 role.MP = role.MP + iMPRestoreValue;
-                role.MP += (int)Math.Round((double)fMPRestoreValue, MidpointRounding.AwayFromZero);
                 role.ClearBattleEffects();
 			}
 		}
@@ -827,6 +826,7 @@ public class PlayDataMgr
         currentGetBossIdx = 0;
         currentGetNormalItemIdx = 0;
         currentGetRareItemIdx = 0;
+        currentGetNpcItemIdx = 0;
         eliteIndexEnemys.Clear();
     }
 
