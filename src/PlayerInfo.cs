@@ -1387,12 +1387,12 @@ public class PlayerInfo
     }
 
     /// <summary>
-    /// One above the highest serial in use, and 0 when there are no cards. Freed serials below the
+    /// One above the highest serial in use, and 1 when there are no cards. Freed serials below the
     /// maximum are not reused.
     /// </summary>
     public int GetCardNewSerial()
     {
-        int serial = -1;
+        int serial = 0;
         foreach (var v in mCards)
         {
             if (serial < v.Value.Serial)
@@ -1454,8 +1454,8 @@ public class PlayerInfo
     public List<int> GotPerfectQuestClearClearPresents = new List<int>();
 
     /// <summary>
-    /// Stops at the first slot whose card is missing, including an empty slot holding 0, so later
-    /// slots are not refreshed. Unlike the ActiveShip setter it does not recompute total values.
+    /// Skips any slot whose card is missing, including an empty slot holding 0, and refreshes the
+    /// rest. Unlike the ActiveShip setter it does not recompute total values.
     /// </summary>
     public void ModifyCardFormatData()
     {
@@ -1465,7 +1465,7 @@ public class PlayerInfo
             CardInfo info = DataStore.player.GetCardInfo(Team[i]);
             if (info == null)
             {
-                return;             
+                continue;             
             }
             info.ResetShipValues();
             info.ResetFriendshipValues();
