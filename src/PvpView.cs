@@ -26,6 +26,9 @@ public class PvpView : MonoBehaviour
     IView view;
     PvpRankTabView pvpRankTabView;
     PvpReportTabView pvpReportTabView;
+    bool rankLoading;
+    bool reportLoading;
+    PvpViewKind currentKind;
 
 
     /// <summary>
@@ -107,6 +110,7 @@ public class PvpView : MonoBehaviour
 
         // Hide both tabs before showing one. Tabs that have not been created yet are null and are
         // skipped.
+        currentKind = kind;
         if(pvpRankTabView) pvpRankTabView.gameObject.SetActive(false);
         if(pvpReportTabView) pvpReportTabView.gameObject.SetActive(false);
 
@@ -191,8 +195,11 @@ public class PvpView : MonoBehaviour
             return;
         }
 
+        if (rankLoading) return;
+        rankLoading = true;
         ServerProxy.getPVPRankList((result, data) =>
         {
+            rankLoading = false;
             if (result == Result.SUCCEED)
             {
                 // The tab object is created on success even without "otherList". Rows are added
@@ -214,6 +221,7 @@ public class PvpView : MonoBehaviour
                         pvpRankTabView.AddPvpPlayerRank(datas, DataStore.player.selfdataTmp);
                     }
                 }
+                tabObj.SetActive(currentKind == PvpViewKind.Rank);
 
             }
             else if (result != Result.ERR_HANDLED)
@@ -231,8 +239,11 @@ public class PvpView : MonoBehaviour
             return;
         }
 
+        if (reportLoading) return;
+        reportLoading = true;
         ServerProxy.getPVPReportList((result, data) =>
         {
+            reportLoading = false;
             if (result == Result.SUCCEED)
             {
                 var tabObj = NGUITools.AddChild(this.gameObject, pvpReportPrefab);
@@ -253,6 +264,7 @@ public class PvpView : MonoBehaviour
                     //手動檢查登入之後是否有PVP戰報通知
                     CheckRemindReport();
                 }
+                tabObj.SetActive(currentKind == PvpViewKind.Report);
 
             }
             else if (result != Result.ERR_HANDLED)
