@@ -221,7 +221,7 @@ public class RemindManager {
 			
 			foreach(KeyValuePair<int, ItemInfo> kvp in DataStore.player.Items) {
 				// Items held by a partner cannot be used as refine material.
-				if(kvp.Value.SubData.Holder > 0) {
+				if(kvp.Value.SubData != null && kvp.Value.SubData.Holder > 0) {
 					continue;
 				}
 				
