@@ -432,6 +432,13 @@ public class RoleAIManager{
             }
             SkillTableData currentSkillData =  m_RoleData.roleSkillDatas[masterSkillPos];
 
+            if(currentSkillData.Target == SkillTargetType.STT_TO_PARTNER){
+                inputData.eTargetType = eActionTargetType.AT_PARTNER;
+            }
+            else{
+                inputData.eTargetType = eActionTargetType.AT_ENEMY;
+            }
+
             if(currentSkillData.Amount == SkillAmountType.SAT_TARGET_TO_ALL){
                 inputData.iTargetPos = -1;
             }
@@ -576,6 +583,10 @@ public class RoleAIManager{
     }
 
     private bool SkillRecover(RoleActCmdData inputData){
+
+        if(m_RoleData.EffectExists(eEffectType.ET_SILENCE)){
+            return false;
+        }
         
         int currentSkillPos=-1;
         float maxRecoverValue=0;
