@@ -393,9 +393,8 @@ public class RoleController : MonoBehaviour
 
             case BattlePlayCommonDefine.eRoleActionCommands.RAC_DEFENCE:
                 {
-                    // Defence writes into playerRoleDatas by this role's position, whatever side
-                    // the role is on.
-                    myBattleController.playerRoleDatas[m_RoleData.m_RolePos].m_InDefence = true;
+                    // Defence is set on this role's own data, whatever side the role is on.
+                    m_RoleData.m_InDefence = true;
                     // Defending hits no target, so one required target is taken off the count by
                     // hand.
                     myBattleController.allBattleStates[(int)BattleStateMgr.BattleState.ROLE_ACTION].GetComponent<BattleRoleActionState>().TotalNeedTargets--;
