@@ -70,6 +70,9 @@ public class ShipProxy : MonoBehaviour {
 	
 	private void cancelPendingRoutine() {
 		if (pendingRoutine != null) {
+			if (State.Loaded != state) {
+				LoadingTransition.ShowLoadingIcon( false , false );
+			}
 			pendingRoutine.cancel();
 			pendingRoutine = null;
 		}
@@ -87,6 +90,8 @@ public class ShipProxy : MonoBehaviour {
 					 && null == ship ;
 			
 		if (!valid) {
+			pendingRoutine = null;
+			LoadingTransition.ShowLoadingIcon( false , false );
 			yield break;
 		}
 		
@@ -120,6 +125,7 @@ public class ShipProxy : MonoBehaviour {
 		if (!valid) {
 			state = State.NotLoad;
 			pendingRoutine = null;
+			LoadingTransition.ShowLoadingIcon( false , false );
 			yield break;
 		}
 		
