@@ -86,6 +86,8 @@ public class StageObject : MonoBehaviour
         questKind = kind;
         StageID = stageID;
         questInfo = info;        
+        expireTime = 0;
+        isExpired = false;
 
         UpdateData();
 
@@ -128,8 +130,8 @@ public class StageObject : MonoBehaviour
                 NewStage.gameObject.SetActive(false);                
 
                 // TryGetValue sets expireTime to 0 when the stage is missing, so the value becomes
-                // 43200 on its own. A missing stage therefore counts as long expired and no
-                // countdown runs.
+                // 43200 on its own. A missing stage therefore counts as long expired, shows as
+                // expired and takes no clicks.
                 DataStore.player.Explore.Stage.TryGetValue(StageID, out expireTime);
                 expireTime += 43200L;//12hr 
                 break;
@@ -165,9 +167,9 @@ public class StageObject : MonoBehaviour
             return;
         }
 
-        // Once the deadline has passed this returns early, so the expired branch below only runs
-        // while time remains.
-        if(expireTime <= DataStore.serverTime)
+        // Rows without a deadline return early, so the expired branch below only runs for timed
+        // stages.
+        if(expireTime <= 0)
         {
             return;
         }
