@@ -90,6 +90,9 @@ public class StatusMgr : MonoBehaviour {
     /// </summary>
     public void ReDrawCurrentStatus()
     {
+        if (m_CurrentHeadIdx >= m_Effects.Count)
+            m_CurrentHeadIdx = 0;
+
         for (int i=0; i < statusIcons.Length; i++)
         {
             // idx is the effect's place in dictionary value order, which is the order the pages
