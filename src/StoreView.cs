@@ -562,9 +562,8 @@ public class StoreView : MonoBehaviour, IStoreView
         }
         for (int i = 0; i < mShopChildList.size; i++)
         {
-            // Passes the loop index as a shop Idx, so only rows whose Idx falls between 0 and the
-            // row count minus one are refreshed.
-            ResetStoreSubChildSub(i);
+            // Refreshes every row from its own shop data.
+            ResetStoreChildData(mShopChildList[i], mShopChildList[i].mShopInfoData);
         }
     }
 
