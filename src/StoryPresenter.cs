@@ -156,8 +156,7 @@ public class StoryPresenter : MonoBehaviour
 	/// <returns></returns>
 	private IStoryEvent GetStoryEvent(StoryEventKind kind)
 	{
-		// Kinds other than Display and Shake give null; the event is then played on that null
-		// value.
+		// Kinds other than Display and Shake give null, and StoryView then plays nothing.
 		switch (kind)
 		{
 			case StoryEventKind.Display:

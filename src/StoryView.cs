@@ -344,7 +344,7 @@ public class StoryView : MonoBehaviour, IStoryView
 		if (data != null)
 		{
 			var obj = GetEventTarget(data);
-			if (obj != null)
+			if (obj != null && storyEvent != null)
 			{
 				// Items fade in and rise 200 units into place over one second before the event
 				// plays on the icon.
