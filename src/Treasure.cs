@@ -93,7 +93,7 @@ public class Treasure : MonoBehaviour
 		{
 			effectGO = EffectManager.CreateEffect( EffectManager.fX_Overstar_map_02Name, this.gameObject );		//引進特效		
 		}
-		else if ( Kind == TreasureKind.Normal ) 
+		else if ( Kind == TreasureKind.Regular ) 
 		{
 			effectGO = EffectManager.CreateEffect( EffectManager.fX_Overstar_map_01Name, this.gameObject );		//引進特效	
 		}
