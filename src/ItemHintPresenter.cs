@@ -265,11 +265,13 @@ public class ItemHintPresenter
     }
 
     /// <summary>
-    /// The detail view is always opened with the Story page type, whatever kind the stage is.
+    /// The detail view opens with the page type of the stage's tag (Story when the tag is missing).
     /// </summary>
     private void ShowStageDetailUI(int stageID)
     {
-        QuestStageDetailView.Create(stageID, QuestPageType.Story);
+        QuestStageData stage = DataStore.GetQuestStageData(stageID);
+        QuestStageTag stageTag = stage == null ? null : DataStore.GetQuestStageTag(stage.TagID);
+        QuestStageDetailView.Create(stageID, stageTag == null ? QuestPageType.Story : stageTag.Kind);
         view.DestroyUI();
     }
 
