@@ -213,7 +213,7 @@ public class EquipRefine : MonoBehaviour, IEquipRefine
 
         foreach (var infoData in DataStore.player.Items)
         {
-            if (infoData.Value.SubData.Holder == 0)
+            if (infoData.Value.SubData == null || infoData.Value.SubData.Holder == 0)
             {
                 //狗蛋(可精煉) dataID相同 或是 精煉裝備
                 if (infoData.Value.ID == aryData || (infoData.Value.ID == info.ID && (infoData.Key != info.Serial)))

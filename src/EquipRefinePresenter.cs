@@ -68,7 +68,7 @@ public class EquipRefinePresenter
         foreach (var infoData in DataStore.player.Items)
         {
             // Equipped items, where Holder is greater than 0, are never offered as material.
-            if (infoData.Value.SubData.Holder > 0)//被裝備
+            if (infoData.Value.SubData != null && infoData.Value.SubData.Holder > 0)//被裝備
             {
                 continue;
             }
