@@ -96,19 +96,22 @@ public class ExploreQuestView : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		instance = null;
+		if(instance == this)
+		{
+			instance = null;
+		}
 	}
 	
 	void OnClickOkBtn(GameObject g)
 	{
 		App.playSound(AudioBox.instance.Sure01Sound);
 		
+		instance = null;
+
 		if(onOk != null)
 		{
 			onOk();
 		}
-
-		instance = null;
 
 		Destroy(gameObject);
 	}
@@ -117,12 +120,12 @@ public class ExploreQuestView : MonoBehaviour
 	{
 		App.playSound(AudioBox.instance.Sure01Sound);
 		
+		instance = null;
+
 		if(onStage != null)
 		{
 			onStage();
 		}
-
-		instance = null;
 
 		Destroy(gameObject);
 	}

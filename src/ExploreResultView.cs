@@ -101,17 +101,20 @@ public class ExploreResultView : MonoBehaviour
 
 	void OnDestroy()
 	{
-		instance = null;
+		if(instance == this)
+		{
+			instance = null;
+		}
 	}
 	
 	void OnClickOkBtn(GameObject g)
 	{
+		instance = null;
+
 		if(onOk != null)
 		{
 			onOk();
 		}
-
-		instance = null;
 
 		Destroy(gameObject);
 	}
