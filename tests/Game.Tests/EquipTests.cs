@@ -15,6 +15,22 @@ public class EquipTests {
 	public void PutsOnAVestAndSwapsTheCutlassButLevelsNoneAboveThePlayer() {
 		using (var play = Open("Team", Card + "Equip2")) {
 			play.Until(() => play.Text(Card + "Equip1/Lv") == "9");
+			play.Click(Card + "Equip1");
+			Tap(play, List + "SelfEquipment/Btn1");
+			play.Until(() => play.Text(LvUp + "Level") == "9 -> 10");
+			play.Back();
+			Tap(play, List + "SelfEquipment/Btn1");
+			play.Until(() => play.Text(LvUp + "Level") == "9 -> 10");
+			play.Click(LvUp + "LvUp");
+			play.Until(() => play.Text(Play.Main + "/Header/GameCoin") != "15000");
+			play.Player.Frames(30);
+			Assert.Equal("14550", play.Text(Play.Main + "/Header/GameCoin"));
+			lock (play.Server.State)
+				Assert.Equal(10, (int)Items(play)["5"]["SubData"]["Level"]);
+			play.Until(() => play.Text(LvUp + "Level") == "10 -> 11");
+			play.Back();
+			play.Back();
+			play.Until(() => play.Text(Card + "Equip1/Lv") == "10");
 			play.Click(Card + "Equip2");
 			play.Until(List + "List/Grid/7/Btn3");
 			Assert.Equal(1, play.Player.Find(List + "List/Grid").transform.childCount);
