@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 public class GiftBoxTests {
-	const string Box = "UI Root/GiftBoxView(Clone)", Rows = Box + "/Scroll/Grid/", Hint = "UI Root/RewardHintUI(Clone)";
+	const string Box = "UI Root/GiftBoxView(Clone)", Rows = Box + "/Scroll/Grid/", Hint = "UI Root/RewardHintUI(Clone)", ItemHint = "UI Root/ItemHintView(Clone)";
 
 	[Fact]
 	public void ClaimsTodaysLoginRewardAndAReachedLevelRewardOnce() {
@@ -17,6 +17,10 @@ public class GiftBoxTests {
 			Assert.Equal("Tomorrow", play.Text(Rows + "1/Title"));
 			Assert.Equal("Gold", play.Text(Rows + "0/ICON_1/Name"));
 			Assert.Null(play.Player.Find(Rows + "0/ICON_2"));
+			BagTests.Tap(play, Rows + "0/ICON_1");
+			play.Until(() => play.Text(ItemHint + "/Name") == "[ffffff]Gold[-]");
+			play.Click(ItemHint + "/Close");
+			play.Until(() => play.Player.Find(ItemHint) == null);
 			Assert.Equal(Rows + "1/Btn is disabled", play.Player.Click(Rows + "1/Btn"));
 			play.Click(Rows + "0/Btn");
 			play.Until(Hint + "/Close");
