@@ -84,4 +84,34 @@ public class RecommendSaleTests {
 			Assert.Empty(EngineHost.Errors);
 		}
 	}
+
+	[Fact]
+	public void AnOfferThatHasEndedDropsOnlyItsOwnPage() {
+		using (var play = new Play()) {
+			lock (play.Server.State)
+				play.Server.FindAccount("10000001")["recommendations"][0]["Data"]["EndTime"] = 1735689600;
+			play.LoginToMain();
+			play.ClosePopups();
+			play.Click(Play.Main + "/SmallL/Meet");
+			play.Until(() => play.Player.Find(View + "/Upper/Grid/1") != null && play.Player.Find(View + "/Upper/Grid/2") == null);
+			Assert.Equal("Special Character", play.Text(View + "/Upper/Grid/0/Label"));
+			Assert.Equal("Training Offer", play.Text(View + "/Upper/Grid/1/Label"));
+			Assert.Null(play.Player.Find(View + "/NoSpecialMeet"));
+			Open(play, 0);
+			Assert.Equal("Brawler Kai", play.Text(Page(0) + "/Name"));
+			Open(play, 1);
+			play.Click(Page(1) + "/Buy");
+			play.Until(() => play.Text(Play.MsgBox + "/Msg") == "Team EXP:150");
+			play.Click(Play.MsgBox + "/Buttons/Ok");
+			play.Until(() => play.Player.Find(View + "/Upper/Grid/1") == null);
+			Assert.Equal("Special Character", play.Text(View + "/Upper/Grid/0/Label"));
+			Assert.Null(play.Player.Find(View + "/NoSpecialMeet"));
+			lock (play.Server.State) {
+				var offers = play.Server.FindAccount("10000001")["recommendations"].AsArray();
+				Assert.Equal(2, offers.Count);
+				Assert.Equal(2, (int)offers[1]["Type"]);
+			}
+			Assert.Empty(EngineHost.Errors);
+		}
+	}
 }
