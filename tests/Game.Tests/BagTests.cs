@@ -7,9 +7,11 @@ using Xunit;
 public class BagTests {
 	public const string Bag = "UI Root/BagCommonView(Clone)", Rows = Bag + "/List/Grid/", Reward = "UI Root/RewardHintUI(Clone)", Toast = "UI Root/CentralMsg(Clone)/Msg/Label";
 
-	/// <summary>Logs in and opens a screen of the team menu (button under UI Root/TeamMenu(Clone)) once it has slid in.</summary>
-	public static Play Open(string button, string screen) {
+	/// <summary>Logs in (after seed changes the seeded player) and opens a screen of the team menu (button under UI Root/TeamMenu(Clone)) once it has slid in.</summary>
+	public static Play Open(string button, string screen, System.Action<JsonNode> seed = null) {
 		var play = new Play();
+		if (seed != null)
+			lock (play.Server.State) seed(play.Server.FindAccount("10000001")["player"]);
 		play.LoginToMain();
 		play.ClosePopups();
 		play.Click(Play.Main + "/Tabs/Team");
@@ -131,6 +133,21 @@ public class BagTests {
 			play.Click(Sources + "0/Go");
 			play.Until(() => play.Text("UI Root/QuestStageDetailPanel(Clone)/Name") == "Smugglers' Cove");
 			Assert.Null(play.Player.Find(Hint));
+			Assert.Empty(EngineHost.Errors);
+		}
+	}
+
+	[Fact]
+	public void ItemHintLocksTheStoryStagesPastTheNextOne() {
+		const string Hint = "UI Root/ItemHintView(Clone)", Sources = Hint + "/Source/Grid/";
+		using (var play = Open("Equipment", Rows + "5/Icon", p => { p["LastClearTagIdx"] = 0; p["LastClearTagNum"] = 0; })) {
+			play.Click(Rows + "5/Icon");
+			play.Until(() => play.Text(Hint + "/Name") == "[ffffff]Cutlass[-]");
+			play.Click(Hint + "/Tabs/Collect");
+			play.Until(Sources + "0/Go");
+			Assert.Equal("[ff0000]Harbor Waters Smugglers' Cove[-]", play.Text(Sources + "0/Name"));
+			Assert.Equal(Sources + "0/Go is disabled", play.Player.Click(Sources + "0/Go"));
+			Assert.Equal(Sources + "1/Go is disabled", play.Player.Click(Sources + "1/Go"));
 			Assert.Empty(EngineHost.Errors);
 		}
 	}
