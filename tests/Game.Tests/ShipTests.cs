@@ -60,13 +60,23 @@ public class ShipTests {
 		}
 	}
 
-	/// <summary>From Home only the player's ships: the day's parts already given, a ship at the top level refits no more.</summary>
+	/// <summary>
+	/// From Home only the player's ships: leaving while a ship still loads puts the spinner away; the day's parts already
+	/// given, a ship at the top level refits no more.
+	/// </summary>
 	[Fact]
 	public void HomeShowsOwnShipsTheirDetailsAndRefusesARefitAtTheTopLevel() {
 		using (var play = Login(a => {
 			a["player"]["LastGotShipItemTime"] = GameServer.Now;
 			a["ships"]["1"]["Level"] = 10;
 		})) {
+			play.Click(Play.Home + "/Ships");
+			play.Until(() => play.Text(Ships + "/Name") == "Sloop");
+			Next(play, "Dinghy");
+			play.Back();
+			play.Until(Play.Home);
+			play.Player.Frames(30);
+			Assert.Null(play.Player.Find("LoadingTransition/Loading"));
 			play.Click(Play.Home + "/Ships");
 			play.Until(() => play.Text(Ships + "/Name") == "Sloop");
 			Assert.Equal("10", play.Text(Ships + "/Parts/Num"));
