@@ -5,6 +5,7 @@ using Xunit;
 public class ExploreTests {
 	const string Sea = "UI Root/ExploreSeaPanel(Clone)", Item = "UI Root/ExploreItemPanel(Clone)/Bg", Island = "UI Root/ExploreQuestPanel(Clone)/Bg";
 	const string Result = "UI Root/ExploreResultPanel(Clone)", LevelUp = "UI Root/LevelUp(Clone)";
+	const string Detail = "UI Root/QuestStageDetailPanel(Clone)";
 
 	static void Explore(Play play) {
 		play.Until(() => play.Player.Find(Sea + "/Ap") != null && play.Player.Find(Sea + "/Mask") == null);
@@ -13,7 +14,7 @@ public class ExploreTests {
 
 	[Fact]
 	public void EachExplorationShowsWhatItFoundUntilALevelUp() {
-		using (var play = TownTests.Open("Explore")) {
+		using (var play = TownTests.Open("Explore", p => p["TotalCharge"] = 100)) {
 			Explore(play);
 			play.Until(Result + "/Ok");
 			Assert.Equal("Success", play.Text(Result + "/Title"));
@@ -32,11 +33,20 @@ public class ExploreTests {
 			play.Until(LevelUp + "/Ok");
 			Assert.Equal("12", play.Text(LevelUp + "/OldLv"));
 			Assert.Equal("13", play.Text(LevelUp + "/NewLv"));
-			play.Click(LevelUp + "/Ok");
+			BagTests.Tap(play, LevelUp + "/Ok");
 			Assert.Equal("13", play.Text(Play.Main + "/Header/Lv"));
 			Assert.Equal("Exploration points: 6", play.Text(Sea + "/Ap"));
 			Assert.Equal(12, TownTests.Items(play, 10503003));
 			lock (play.Server.State) Assert.Equal("16600", TownTests.Player(play)["GameCoin"].ToJsonString());
+			play.Click(Sea + "/AllExplore");
+			Explore(play);
+			BagTests.Tap(play, Island + "/Stage");
+			play.Until(Detail + "/Close");
+			Assert.Null(play.Player.Find(Sea));
+			BagTests.Tap(play, Detail + "/Close");
+			play.Until(() => play.Text(Result + "/Title") == "Super great success!");
+			play.Until(() => play.Player.Find(Sea + "/Mask") == null);
+			Assert.Equal("Exploration points: 0", play.Text(Sea + "/Ap"));
 			Assert.Empty(EngineHost.Errors);
 		}
 	}
