@@ -135,6 +135,22 @@ public class MapPlayTests {
 	}
 
 	[Fact]
+	public void AnNpcTappedOnTheWayToTheGateStaysWhenTheGateOpens() {
+		using (var play = EnterStage(1001003)) {
+			Walk(play, 80, 0);
+			Assert.Null(play.Player.Drag(Touch, 80, 0));
+			Tap(play, "Field/Events/Npc1");
+			play.Until(() => play.Text(Talk + "/Label") == "The harbor gate creaks open to the north.");
+			Tap(play, Talk);
+			play.Until(() => play.Player.Get<BoxCollider>(Touch).enabled);
+			play.Player.Frames(1);
+			Assert.NotNull(play.Player.Find("Field/Events/Npc1"));
+			Assert.Equal(0, MapPlayCommonDefine.StaticDatas.oMapData.oMapBlocks[2, 0].TriggerEventID);
+			Assert.Empty(EngineHost.Errors);
+		}
+	}
+
+	[Fact]
 	public void ALostBattleRevivesForGemsUntilTheyRunShortThenGivesUp() {
 		using (var play = EnterStage(1001003, s => {
 			s["accounts"][0]["player"]["Team"] = new JsonArray(1, 0, 0, 0, 0, 0);
