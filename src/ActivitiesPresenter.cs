@@ -532,15 +532,14 @@ public class ActivitiesPresenter
 							}
 							else if (result == Result.ERR_REQUEST_FAILED)
 							{
-								Dictionary<string, object> dictionary2 = res as Dictionary<string, object>;
+								Dictionary<string, object> failure = res as Dictionary<string, object>;
 								App.playSound(AudioBox.instance.Error01Sound);
-								object obj2;
-								if (dictionary2.TryGetValue("reason", out obj2))
+								object reason;
+								if (failure.TryGetValue("reason", out reason))
 								{
 									// The server reason codes -1 to -4 each map to a message. Any
 									// other reason plays only the error sound.
-									int num = Convert.ToInt32(obj2);
-									switch (num)
+									switch (Convert.ToInt32(reason))
 									{
 									case -4:
 										CentralMsg.ShowMsg(GlobalString.getString("Text_ActivityNotOpen"), null);
@@ -769,8 +768,8 @@ public class ActivitiesPresenter
 					List<Transform> childList = child.GridComp.GetChildList();
 					for (int i = 0; i < childList.Count; i++)
 					{
-						ActivitiesSaleChildObj component2 = childList[i].GetComponent<ActivitiesSaleChildObj>();
-						this.SetLimitSaleRenewInfo(eventIdx, subData[i], component2);
+						ActivitiesSaleChildObj rowChild = childList[i].GetComponent<ActivitiesSaleChildObj>();
+						this.SetLimitSaleRenewInfo(eventIdx, subData[i], rowChild);
 					}
 				});
 			};

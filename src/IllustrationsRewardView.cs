@@ -42,14 +42,14 @@ public class IllustrationsRewardView : MonoBehaviour, IIllustrationsRewardView
                     return null;
                 }
 
-                GameObject gameObject2 = NGUITools.AddChild(gameObject, original);
-                if (gameObject2 == null)
+                GameObject instGo = NGUITools.AddChild(gameObject, original);
+                if (instGo == null)
                 {
                     Util.LogError("could not instantiate IllustrationsRewardView");
                     return null;
                 }
 
-                mInstance = gameObject2.GetComponent<IllustrationsRewardView>();
+                mInstance = instGo.GetComponent<IllustrationsRewardView>();
             }
 
             return mInstance;

@@ -62,14 +62,14 @@ public class IllustrationsView : MonoBehaviour, IIllustrationsView
                     return null;
                 }
 
-                GameObject gameObject2 = NGUITools.AddChild(gameObject, original);
-                if (gameObject2 == null)
+                GameObject instGo = NGUITools.AddChild(gameObject, original);
+                if (instGo == null)
                 {
                     Util.LogError("could not instantiate IllustrationsView");
                     return null;
                 }
 
-                instance = gameObject2.GetComponent<IllustrationsView>();
+                instance = instGo.GetComponent<IllustrationsView>();
             }
 
             return instance;

@@ -912,17 +912,17 @@ public class ServerProxy
                     if (ds.TryGetValue("friends", out value))
                     {
                         mercenaryDatas = Util.toObjectArray<List<MercenaryData>>((value as List<object>));
-                        foreach (MercenaryData data1 in mercenaryDatas)
+                        foreach (MercenaryData mercenaryData in mercenaryDatas)
                         {
-                            MapPlayCommonDefine.StaticDatas.mercenaryDatas.Add(data1);
+                            MapPlayCommonDefine.StaticDatas.mercenaryDatas.Add(mercenaryData);
                         }
                     }
                     if (ds.TryGetValue("allies", out value))
                     {
                         mercenaryDatas = Util.toObjectArray<List<MercenaryData>>((value as List<object>));
-                        foreach (MercenaryData data1 in mercenaryDatas)
+                        foreach (MercenaryData mercenaryData in mercenaryDatas)
                         {
-                            MapPlayCommonDefine.StaticDatas.mercenaryDatas.Add(data1);
+                            MapPlayCommonDefine.StaticDatas.mercenaryDatas.Add(mercenaryData);
                         }
                     }
                 }
