@@ -285,7 +285,7 @@ public class BagEquipmentPresenter
         }
 
         // Category 2 is expanded to its chest contents; a missing chest record adds nothing.
-        if (data.Category == 2)
+        if (data.Category == ItemData.CATEGORY_BOX)
         {
             ChestData chestdata = DataStore.GetChestData(rewardid);
             if (chestdata == null)

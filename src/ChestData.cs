@@ -100,7 +100,7 @@ public class ChestData
 		BetterList<ItemGroup> list = new BetterList<ItemGroup>();
 		ItemData iData = DataStore.GetItemData(id);
 		ItemGroup ItemGroup;
-		if(iData.Category == 2)
+		if(iData.Category == ItemData.CATEGORY_BOX)
 		{
 			ChestData data = DataStore.GetChestData(id);
 			if( data == null)

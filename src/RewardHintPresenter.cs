@@ -28,7 +28,7 @@ public class RewardHintPresenter
             {
                 // Category 4 rows use the fragment frame and name; category 1 rows use equipment
                 // rank; all others are plain props.
-                if (itemData.Category == 4)
+                if (itemData.Category == ItemData.CATEGORY_FRAGMENT)
                 {
                     data = GetFragmentReward(itemData);
                     // A count of zero or less shows no number instead of "0".
