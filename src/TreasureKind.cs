@@ -6,5 +6,4 @@ public enum TreasureKind
     Regular = 0,
     Rare,
     NpcGet,
-    Normal = Regular,
 }
