@@ -335,7 +335,7 @@ public class ActivitiesPresenter
 			int exchangeCoinNum = this.repository.GetExchangeCoinNum();
 			// Both sides are widened to long before comparing. If coins are short, the request is
 			// never sent.
-			if ((long)DataStore.player.StoreCoin < (long)exchangeCoinNum)
+			if (DataStore.player.StoreCoin < exchangeCoinNum)
 			{
 				App.playSound(AudioBox.instance.Error01Sound);
 				CentralMsg.ShowMsg(GlobalString.Text_GameCoinNotEnough, null);

@@ -107,7 +107,7 @@ public class BagCommonView : MonoBehaviour , IBagCommonView
                     return null;
                 }
 
-                UnityEngine.GameObject viewGO = NGUITools.AddChild(parentGO, prefab) as UnityEngine.GameObject;
+                UnityEngine.GameObject viewGO = NGUITools.AddChild(parentGO, prefab);
                 if (null == viewGO)
                 {
                     Util.LogError("could not instantiate card info view");

@@ -53,8 +53,8 @@ public class CardLvUp : MonoBehaviour {
     /// </summary>
     private int mFinalExp = 0;
     
-    private Color32 ExpBar_Af = new Color32((byte)79, (byte)220, (byte)68, (byte)255);
-    private Color32 ExpBar_Cur = new Color32((byte)0, (byte)181, (byte)255, (byte)255);
+    private Color32 ExpBar_Af = new Color32(79, 220, 68, 255);
+    private Color32 ExpBar_Cur = new Color32(0, 181, 255, 255);
 
     private int mSerial = -1;
     

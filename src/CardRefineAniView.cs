@@ -145,11 +145,11 @@ public class CardRefineAniView : MonoBehaviour
             {
                 if ((bool)EffectCardIcon)
                 {
-                    EffectCardIcon.mainTexture = (Texture)texture;
+                    EffectCardIcon.mainTexture = texture;
                 }
                 if ((bool)EffectCardAlpha)
                 {
-                    EffectCardAlpha.mainTexture = (Texture)texture;
+                    EffectCardAlpha.mainTexture = texture;
                 }
                 return (bool)texture;
             })

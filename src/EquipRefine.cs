@@ -296,7 +296,7 @@ public class EquipRefine : MonoBehaviour, IEquipRefine
         int refineCost = DataStore.GetEquipRefineCost(info.equipmentData.BaseRank, info.SubData.RankValue);
         // Both sides are cast to ulong before comparing; if there are too few coins, the cost is
         // shown in red using NGUI color tags.
-        if ((ulong)DataStore.player.GameCoin < (ulong)refineCost)
+        if (DataStore.player.GameCoin < (ulong)refineCost)
             Cost.text = "[ff0000]" + refineCost + "[-]";
         else
             Cost.text = refineCost+"";

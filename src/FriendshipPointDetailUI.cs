@@ -34,7 +34,7 @@ public class FriendshipPointDetailUI : MonoBehaviour
             Util.LogError("could not load FriendshipPointDetailUI prefab");
             return;
         }
-        var go = (NGUITools.AddChild(uiroot, res) as GameObject);
+        var go = NGUITools.AddChild(uiroot, res);
         if (go == null)
         {
             Util.LogError("could not instantiate FriendshipPointDetailUI view");

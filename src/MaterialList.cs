@@ -73,7 +73,7 @@ public class MaterialList : MonoBehaviour
                 Util.LogError("could not load card info prefab");
                 return;
             }
-            var go = (NGUITools.AddChild(uiroot, res) as GameObject);
+            var go = NGUITools.AddChild(uiroot, res);
             if (go == null)
             {
                 Util.LogError("could not instantiate card info view");

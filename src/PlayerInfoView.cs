@@ -26,7 +26,7 @@ public class PlayerInfoView : MonoBehaviour
 	/// </summary>
 	public static PlayerInfoView CreatePlayerInfoView(Action setExitAct = null)
 	{
-		GameObject UICanvas = GameObject.Find("UI Root") as GameObject;
+		GameObject UICanvas = GameObject.Find("UI Root");
 		GameObject prefabRes = Resources.Load ("UI/Main/PlayerInfoView") as GameObject;
 		
 		if(prefabRes == null)

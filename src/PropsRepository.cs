@@ -379,7 +379,7 @@ public class PropsRepository : IPropsRepository
 		int cost = DataStore.GetEquipRefineCost((int)info.equipmentData.BaseRank, info.SubData.RankValue);
 		// The coin check runs before the material and rank-limit checks, so a player without
 		// enough coins sees the message even when the refine would not have been sent.
-		if ((long)DataStore.player.GameCoin < cost)
+		if (DataStore.player.GameCoin < cost)
 		{
 			CentralMsg.ShowMsg(GlobalString.GameCoinNotEnough);
 			return;

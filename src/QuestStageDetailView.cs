@@ -37,7 +37,7 @@ using Holoville.HOTween;
 				return;
 			}
 
-			GameObject obj = NGUITools.AddChild(root, prefab as GameObject);
+			GameObject obj = NGUITools.AddChild(root, prefab);
 			var v = obj.GetComponent<QuestStageDetailView> ();
 			if (v) {
 				v.QuestType = questType;

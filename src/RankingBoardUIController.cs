@@ -265,10 +265,10 @@ public class RankingBoardUIController : MonoBehaviour
 
     void ShowFxEffect(Holoville.HOTween.TweenEvent tweenEvent)
     {
-        string fxEffectName = (string)((object[])tweenEvent.parms)[0];
-        GameObject effectParent = (GameObject)((object[])tweenEvent.parms)[1];
-        float offsetZ = (float)((object[])tweenEvent.parms)[2];
-        AudioClip clip = (AudioClip)((object[])tweenEvent.parms)[3];
+        string fxEffectName = (string)tweenEvent.parms[0];
+        GameObject effectParent = (GameObject)tweenEvent.parms[1];
+        float offsetZ = (float)tweenEvent.parms[2];
+        AudioClip clip = (AudioClip)tweenEvent.parms[3];
         GameObject effect = EffectManager.CreateEffect(fxEffectName, effectParent);
 
         App.playSound(clip);
@@ -432,7 +432,7 @@ public class RankingBoardUIController : MonoBehaviour
     void OnShowMoveCompleted(Holoville.HOTween.TweenEvent tweenEvent)
     {
         // The win flag arrives through OnComplete's parms from ShowBoard and is unpacked by index.
-        bool win = (bool)((object[])tweenEvent.parms)[0];
+        bool win = (bool)tweenEvent.parms[0];
         if (win)
         {
             EffectManager.CreateEffect(EffectManager.fxReward01EffectName, boardBase);

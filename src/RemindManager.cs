@@ -51,7 +51,7 @@ public class RemindManager {
 		{
 			// Any level reward at or below the player's level that has not been claimed raises the
 			// badge.
-			if ((long)DataStore.player.Level >= kvp.Value.Level && !DataStore.player.CheckHadGotLevelReward (kvp.Value.Level))
+			if (DataStore.player.Level >= kvp.Value.Level && !DataStore.player.CheckHadGotLevelReward (kvp.Value.Level))
 			{
 				return true;
 			}
@@ -318,7 +318,7 @@ public class RemindManager {
 
 	public bool CheckPvpRemind(){
 		// No arena badge below the arena level limit, even when reports or rewards exist.
-		if ((long)DataStore.player.Level >= DataStore.GetConstantTabData((int)Constant.ConstantCategory.ARENA_LIMIT_LEVEL)) {
+		if (DataStore.player.Level >= DataStore.GetConstantTabData((int)Constant.ConstantCategory.ARENA_LIMIT_LEVEL)) {
 			if (CheckPvpReportRemind()) {
 				return true;
 			}

@@ -1082,7 +1082,7 @@ public class RoleController : MonoBehaviour
             if (skillEffectData.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_HURT)
             {
                 // baseCK * hurt
-                float tmpHurt = (float)skillEffectData.EffectValues[0];
+                float tmpHurt = skillEffectData.EffectValues[0];
                 baseCK *= tmpHurt;
                 m_BeAttackedValue += (int)Math.Round(baseCK, System.MidpointRounding.AwayFromZero);
                 // Any damage wakes a sleeping target.
@@ -1090,7 +1090,7 @@ public class RoleController : MonoBehaviour
             }
             else if (skillEffectData.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_RECOVER)
             {
-                float tmpAmend = (float)skillEffectData.EffectValues[0];
+                float tmpAmend = skillEffectData.EffectValues[0];
                 baseCK *= tmpAmend;
                 m_BeAttackedValue -= (int)Math.Round(baseCK, System.MidpointRounding.AwayFromZero);
             }
@@ -1130,14 +1130,14 @@ public class RoleController : MonoBehaviour
             if (skillEffectData.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_HURT)
             {
                 // attackerMK * hurt
-                float tmpHurt = (float)skillEffectData.EffectValues[0];
+                float tmpHurt = skillEffectData.EffectValues[0];
                 attackerMK *= tmpHurt;
                 m_BeAttackedValue += (int)Math.Round(attackerMK, System.MidpointRounding.AwayFromZero);
                 CheckRemoveSleepEffect();
             }
             else if (skillEffectData.EffectID == (int)BattlePlayCommonDefine.eEffectType.ET_RECOVER)
             {
-                float tmpAmend = (float)skillEffectData.EffectValues[0];
+                float tmpAmend = skillEffectData.EffectValues[0];
                 attackerMK *= tmpAmend;
                 m_BeAttackedValue -= (int)Math.Round(attackerMK, System.MidpointRounding.AwayFromZero);
             }
@@ -2174,8 +2174,8 @@ public class RoleController : MonoBehaviour
     {
         // The tween passes the values in the order given to OnComplete: isFinalHit first, then
         // hitMySelf.
-        bool isFinalHit = (bool)((object[])(tweenEvent.parms))[0];
-        bool hitMySelf = (bool)((object[])(tweenEvent.parms))[1];
+        bool isFinalHit = (bool)tweenEvent.parms[0];
+        bool hitMySelf = (bool)tweenEvent.parms[1];
         DoBeAttackedCompleted(isFinalHit, hitMySelf);
     }
 

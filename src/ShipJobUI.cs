@@ -37,7 +37,7 @@ public class ShipJobUI : MonoBehaviour,IShipJobUI
                     Util.LogError("could not load ShipJobUI prefab");
                     return null;
                 }
-                var go = (NGUITools.AddChild(uiroot, res) as GameObject);
+                var go = NGUITools.AddChild(uiroot, res);
                 if (go == null)
                 {
                     Util.LogError("could not instantiate ShipJobUI view");

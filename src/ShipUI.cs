@@ -508,7 +508,7 @@ public	class ShipUI : MonoBehaviour
 		    if(shipInfo.Level == 10)
 			{
 				App.playSound(AudioBox.instance.Error01Sound);
-				SimpleMsgBox.ShowMsg((object)GlobalString.Text_MaxLevel);
+				SimpleMsgBox.ShowMsg(GlobalString.Text_MaxLevel);
 				return;
 			}	
 

@@ -48,7 +48,7 @@ public class SoundWordEffect : MonoBehaviour
 	
 	private void ShakeAndDestroy(TweenEvent tweenEvent)
 	{
-		float destroyDelay = (float)((object[])tweenEvent.parms)[0];
+		float destroyDelay = (float)tweenEvent.parms[0];
 		DoShakeAndDestroy(destroyDelay);
 	}
 	

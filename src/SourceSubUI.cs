@@ -31,7 +31,7 @@ public class SourceSubUI : MonoBehaviour
             Util.LogError("could not load SourceSubUI prefab");
             return;
         }
-        var go = (NGUITools.AddChild(uiroot, res) as GameObject);
+        var go = NGUITools.AddChild(uiroot, res);
         if (go == null)
         {
             Util.LogError("could not instantiate SourceSubUI view");

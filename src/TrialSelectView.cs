@@ -91,7 +91,7 @@ public class TrialSelectView : UnityEngine.MonoBehaviour {
                 }
                 int[] enemyIds = null;
                 if (response.TryGetValue("resultEnemyIds", out value)) {
-                    enemyIds = Util.toObjectArray<int[]>(value as System.Collections.Generic.List<object>, (System.Collections.Generic.Dictionary<System.Type, System.Collections.Generic.Dictionary<string, Util.IMemberOperator>>)null);
+                    enemyIds = Util.toObjectArray<int[]>(value as System.Collections.Generic.List<object>, null);
                 }
                 System.Collections.Generic.List<MapPlayCommonDefine.EnemyData> enemies = new System.Collections.Generic.List<MapPlayCommonDefine.EnemyData>();
                 // enemyIds stays null when the response lacks resultEnemyIds, and this loop then

@@ -563,10 +563,10 @@ namespace MapPlayCommonDefine
         {
             mapData = new MapData()
             {
-				uiRowNum = (UInt32)9,
-				uiColNum = (UInt32)9,
-				uiStartRow = (UInt32)0,
-				uiStartCol = (UInt32)0
+				uiRowNum = 9,
+				uiColNum = 9,
+				uiStartRow = 0,
+				uiStartCol = 0
             };
 
             mapData.oMapBlocks = new MapBlockData[
