@@ -483,7 +483,7 @@ public class CardDetailPresenter
                     // Activity stages are enabled only when the player level is high enough and
                     // the activity is open.
                     if(itemHintRepository.CheckPlayerLvCanEnterStage(stageTag.StageLevel) && activity != null && DataStore.IsActivityStageOpen(activity))
-                         SetStageEnableChild(child, stageName, () => ShowStageDetailUI(stage.ID)); else
+                         SetStageEnableChild(child, stageName, () => ShowStageDetailUI(stage.ID, stageTag.Kind)); else
                         SetStageDisableChild(child, stageName);
                     break;
 
@@ -492,7 +492,7 @@ public class CardDetailPresenter
                     // A stage with no entry in the explore table is checked with time 0.
                     DataStore.player.Explore.Stage.TryGetValue(stage.ID, out time2);
                     if (itemHintRepository.CheckPlayerLvCanEnterStage(stageTag.StageLevel) && DataStore.player.CheckExploreStageOpen(time2)) 
-                        SetStageEnableChild(child, stageName, () => ShowStageDetailUI(stage.ID)); else
+                        SetStageEnableChild(child, stageName, () => ShowStageDetailUI(stage.ID, stageTag.Kind)); else
                         SetStageDisableChild(child, stageName);
                     break;
 
@@ -501,13 +501,13 @@ public class CardDetailPresenter
                     // Special stages open one past the furthest cleared: with curr 3, stages
                     // sorted up to 4 are enabled.
                     if (itemHintRepository.CheckPlayerLvCanEnterStage(stageTag.StageLevel) && special != null && (stage.SortIndex) <= special.curr + 1) 
-                        SetStageEnableChild(child, stageName, () => ShowStageDetailUI(stage.ID)); else
+                        SetStageEnableChild(child, stageName, () => ShowStageDetailUI(stage.ID, stageTag.Kind)); else
                         SetStageDisableChild(child, stageName);
                     break;
 
                 case QuestPageType.Story:
                     if(itemHintRepository.CheckPlayerLvCanEnterStage(stageTag.StageLevel) && itemHintRepository.CheckCanEnterStage(stage.TagID, stage.SortIndex))
-                        SetStageEnableChild(child, stageName, () => ShowStageDetailUI(stage.ID)); else
+                        SetStageEnableChild(child, stageName, () => ShowStageDetailUI(stage.ID, stageTag.Kind)); else
                         SetStageDisableChild(child, stageName);
                     break;
             }
@@ -517,12 +517,10 @@ public class CardDetailPresenter
         return data;
     }
 
-    void ShowStageDetailUI(int stageID)
+    void ShowStageDetailUI(int stageID, QuestPageType kind)
     {
         view.SetUIActive(false);
-        QuestStageData stage = DataStore.GetQuestStageData(stageID);
-        QuestStageTag stageTag = stage == null ? null : DataStore.GetQuestStageTag(stage.TagID);
-        QuestStageDetailView.Create(stageID, stageTag == null ? QuestPageType.Story : stageTag.Kind);
+        QuestStageDetailView.Create(stageID, kind);
     }
 
     void SetStageEnableChild(sItemHintData data, string name, Action act)

@@ -196,7 +196,7 @@ public class ItemHintPresenter
                     {
                         SetStageEnableChild(temData, name, delegate
                         {
-                            ShowStageDetailUI(stage.ID);
+                            ShowStageDetailUI(stage.ID, tag.Kind);
                         });
                     }
                     else
@@ -214,7 +214,7 @@ public class ItemHintPresenter
                     {
                         SetStageEnableChild(temData, name, delegate
                         {
-                            ShowStageDetailUI(stage.ID);
+                            ShowStageDetailUI(stage.ID, tag.Kind);
                         });
                     }
                     else
@@ -234,7 +234,7 @@ public class ItemHintPresenter
                     {
                         SetStageEnableChild(temData, name, delegate
                         {
-                            ShowStageDetailUI(stage.ID);
+                            ShowStageDetailUI(stage.ID, tag.Kind);
                         });
                     }
                     else
@@ -248,7 +248,7 @@ public class ItemHintPresenter
                     {
                         SetStageEnableChild(temData, name, delegate
                         {
-                            ShowStageDetailUI(stage.ID);
+                            ShowStageDetailUI(stage.ID, tag.Kind);
                         });
                     }
                     else
@@ -265,13 +265,11 @@ public class ItemHintPresenter
     }
 
     /// <summary>
-    /// The detail view opens with the page type of the stage's tag (Story when the tag is missing).
+    /// The detail view opens with the page type of the stage's tag.
     /// </summary>
-    private void ShowStageDetailUI(int stageID)
+    private void ShowStageDetailUI(int stageID, QuestPageType kind)
     {
-        QuestStageData stage = DataStore.GetQuestStageData(stageID);
-        QuestStageTag stageTag = stage == null ? null : DataStore.GetQuestStageTag(stage.TagID);
-        QuestStageDetailView.Create(stageID, stageTag == null ? QuestPageType.Story : stageTag.Kind);
+        QuestStageDetailView.Create(stageID, kind);
         view.DestroyUI();
     }
 
