@@ -405,7 +405,7 @@ public class ActivitiesView : MonoBehaviour, IActivitiesView
         NGUITools.SetActive(BelowScrollViewComp.gameObject, false);
         NGUITools.SetActive(BelowScrollViewComp.gameObject, true);
     }
-    private void SetBelowChildObj(RecommendSaleInfo info, GameObject obj, ActivitiesBelowData belowData, int index)
+    private void SetBelowChildObj(RecommendSaleInfo info, GameObject obj, ActivitiesBelowData belowData)
     {
         var recommendSaleChild = obj.GetComponent<ActivitiesRecommendSale>();
 		recommendSaleChild.Init(ActivitiesRecommendSale.ActiveState.AtActivity, info);
@@ -702,7 +702,7 @@ public class ActivitiesView : MonoBehaviour, IActivitiesView
 
 			ActivitiesBelowData belowData = mBelowChildObj [pageIdx];
 			belowData.obj = child;
-			SetBelowChildObj (recommendInfo, child, belowData, pageIdx);
+			SetBelowChildObj (recommendInfo, child, belowData);
 		} 
 		else 
 		{
