@@ -146,19 +146,19 @@ public class SimpleMsgBox : MonoBehaviour
 
 
     /// <summary>
-    /// The callback runs before hide, so it may call ShowMsg again; show then cancels the pending
+    /// The callback runs after hide, so it may call ShowMsg again; show then cancels the pending
     /// destroy.
     /// </summary>
     private void OnOKClicked(GameObject obj)
     {
         App.playSound(okAudioClip);
 
+        hide();
+
         if (null != m_OKCallback)
         {
             m_OKCallback();
         }
-
-        hide();
     }
 
 
@@ -166,12 +166,12 @@ public class SimpleMsgBox : MonoBehaviour
     {
         App.playSound(cancelAudioClip);
 
+        hide();
+
         if (null != m_CancelCallback)
         {
             m_CancelCallback();
         }
-
-        hide();
     }
 
 

@@ -28,6 +28,8 @@ public class StartTests {
 			play.FastLogin();
 			play.Until(() => play.Text(Play.MsgBox + "/Msg")?.StartsWith("http error") == true);
 			play.Click(Play.MsgBox + "/Buttons/Ok");
+			Assert.Equal("Login failed.", play.Text(Play.MsgBox + "/Msg"));
+			play.Click(Play.MsgBox + "/Buttons/Ok");
 			Assert.Null(play.Player.Find(Play.MsgBox));
 			Assert.NotNull(play.Player.Find(Play.Login + "/LoginMethods/Fast"));
 			Assert.Null(play.Player.Find(Play.Login + "/ServerView"));
