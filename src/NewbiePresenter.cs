@@ -1569,7 +1569,7 @@ public class NewbiePresenter
                 // The buttons unlock whatever the result, so a failed call cannot leave the UI
                 // locked. On failure, though, the chapter is not renewed and step 7 stays current
                 // to be tried again.
-                ServerProxy.newbieFinishChapter(1, (Result result) =>
+                ServerProxy.newbieFinishChapter(13, (Result result) =>
                 {
                     MainUI.SetFuncBtnClick(true);
 

@@ -29,13 +29,11 @@ class NewbieArea : IArea {
 		s.On("/newBie/ChooseName", ChooseName);
 	}
 
-	/// <summary>The client reports step 1 both for the opening (chapter 1) and at the end of chapter 13, so the
-	/// finished chapter is the later of the step sent and the player's current one; newbie moves to the next.</summary>
+	/// <summary>The client reports the chapter it finished (the step sent); newbie moves to the next.</summary>
 	static JsonObject Finish(Call c) {
-		int step = Array.IndexOf(chapters, c.Int("step"));
-		if (step < 0)
+		int done = Array.IndexOf(chapters, c.Int("step"));
+		if (done < 0)
 			return Error(Res.ERR_INCORRECT_DATA);
-		int done = Math.Max(step, Array.IndexOf(chapters, (int)c.Player["newbie"]));
 		c.Player["newbie"] = chapters[Math.Min(done + 1, chapters.Length - 1)];
 		return Ok(PlayerUpdate(c.Account, Done(c, chapters[done]).ToArray()));
 	}
