@@ -6,5 +6,5 @@ public interface ITrialRankRepository {
     /// </summary>
     IList<TrialRankData> GetRankData(TrialRankKind kind);
 
-    IList<TrialRankData> GetLastDayRankData(TrialRankKind kind);
+    IList<TrialRankData> GetLastDayRankData(TrialRankKind kind, System.Action<IList<TrialRankData>> onFetched);
 }

@@ -33,7 +33,7 @@ public class TrialRankPresenter
         }
         else
         {
-            view.SetDatas(rankKind, repository.GetLastDayRankData(rankKind));
+            view.SetDatas(rankKind, repository.GetLastDayRankData(rankKind, (datas) => view.SetDatas(kind, datas)));
         }
     }
 

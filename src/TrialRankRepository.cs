@@ -51,9 +51,9 @@ public class TrialRankRepository : ITrialRankRepository
 
     /// <summary>
     /// Before the cache is filled it starts a request and returns null at once. The callback fills
-    /// the cache but does not update the screen, so the rows appear only on a later call.
+    /// the cache and hands the kind's rows to onFetched.
     /// </summary>
-    public IList<TrialRankData> GetLastDayRankData(TrialRankKind kind)
+    public IList<TrialRankData> GetLastDayRankData(TrialRankKind kind, Action<IList<TrialRankData>> onFetched)
     {
         List<TrialRankData> datas = null;
 
@@ -92,8 +92,9 @@ public class TrialRankRepository : ITrialRankRepository
 
                 isGetLastRankData = true;
 
-                // This assignment is lost because the method has already returned.
+                // The method has already returned, so the rows go to onFetched.
                 dictLastDatas.TryGetValue(kind, out datas);
+                onFetched(datas);
             }
             else if (result != Result.ERR_HANDLED)
             {

@@ -168,12 +168,9 @@ public class TrialTests {
 			Assert.Equal("Marlin", play.Text("UI Root/PvpMemberPanel(Clone)/Name"));
 			play.Click("UI Root/PvpMemberPanel(Clone)/Close");
 
-			// The first press on yesterday's ranking only fetches it: its rows come with the next tab.
 			play.Click(Rank + "/LastDay");
 			play.Until(() => play.Text(Rank + "/LastDay/Label") == "Today's Ranking");
-			play.Player.Frames(10);
-			Assert.Equal(0, play.Player.Find(Rows).transform.childCount);
-			play.Click(Rank + "/Tabs/C");
+			play.Until(() => play.Player.Find(Rows).transform.childCount == 3);
 			play.Player.Frames(1);
 			Assert.Equal(new[] { "Marlin Floor 7", "Coral Floor 5", "Rowan Floor 4" }, Texts(play, Rows, "Name", "Floor"));
 			Assert.Empty(EngineHost.Errors);
