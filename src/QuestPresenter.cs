@@ -197,13 +197,12 @@ public class QuestPresenter
     }
 
     /// <summary>
-    /// stageTagID and displayType are set before the checks, so a tag the player is too low in
-    /// level for still changes the state the reward buttons use.
+    /// stageTagID is set before the checks, so a tag the player is too low in level for still
+    /// changes the tag the reward buttons use; displayType changes only when the stages show.
     /// </summary>
     void PickQuestTag(int stageTagID)
     {
         this.stageTagID = stageTagID;
-        displayType = DisplayType.StageData;
 
         questStageTag = repository.GetQuestStageTag(stageTagID);
 
@@ -220,6 +219,7 @@ public class QuestPresenter
 
         // Only remembered after the level check passes, for ReturnLastPage.
         LastStageTagId = stageTagID;
+        displayType = DisplayType.StageData;
         mView.ChangeBackground(questStageTag.BGImage);
         mView.SetTitle(questStageTag.Name);
         mView.HideStageTags(() =>

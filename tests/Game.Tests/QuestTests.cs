@@ -66,6 +66,17 @@ public class QuestTests {
 	}
 
 	[Fact]
+	public void ATagAboveThePlayersLevelKeepsTheTagListAndBackClosesIt() {
+		using (var play = OpenQuests(s => s["accounts"][0]["player"]["Level"] = 5)) {
+			Tap(play, Tags + "/StageTag1002");
+			play.Until(() => play.Text(Toast) == "Requires level 10.");
+			play.Back();
+			play.Until(() => play.Player.Find(Q) == null);
+			Assert.Empty(EngineHost.Errors);
+		}
+	}
+
+	[Fact]
 	public void MysteryQuestsListOnlyTheIslandsStillOpen() {
 		using (var play = OpenQuests(s => s["accounts"][0]["player"]["Explore"]["Stage"] = new JsonObject {
 			["4001001"] = GameServer.Now - 3600, ["4001002"] = GameServer.Now - 13 * 3600 }, Play.Main + "/Tabs/Town")) {
