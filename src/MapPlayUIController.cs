@@ -419,10 +419,11 @@ public class MapPlayUIController : MonoBehaviour
         ItemData dataStoreData = DataStore.GetItemData(myMapPlayController.m_currentCmdData.iActinoID);
         string sIteminfo = dataStoreData.Name + "\n" + dataStoreData.Explain;
         SetCurrentMessage(sIteminfo);
+        // Hidden first, so a failed target search can show the list again.
+        itemUI.ShowItemUI(false);
         // Runs after the item info message is set, because this state appends its prompt to that
         // message.
         SetSelRoleState(eSelRoleStates.ST_SEL_ITEM_EFFECTED_ROLE);
-        itemUI.ShowItemUI(false);
     }
     
     void OnItemCancelBtnClick(GameObject obj)

@@ -185,6 +185,9 @@ public class MapPlayTests {
 	[Fact]
 	public void TheMenuGivesUpTheStage() {
 		using (var play = EnterStage(1001001)) {
+			Tap(play, "UI Root/MapPlayUI/Commands/Item");
+			Tap(play, "UI Root/MapPlayUI/ItemUI/Root/Scroll/Grid/10301001");
+			Assert.NotNull(play.Player.Find("UI Root/MapPlayUI/ItemUI/Root/Scroll/Grid/10301002"));
 			Tap(play, "UI Root/MapPlayUI/Menu/Button");
 			Assert.Equal("Pier Brawl", play.Text("UI Root/MapPlayUI/PlayMenuUI(Clone)/Stage"));
 			Tap(play, "UI Root/MapPlayUI/PlayMenuUI(Clone)/Exit");
