@@ -767,8 +767,8 @@ public class SceneEventData : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Resets the editor state and the child map blocks. Elite spawns, story-trigger selection and
-    /// the blocks' exitData and eventData are left unchanged.
+    /// Resets the editor state and the child map blocks. The story-trigger selection and the
+    /// blocks' exitData and eventData are left unchanged.
     /// </summary>
     public void Clear() {
         textAsset = null;
@@ -778,6 +778,8 @@ public class SceneEventData : MonoBehaviour {
 		bossSpawns.Clear();
         npcSpawns.Clear();
 		treasureSpawns.Clear();
+		eliteEnemySpawns.Clear();
+		eliteEnemySpawn = null;
 		storyTriggers.Clear();
 		triggerSpawns.Clear();
 		npcSpawn = null;

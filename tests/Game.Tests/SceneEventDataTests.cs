@@ -71,6 +71,9 @@ public class SceneEventDataTests {
 				copy.fileName = file;
 				copy.SaveSceneEventData();
 				Assert.Equal(saved, File.ReadAllText(file));
+				copy.Clear();
+				copy.LoadSceneEventData(Resources.Load<TextAsset>("MapEvent/" + name));
+				Assert.Single(copy.eliteEnemySpawns);
 				Assert.Empty(EngineHost.Errors);
 			} finally {
 				File.Delete(file);
