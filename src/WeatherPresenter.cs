@@ -32,14 +32,14 @@ public class WeatherPresenter {
         }
     }
     private void InitMist() {
-        // Mist needs both a sprite name and a nonzero MistA; MistA only gates it, while the tint
-        // uses the texture RGBA.
+        // Mist needs both a sprite name and a nonzero MistA; the tint takes the texture's RGB and
+        // MistA as its alpha.
         if (string.IsNullOrEmpty(weatherData.MistSpName) || weatherData.MistA == 0) {
             view.SetAllMistKill();
             view.SetMistActive(false);
         } else {
             view.SetMistActive(true);
-            view.SetMist(new UnityEngine.Color32(weatherData.TextureR, weatherData.TextureG, weatherData.TextureB, weatherData.TextureA), weatherData.MistSpName);
+            view.SetMist(new UnityEngine.Color32(weatherData.TextureR, weatherData.TextureG, weatherData.TextureB, weatherData.MistA), weatherData.MistSpName);
         }
     }
 }

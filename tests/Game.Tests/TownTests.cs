@@ -42,6 +42,7 @@ public class TownTests {
 			Assert.NotNull(play.Player.Find(Weather + "/Effect/Rain"));
 			Assert.Equal(100 / 255f, play.Player.Get<UITexture>(Weather + "/Alpha").color.a, 3);
 			Assert.Equal("Mist_Sea", play.Player.Get<UISprite>(Weather + "/Mist/2").spriteName);
+			Assert.Equal(160 / 255f, play.Player.Get<UISprite>(Weather + "/Mist/2").color.a, 3);
 			Assert.Empty(EngineHost.Errors);
 		}
 	}
