@@ -296,10 +296,10 @@ public class CardRefineView : MonoBehaviour, ICardRefineView
 			{
 				//等級+
 				MatrialIconLv.text = string.Format("+{0}", materialinfo.RankValue);
+				//圖片
+				ResourceMgr.SetIconTexture(ResourceMgr.IconKind.IK_CHARACTER, materialinfo.data.RoleTextureName, MaterialIcon);
+				CardDataController.SetFrame(eFrameSpKind.card, materialinfo.data.Rank, MaterialFrame);
 			}
-			//圖片
-			ResourceMgr.SetIconTexture(ResourceMgr.IconKind.IK_CHARACTER, materialinfo.data.RoleTextureName, MaterialIcon);
-			CardDataController.SetFrame(eFrameSpKind.card, materialinfo.data.Rank, MaterialFrame);
 
 			StartCoroutine("SwitchValue");
 		}
