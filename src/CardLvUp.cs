@@ -234,8 +234,8 @@ public class CardLvUp : MonoBehaviour {
     }
 
     /// <summary>
-    /// Makes the screen on first call, otherwise shows the hidden one; mSerial is set last, before
-    /// Start and preload read it.
+    /// Makes the screen on first call, otherwise shows the hidden one; mSerial and its level cap are
+    /// set last, before Start and preload read them.
     /// </summary>
     public static void CreateShowData(int serial)
     {
@@ -269,6 +269,7 @@ public class CardLvUp : MonoBehaviour {
         }
 
         cardLvUp.mSerial = serial;
+        cardLvUp.SetInitValue();
     }
 
 
